@@ -1,0 +1,52 @@
+using UnityEngine;
+using System.Collections;
+
+public class TToolDecomposeManager
+{
+    public static TToolDecomposeManager Self;
+
+    //UI Control
+    public MToolDecomposeUI mUI;
+
+    public static IEnumerator Init()
+    {
+        if (Self != null)
+            yield break;
+
+        Self = new TToolDecomposeManager();
+        yield return MGameSys.Self.StartCoroutine(GAssetDLoad.LoadAsset(CBundle.PowerMixPro, Self.ToolDecomposeManagerFinishData));
+    }
+
+    public static IEnumerator Free()
+    {
+        if (Self == null)
+            yield break;
+
+        Self.mUI.RemoveParent();
+        GAltasManger.FreeAltasBundle(Self.mUI.gameObject);
+        GAssetDLoad.FreeBundle(CBundle.PowerMix);
+        Self.mUI.Free();
+        Self = null;
+    }
+
+    private IEnumerator ToolDecomposeManagerFinishData(Object[] iBundle)
+    {
+        yield return true;
+
+        GameObject tObj = iBundle.Build("PowerMixPro", "PowerMixPro");
+        mUI = tObj.AddComponent<MToolDecomposeUI>();
+        tObj.transform.Translate(1000, -117, 0);
+        tObj.SetActive(true);
+
+        yield return MGameSys.Self.StartCoroutine(GAltasManger.PlugBackAlta(tObj));
+        MGameSys.Self.Anchor2D.AddChild(mUI.gameObject);
+        mUI.LocalScale(Vector3.one);
+
+        mUI.mOrinPos = new Vector3(0, -117, 100);
+        mUI.HidePos = new Vector3(1000, -117, 100);
+
+        mUI.Init();
+
+        tObj.SetActive(false);
+    }
+}

@@ -1,0 +1,57 @@
+using UnityEngine;
+using System.Collections;
+
+public class TAddFriendManager
+{
+    public static TAddFriendManager Self;
+
+    public MAddFriendUI mUI;
+    
+    public static IEnumerator Init()
+    {
+        yield return true;
+        
+        if (Self != null)
+        {
+            yield break;
+        }
+        
+        Self = new TAddFriendManager();
+        
+        yield return MGameSys.Self.StartCoroutine(GAssetDLoad.LoadAsset(CBundle.AddHelpFriend, Self.AddFriendFinishData));
+    }
+    
+    public static IEnumerator Free()
+    {
+        if (Self == null)
+        {
+            yield break;
+        }
+        yield return true;
+        
+        Self.mUI.RemoveParent();
+        GAltasManger.FreeAltasBundle(Self.mUI.gameObject);
+        
+        GAssetDLoad.FreeBundle(CBundle.AddHelpFriend);
+        Self.mUI.Free();
+        Self = null;
+    }
+    
+    private IEnumerator AddFriendFinishData(Object[] iBundle)
+    {
+        yield return true;
+
+        GameObject aMainObj = Extension.Build(iBundle, "AddHelpFriend", "AddHelpFriend");
+        mUI = aMainObj.AddComponent<MAddFriendUI>();
+        mUI.transform.Translate(1000, 0, 0);
+        yield return MGameSys.Self.StartCoroutine(GAltasManger.PlugBackAlta(aMainObj));
+        mUI.gameObject.SetActive(false);
+        mUI.transform.Translate(-1000, 0, 0);
+        MGameSys.Self.Anchor2D.AddChild(mUI.gameObject);
+        mUI.LocalScale(Vector3.one);
+        mUI.mOrinPos = mUI.transform.localPosition;
+        mUI.HidePos = new Vector3(724.29f, 0, 0);
+        
+        mUI.Init();
+    }
+}

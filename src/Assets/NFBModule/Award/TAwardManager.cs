@@ -1,0 +1,64 @@
+using System;
+using System.Collections;
+using UnityEngine;
+
+[System.Serializable]
+public class TAwardManager
+{
+    public static TAwardManager Self                 = null;
+    public MAwardUI             mUI                  = null;	
+	
+    public TAwardManager()
+    {
+    }
+	
+    public static IEnumerator Init()
+    {
+        yield return true;
+
+        if ( Self != null )
+        {
+            yield break;
+        }
+
+        Self = new TAwardManager();
+
+        yield return MGameSys.Self.StartCoroutine(GAssetDLoad.LoadAsset(CBundle.Award, Self.AwardFinishData));
+    }
+
+    public static IEnumerator Free()
+    {
+        if ( Self == null )
+        {
+            yield break;
+        }
+
+        yield return true;
+
+        Self.mUI.RemoveParent();
+        GAltasManger.FreeAltasBundle(Self.mUI.gameObject);
+        GAssetDLoad.FreeBundle(CBundle.Award);
+        Self.mUI.Free();
+        Self = null;
+    }
+
+    private IEnumerator AwardFinishData(UnityEngine.Object []iBundle)
+    {
+        yield return true;
+        GameObject aMainObj = Extension.Build(iBundle, "Award", "Award");
+        mUI = aMainObj.AddComponent<MAwardUI>();
+        mUI.transform.Translate(1000, 0, 0);
+        mUI.gameObject.SetActive(true);
+        yield return MGameSys.Self.StartCoroutine(GAltasManger.PlugBackAlta(aMainObj));
+        mUI.gameObject.SetActive(false);
+        mUI.transform.Translate(-1000, 0, 0);
+
+        MGameSys.Self.Anchor2D.AddChild(mUI.gameObject);
+        mUI.LocalScale(Vector3.one);
+        mUI.mOrinPos = mUI.transform.localPosition;
+        mUI.HidePos  = new Vector3((float)724.29,0,0);
+
+
+        mUI.Init();
+    }
+}

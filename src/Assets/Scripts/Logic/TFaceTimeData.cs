@@ -1,0 +1,47 @@
+using System.Collections;
+using UnityEngine;
+
+public class TFaceTimeData
+{
+	public static TFaceTimeData Self;
+
+	public TSortMgr<TFaceTime> mData;
+
+	public TFaceTimeData()
+	{
+		Self = this;
+	}
+
+	public static IEnumerator Init()
+	{
+		yield return true;
+		if (Self != null)
+		{
+			yield break;
+		}
+		Self = new TFaceTimeData();
+		yield return MGameSys.Self.StartCoroutine(GAssetDLoad.LoadAsset(CBundle.FaceTime, Self.Finish));
+	}
+
+	public static IEnumerator Free()
+	{
+		yield return true;
+		Self = null;
+	}
+
+	private IEnumerator Finish(Object[] iBundle)
+	{
+		yield return true;
+		TFaceTime[] array = Extension.XmlToData<TFaceTime[]>(iBundle, "SangoGemFaceTime");
+		GAssetDLoad.FreeBundle(CBundle.FaceTime);
+		mData = new TSortMgr<TFaceTime>();
+		TFaceTime[] array2 = array;
+		foreach (TFaceTime aM in array2)
+		{
+			if (mData.Add(aM.ID, aM) == -1)
+			{
+				Debug.Log("TFaceTime ID " + aM.ID + " repeat");
+			}
+		}
+	}
+}

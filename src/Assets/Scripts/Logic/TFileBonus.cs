@@ -1,0 +1,47 @@
+using System.Collections;
+using UnityEngine;
+
+public class TFileBonus
+{
+	public static TFileBonus Self;
+
+	public TSortMgr<TFileBonusPrizeDataC> mData;
+
+	public TFileBonus()
+	{
+		Self = this;
+	}
+
+	public static IEnumerator Init()
+	{
+		yield return true;
+		if (Self != null)
+		{
+			yield break;
+		}
+		Self = new TFileBonus();
+		yield return MGameSys.Self.StartCoroutine(GAssetDLoad.LoadAsset(CBundle.SangoGemBonusPrizeC, Self.Finish));
+	}
+
+	public static IEnumerator Free()
+	{
+		yield return true;
+		Self = null;
+	}
+
+	private IEnumerator Finish(Object[] iBundle)
+	{
+		yield return true;
+		TFileBonusPrizeDataC[] array = Extension.XmlToData<TFileBonusPrizeDataC[]>(iBundle, "SangoGemBonusPrizeC");
+		GAssetDLoad.FreeBundle(CBundle.SangoGemBonusPrizeC);
+		mData = new TSortMgr<TFileBonusPrizeDataC>();
+		TFileBonusPrizeDataC[] array2 = array;
+		foreach (TFileBonusPrizeDataC aM in array2)
+		{
+			if (mData.Add(aM.ID, aM) == -1)
+			{
+				Debug.Log("TFileBonusPrizeDataC ID " + aM.ID + " repeat");
+			}
+		}
+	}
+}

@@ -1,0 +1,15 @@
+using UnityEngine;
+
+public class MBackPicUI : MonoBehaviour
+{
+    public void Init()
+    {
+
+    }
+
+    public void Free()
+    {
+        Object.Destroy(gameObject);
+    }
+
+}

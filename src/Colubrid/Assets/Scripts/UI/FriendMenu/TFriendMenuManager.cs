@@ -1,0 +1,61 @@
+using System.Collections;
+
+using UnityEngine;
+using GAssets.Instance;
+
+public class TFriendMenuManager
+{
+    public static TFriendMenuManager Self;
+
+    public MFriendMenuUI mUI;
+
+    public static IEnumerator Init()
+    {
+        yield return true;
+
+        if (Self != null)
+        {
+            yield break;
+        }
+        Self = new TFriendMenuManager();
+
+        yield return MGameSys.Self.StartCoroutine(GAssetDLoad.LoadAsset(CBundle.FriendMenu, Self.FriendFinishData));
+    }
+    public static IEnumerator Free()
+    {
+        if (Self == null)
+        {
+            yield break;
+        }
+
+        yield return true;
+
+        Self.mUI.RemoveParent();
+        GAltasManger.FreeAltasBundle(Self.mUI.gameObject);
+        GAssetDLoad.FreeBundle(CBundle.FriendMenu);
+
+        Self.mUI.Free();
+        Self = null;
+    }
+
+    IEnumerator FriendFinishData(Object[] iBundle)
+    {
+        yield return true;
+        GameObject aMainObj = iBundle.Build("Friend", "Friend");
+
+        this.mUI = aMainObj.AddComponent<MFriendMenuUI>();
+        this.mUI.transform.Translate(1000, 0, 0);
+        this.mUI.gameObject.SetActive(true);
+
+        yield return MGameSys.Self.StartCoroutine(GAltasManger.PlugBackAlta(aMainObj));
+
+        this.mUI.gameObject.SetActive(false);
+        this.mUI.transform.Translate(-1000, 0, 0);
+        MGameSys.Self.Anchor2D.AddChild(this.mUI.gameObject);
+        this.mUI.LocalScale(Vector3.one);
+        this.mUI.mOrinPos = this.mUI.transform.localPosition;
+        this.mUI.HidePos = new Vector3(724.29f, 0, 0);
+
+        this.mUI.Init();
+    }
+}

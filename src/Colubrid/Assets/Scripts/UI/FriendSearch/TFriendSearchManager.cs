@@ -1,0 +1,60 @@
+using System.Collections;
+
+using UnityEngine;
+using GAssets.Instance;
+
+public class TFriendSearchManager
+{
+    public static TFriendSearchManager Self;
+
+    public MFriendSearchUI mUI;
+
+    public static IEnumerator Init()
+    {
+        yield return true;
+
+        if (Self != null)
+        {
+            yield break;
+        }
+        Self = new TFriendSearchManager();
+
+        yield return MGameSys.Self.StartCoroutine(GAssetDLoad.LoadAsset(CBundle.FriendSearch, Self.FriendSearchFinishData));
+    }
+    public static IEnumerator Free()
+    {
+        if (Self == null)
+        {
+            yield break;
+        }
+
+        yield return true;
+
+        Self.mUI.RemoveParent();
+        GAltasManger.FreeAltasBundle(Self.mUI.gameObject);
+        GAssetDLoad.FreeBundle(CBundle.FriendSearch);
+
+        Self.mUI.Free();
+        Self = null;
+    }
+
+    IEnumerator FriendSearchFinishData(Object[] iBundle)
+    {
+        yield return true;
+        GameObject aMainObj = iBundle.Build("FriendSearch", "FriendSearch");
+
+        this.mUI = aMainObj.AddComponent<MFriendSearchUI>();
+        this.mUI.transform.Translate(1000, 0, 0);
+
+        yield return MGameSys.Self.StartCoroutine(GAltasManger.PlugBackAlta(aMainObj));
+
+        this.mUI.gameObject.SetActive(false);
+        this.mUI.transform.Translate(-1000, 0, 0);
+        MGameSys.Self.Anchor2D.AddChild(this.mUI.gameObject);
+        this.mUI.LocalScale(Vector3.one);
+        this.mUI.mOrinPos = this.mUI.transform.localPosition;
+        this.mUI.HidePos = new Vector3(724.29f, 0, 0);
+
+        this.mUI.Init();
+    }
+}

@@ -1,0 +1,6 @@
+public class PuzzleBuff
+{
+	public ushort mEffect;
+	public byte mRound;
+	public float mModulus;
+}
