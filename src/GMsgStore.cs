@@ -1,5 +1,4 @@
 using UnityEngine;
-using TNetSdk;
 
 public class GMsgStore
 {
@@ -250,12 +249,12 @@ public class GMsgStore
         {
             if (GManData.mNowItemNum + 1 > GManData.mMaxItemNum)
             {
-                TMainUIManger.Self.mUI.ShowSoldierBox(new TSdk.TOnEvent(TKachaLobbyManager.Self.mUI.OnMsgBoxOk));
+                TMainUIManger.Self.mUI.ShowSoldierBox(new TOnEvent(TKachaLobbyManager.Self.mUI.OnMsgBoxOk));
                 return;
             }
             if (GManData.mNowEItemNum + 1 > GManData.mMaxEItemNum)
             {
-                TMainUIManger.Self.mUI.ShowToolBox(new TSdk.TOnEvent(TKachaLobbyManager.Self.mUI.OnMsgBoxOk));
+                TMainUIManger.Self.mUI.ShowToolBox(new TOnEvent(TKachaLobbyManager.Self.mUI.OnMsgBoxOk));
                 return;
             }
         }
@@ -263,12 +262,12 @@ public class GMsgStore
         {
             if (GManData.mNowItemNum + 1 > GManData.mMaxItemNum)
             {
-                TMainUIManger.Self.mUI.ShowSoldierBox(new TSdk.TOnEvent(TKachaLobbyManager.Self.mUI.OnMsgBoxOk));
+                TMainUIManger.Self.mUI.ShowSoldierBox(new TOnEvent(TKachaLobbyManager.Self.mUI.OnMsgBoxOk));
                 return;
             }
             if (GManData.mNowEItemNum + 1 > GManData.mMaxEItemNum)
             {
-                TMainUIManger.Self.mUI.ShowToolBox(new TSdk.TOnEvent(TKachaLobbyManager.Self.mUI.OnMsgBoxOk));
+                TMainUIManger.Self.mUI.ShowToolBox(new TOnEvent(TKachaLobbyManager.Self.mUI.OnMsgBoxOk));
                 return;
             }
         }
@@ -276,7 +275,7 @@ public class GMsgStore
         {
             if (GManData.mNowEItemNum + 1 > GManData.mMaxEItemNum)
             {
-                TMainUIManger.Self.mUI.ShowToolBox(new TSdk.TOnEvent(TKachaLobbyManager.Self.mUI.OnMsgBoxOk));
+                TMainUIManger.Self.mUI.ShowToolBox(new TOnEvent(TKachaLobbyManager.Self.mUI.OnMsgBoxOk));
                 return;
             }
         }
@@ -284,12 +283,12 @@ public class GMsgStore
         {
             if (GManData.mNowItemNum + 11 > GManData.mMaxItemNum)
             {
-                TMainUIManger.Self.mUI.ShowSoldierBox(new TSdk.TOnEvent(TKachaLobbyManager.Self.mUI.OnMsgBoxOk));
+                TMainUIManger.Self.mUI.ShowSoldierBox(new TOnEvent(TKachaLobbyManager.Self.mUI.OnMsgBoxOk));
                 return;
             }
             if (GManData.mNowEItemNum + 11 > GManData.mMaxEItemNum)
             {
-                TMainUIManger.Self.mUI.ShowToolBox(new TSdk.TOnEvent(TKachaLobbyManager.Self.mUI.OnMsgBoxOk));
+                TMainUIManger.Self.mUI.ShowToolBox(new TOnEvent(TKachaLobbyManager.Self.mUI.OnMsgBoxOk));
                 return;
             }
         }
@@ -297,12 +296,12 @@ public class GMsgStore
         {
             if (GManData.mNowItemNum + 10 > GManData.mMaxItemNum)
             {
-                TMainUIManger.Self.mUI.ShowSoldierBox(new TSdk.TOnEvent(TKachaLobbyManager.Self.mUI.OnMsgBoxOk));
+                TMainUIManger.Self.mUI.ShowSoldierBox(new TOnEvent(TKachaLobbyManager.Self.mUI.OnMsgBoxOk));
                 return;
             }
             if (GManData.mNowEItemNum + 10 > GManData.mMaxEItemNum)
             {
-                TMainUIManger.Self.mUI.ShowToolBox(new TSdk.TOnEvent(TKachaLobbyManager.Self.mUI.OnMsgBoxOk));
+                TMainUIManger.Self.mUI.ShowToolBox(new TOnEvent(TKachaLobbyManager.Self.mUI.OnMsgBoxOk));
                 return;
             }
         }
@@ -310,7 +309,7 @@ public class GMsgStore
         {
             if (GManData.mNowEItemNum + 10 > GManData.mMaxEItemNum)
             {
-                TMainUIManger.Self.mUI.ShowToolBox(new TSdk.TOnEvent(TKachaLobbyManager.Self.mUI.OnMsgBoxOk));
+                TMainUIManger.Self.mUI.ShowToolBox(new TOnEvent(TKachaLobbyManager.Self.mUI.OnMsgBoxOk));
                 return;
             }
         }
@@ -318,12 +317,12 @@ public class GMsgStore
         {
             if (GManData.mNowItemNum + 11 > GManData.mMaxItemNum)
             {
-                TMainUIManger.Self.mUI.ShowSoldierBox(new TSdk.TOnEvent(TKachaLobbyManager.Self.mUI.OnMsgBoxOk));
+                TMainUIManger.Self.mUI.ShowSoldierBox(new TOnEvent(TKachaLobbyManager.Self.mUI.OnMsgBoxOk));
                 return;
             }
             if (GManData.mNowEItemNum + 11 > GManData.mMaxEItemNum)
             {
-                TMainUIManger.Self.mUI.ShowToolBox(new TSdk.TOnEvent(TKachaLobbyManager.Self.mUI.OnMsgBoxOk));
+                TMainUIManger.Self.mUI.ShowToolBox(new TOnEvent(TKachaLobbyManager.Self.mUI.OnMsgBoxOk));
                 return;
             }
         }
@@ -481,29 +480,29 @@ public class GMsgStore
                     {
                         case 1:
                             MInfoBox.Self.ShowMessage(TUITextManager.Self.GetUIText(200053),
-                            TUITextManager.Self.GetUIText(100009), new TSdk.TOnEvent(TKachaLobbyManager.Self.mUI.OnMsgBoxOk));
+                            TUITextManager.Self.GetUIText(100009), new TOnEvent(TKachaLobbyManager.Self.mUI.OnMsgBoxOk));
                             break;
                         case 2:
                             MInfoBox.Self.ShowMessage(TUITextManager.Self.GetUIText(200054),
-                            TUITextManager.Self.GetUIText(100009), new TSdk.TOnEvent(TKachaLobbyManager.Self.mUI.OnMsgBoxOk));
+                            TUITextManager.Self.GetUIText(100009), new TOnEvent(TKachaLobbyManager.Self.mUI.OnMsgBoxOk));
                             break;
                         case 3:
                             MInfoBox.Self.ShowMessage(TUITextManager.Self.GetUIText(200055),
-                            TUITextManager.Self.GetUIText(100009), new TSdk.TOnEvent(TKachaLobbyManager.Self.mUI.OnMsgBoxOk));
+                            TUITextManager.Self.GetUIText(100009), new TOnEvent(TKachaLobbyManager.Self.mUI.OnMsgBoxOk));
                             break;
                         case 4:
-                            TMainUIManger.Self.mUI.ShowSoldierBox(new TSdk.TOnEvent(TKachaLobbyManager.Self.mUI.OnMsgBoxOk));
+                            TMainUIManger.Self.mUI.ShowSoldierBox(new TOnEvent(TKachaLobbyManager.Self.mUI.OnMsgBoxOk));
                             break;
                         case 5:
-                            TMainUIManger.Self.mUI.ShowToolBox(new TSdk.TOnEvent(TKachaLobbyManager.Self.mUI.OnMsgBoxOk));
+                            TMainUIManger.Self.mUI.ShowToolBox(new TOnEvent(TKachaLobbyManager.Self.mUI.OnMsgBoxOk));
                             break;
                         case 6:
                             MInfoBox.Self.ShowMessage(TUITextManager.Self.GetUIText(200185),
-                                TUITextManager.Self.GetUIText(100009), new TSdk.TOnEvent(TKachaLobbyManager.Self.mUI.OnMsgBoxOk));
+                                TUITextManager.Self.GetUIText(100009), new TOnEvent(TKachaLobbyManager.Self.mUI.OnMsgBoxOk));
                             break;
                         case 7:
                             MInfoBox.Self.ShowMessage(TUITextManager.Self.GetUIText(200184),
-                                TUITextManager.Self.GetUIText(100009), new TSdk.TOnEvent(TKachaLobbyManager.Self.mUI.OnMsgBoxOk));
+                                TUITextManager.Self.GetUIText(100009), new TOnEvent(TKachaLobbyManager.Self.mUI.OnMsgBoxOk));
                             break;
                         default:
                             Debug.Log("錯誤訊息:" + msgRet + index);

@@ -407,7 +407,7 @@ public partial class Puzzle : MonoBehaviour
             mPetBtn[i].JumpAtkPassive();
         }
 
-        if (MMapChanSys.Self.mMode == GMapChan.eMode.PvE)
+        if (MMapChanSys.Self.mMode == ePuzzleMode.PvE)
         {
             if (mIsAskLeaderJump)
             {
@@ -655,7 +655,7 @@ public partial class Puzzle : MonoBehaviour
                 yield return true;
         }
 
-        if (MMapChanSys.Self.mMode == GMapChan.eMode.PvE)
+        if (MMapChanSys.Self.mMode == ePuzzleMode.PvE)
         {
             if (CSystem.sStandaloneFlag)
             {

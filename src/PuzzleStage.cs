@@ -59,7 +59,7 @@ public class PuzzleStage : MonoBehaviour
                 return mStage.DataAy.GetLength(0);
             switch (MMapChanSys.Self.mMode)
             {
-                case ePuzzleMode.Story:
+                case ePuzzleMode.PvE:
                     int i;
                     for (i = 0; i < GMsgWar.mData.DataAy.Length; i++)
                     {

@@ -4,8 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.IO;
 using UnityEngine;
-using Aperture;
-using Color3Runtime;
 
 public class MMainUI : MonoBehaviour
 {
@@ -1367,7 +1365,7 @@ public class MMainUI : MonoBehaviour
 		}
 	}
 
-	public void SetRightBtn(GameObject iTarget, string iFunName, string iTitle, int iRightBgKind)
+	public void SetRightBtn(GameObject iTarget, string iFunName, string iTitle = "", int iRightBgKind = 0)
 	{
 		mRightBtnBg.gameObject.SetActive(true);
 		mRightBtn.GetComponent<UISprite>("New").gameObject.SetActive(false);

@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using Aperture;
-using ModuleUI;
 
 public class MSoldierInfoList : MBaseUI
 {

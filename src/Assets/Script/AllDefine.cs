@@ -96,7 +96,10 @@ public enum EXMLKind : byte
 {
 	Temporary,
 	Persistent,
-	Resource
+	Resource,
+	Client = Persistent,
+	Local = Persistent,
+	EXMLKind_Config = Persistent
 }
 
 // 計算Point列舉(依計算順序) 2014/5/30
@@ -395,6 +398,24 @@ public struct TFileBonusPrizeDataC
 	public byte Num; 
     //byte RKind只作為戰鬥單位基數挑選時使用
 	public TFileBonusData[] ItemAy;
+
+	// RKind: 獎勵條件種類
+	public enum eKind
+	{
+		Register = 1,			// 累積登入N天
+		Play = 2,				// 連續登入N天
+		Level = 3,				// 達到等級N
+		Accu = 4,				// 累積儲值
+		Stage = 5,				// 過關
+		VIP = 6,				// VIP等級
+		Elephant = 7,			// 戰力
+		PluginElephant = 8,		// 戰力(外掛)
+		Level7TimeAward = 9,	// 七級限時獎勵
+		Reputation = 10,		// 聲望
+		NPID = 11,				// 過關斬將
+		SPID = 12,
+		HPID = 13,
+	}
 }
 
 //BonusPlay24***************************************************

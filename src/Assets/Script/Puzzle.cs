@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 
-public class Puzzle : MonoBehaviour 
+public partial class Puzzle : MonoBehaviour 
 {
 	private IEnumerator InitPuzzle() 
 	{

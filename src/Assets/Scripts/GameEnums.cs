@@ -35,6 +35,8 @@ public enum eCameraColor
 public enum eChatChannel
 {
 	World = 0,
+	Pvp = 1,
+	SingleMsg = 2,
 	Private = 3,
 	System = 4,
 	OtherPeople = 5,
@@ -372,7 +374,8 @@ public enum ePuzzleMode
 {
 	PvE = 0,
 	SiegePvE = 1,
-	PvP = 2
+	PvP = 2,
+	NewHand = 3
 }
 
 public enum ePuzzleNpcKind

@@ -84,7 +84,7 @@ public class MFriendSearchEndUI : MBaseUI
 
 	public void OkBtnEvent()
 	{
-		GMsgFriend.Send_AddFriend_Msg(mManID, 0u);
+		GMsgFriend.Send_AddFriend_Msg(mManID, 0);
 		UnShow();
 		TMainUIManger.Self.mUI.mBlackFrame.SetActive(false);
 	}

@@ -142,7 +142,7 @@ public class MNpcManager : MonoBehaviour
 							this.mRandomList[i] = UnityEngine.Random.Range(10, 20);
 						}
 					}
-					if (MMapChanSys.Self.mScene == EScene.Lobby && TMainUIManger.sLobbyState == eLobbyMap.View && !this.mBuildingFlag)
+					if (MMapChanSys.Self.mScene == EScene.Lobby && TMainUIManger.sLobbyState == eLobby.None && !this.mBuildingFlag)
 					{
 						this.mBuildTime += Time.deltaTime;
 						if (this.mBuildTime > 1f)
@@ -417,7 +417,7 @@ public class MNpcManager : MonoBehaviour
 			}
 			else
 			{
-				if (MMapChanSys.Self.mMode == ePuzzleMode.Normal)
+				if (MMapChanSys.Self.mMode == ePuzzleMode.PvE)
 				{
 					MGameSys.DoStartCoroutine(this.mNpcList[i].PlayAnim(eSangoAnim.Idle));
 				}
@@ -527,7 +527,7 @@ public class MNpcManager : MonoBehaviour
 				yield break;
 			}
 			this.mWaitBuildList.RemoveAt(0);
-			if (TMainUIManger.sLobbyState != eLobbyMap.View)
+			if (TMainUIManger.sLobbyState != eLobby.None)
 			{
 				this.mTempAvatar.gameObject.SetActive(false);
 			}

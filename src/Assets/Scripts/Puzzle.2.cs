@@ -178,7 +178,7 @@ public partial class Puzzle : MonoBehaviour
             for (int aCol = i; aCol >= 0; aCol--)
             {
                 //退出条件
-                if (MMapChanSys.Self.mMode == ePuzzleMode.none &&
+                if (MMapChanSys.Self.mMode == ePuzzleMode.PvE &&
                 mState != eState.WaitDrag && mState != eState.ShowEnding)
                     yield break;
                 //转列行矩阵
@@ -309,7 +309,7 @@ public partial class Puzzle : MonoBehaviour
 
     private void SwitchAutoAtk(GameObject go)
     {
-        if (MMapChanSys.Self.mMode == ePuzzleMode.none)
+        if (MMapChanSys.Self.mMode == ePuzzleMode.PvE)
         {
             if (mIsPvEAutoPlay)
             {
@@ -366,7 +366,7 @@ public partial class Puzzle : MonoBehaviour
         mSpeedBtn.SetActive(true);
 
         //如果当前选项大于目前可用选项idx
-        if (MMapChanSys.Self.mMode == ePuzzleMode.none)
+        if (MMapChanSys.Self.mMode == ePuzzleMode.PvE)
         {
             if (mSpeedBtnIdx > GetPvEMaxSpeelInfoIdx())
                 mSpeedBtnIdx = (byte)mAllFightSpeed.PvEFightSpeedIdx;
@@ -409,7 +409,7 @@ public partial class Puzzle : MonoBehaviour
         }
 
         //越底层的变快
-        if (MMapChanSys.Self.mMode == ePuzzleMode.none)
+        if (MMapChanSys.Self.mMode == ePuzzleMode.PvE)
             SetFightSpeed(0);
     }
 
@@ -640,7 +640,7 @@ public partial class Puzzle : MonoBehaviour
 
     private void SpeedBtnOnClick(GameObject go)
     {
-        if (MMapChanSys.Self.mMode == ePuzzleMode.none)
+        if (MMapChanSys.Self.mMode == ePuzzleMode.PvE)
             PvESpeedBtnOnClick();
         else
             PvPSpeedBtnOnClick();
@@ -711,7 +711,7 @@ public partial class Puzzle : MonoBehaviour
     {
         //设定按钮显示
         PuzzleConst.sSpeedBtnInfo aInfo;
-        if (MMapChanSys.Self.mMode == ePuzzleMode.none)
+        if (MMapChanSys.Self.mMode == ePuzzleMode.PvE)
             aInfo = PuzzleConst.mPvESpeedInfo[mSpeedBtnIdx];
         else
             aInfo = PuzzleConst.mPvPSpeedInfo[mSpeedBtnIdx];

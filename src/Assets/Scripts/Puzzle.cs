@@ -9,13 +9,10 @@ public partial class Puzzle : MonoBehaviour
 	public static readonly float C_SameElementBonusFactor = 1.5f;
 	public static readonly float[] C_EatSuccessLevel = new float[]{1.0f, 1.5f, 2.0f}; // (目標經驗 / 已吃的經驗)
     public static bool IsFileLog = false; // 要記錄 runlog 的話
-	public enum eState{ none , PvE ,PvP ,Sky, Siege}
 	public eState mState = eState.none;
 	
-	public enum eSiegePvEState{ none , normal, Pve ,Pvp}
 	public eSiegePvEState mSiegePvEState = eSiegePvEState.none;
 	
-	public enum ePvPState{ none , TryChoose , ChooseLightning , ChooseOk ,Fight }
 	public ePvPState mPvPState = ePvPState.none;
 	public PuzzlePvP mPvP = null;
 	public ePuzzleSpeed mPuzzleSpeed = ePuzzleSpeed.Normal;
@@ -26,8 +23,8 @@ public partial class Puzzle : MonoBehaviour
 	public short[] mAddEleIdx = null;
 	public ePuzzleElement[,] mElement = null;
 	public byte[,] mComboResult = null; // 橫/直/乘/加 / 斜/反/加bomb/加havebomb
-	private byte[] mComboResultCnt = new byte[(int)PuzzleConst.eComboResultType.max]; // 橫/直/乘/加 / 斜/反/加bomb/加havebomb
-	private byte[] mPvPEleResult = new byte[(int)PuzzleConst.eEleType.max]{ 0,0,0,1,0,0 };
+	private byte[] mComboResultCnt = new byte[PuzzleConst.MaxCombo+1]; // 橫/直/乘/加 / 斜/反/加bomb/加havebomb
+	private byte[] mPvPEleResult = new byte[]{ 0,0,0,1,0,0 };
 	public byte[,] mIndexMap = null;
 	public byte[] mReserveLen = null;
 	public int mCombo = 0;
@@ -81,7 +78,7 @@ public partial class Puzzle : MonoBehaviour
 	{
 		get
 		{
-			if (MMapChanSys.Self.mMode == MMapChanSys.eMode.PVE)
+			if (MMapChanSys.Self.mMode == ePuzzleMode.PvE)
 			{
 				return PuzzleConst.ElementDisappearTime[mPvEAutoPlaying==true?1:0];
 			}
@@ -95,7 +92,7 @@ public partial class Puzzle : MonoBehaviour
 	{
 		get
 		{
-			if (MMapChanSys.Self.mMode == MMapChanSys.eMode.PVE)
+			if (MMapChanSys.Self.mMode == ePuzzleMode.PvE)
 			{
 				return PuzzleConst.ElementDownTime[mPvEAutoPlaying==true?1:0];
 			}
@@ -110,7 +107,7 @@ public partial class Puzzle : MonoBehaviour
 	{
 		get
 		{
-			if (MMapChanSys.Self.mMode == MMapChanSys.eMode.PVE)
+			if (MMapChanSys.Self.mMode == ePuzzleMode.PvE)
 			{
 				return PuzzleConst.JumpHitTime[mPvEAutoPlaying==true?1:0];
 			}
@@ -124,7 +121,7 @@ public partial class Puzzle : MonoBehaviour
 	{
 		get
 		{
-			if (MMapChanSys.Self.mMode == MMapChanSys.eMode.PVE)
+			if (MMapChanSys.Self.mMode == ePuzzleMode.PvE)
 			{
 				return PuzzleConst.ComboDisappearTime[mPvEAutoPlaying==true?1:0];
 			}
@@ -139,7 +136,7 @@ public partial class Puzzle : MonoBehaviour
 	{
 		get
 		{
-			if (MMapChanSys.Self.mMode == MMapChanSys.eMode.PVE)
+			if (MMapChanSys.Self.mMode == ePuzzleMode.PvE)
 			{
 				return PuzzleConst.AtkLightTime[mPvEAutoPlaying==true?1:0];
 			}
@@ -154,7 +151,7 @@ public partial class Puzzle : MonoBehaviour
 	{
 		get
 		{
-			if (MMapChanSys.Self.mMode == MMapChanSys.eMode.PVE)
+			if (MMapChanSys.Self.mMode == ePuzzleMode.PvE)
 			{
 				return PuzzleConst.BloodMoveTime[Self.mPvEAutoPlaying==true?1:0];
 			}
@@ -169,7 +166,7 @@ public partial class Puzzle : MonoBehaviour
 	{
 		get
 		{
-			if (MMapChanSys.Self.mMode == MMapChanSys.eMode.PVE)
+			if (MMapChanSys.Self.mMode == ePuzzleMode.PvE)
 			{
 				return PuzzleConst.WalkTime[mPvEAutoPlaying==true?1:0];
 			}
@@ -184,7 +181,7 @@ public partial class Puzzle : MonoBehaviour
 	{
 		get
 		{
-			if (MMapChanSys.Self.mMode == MMapChanSys.eMode.PVE)
+			if (MMapChanSys.Self.mMode == ePuzzleMode.PvE)
 			{
 				return PuzzleConst.WalkFov[mPvEAutoPlaying==true?1:0];
 			}
@@ -199,7 +196,7 @@ public partial class Puzzle : MonoBehaviour
 	{
 		get
 		{
-			if (MMapChanSys.Self.mMode == MMapChanSys.eMode.PVE)
+			if (MMapChanSys.Self.mMode == ePuzzleMode.PvE)
 			{
 				return PuzzleConst.WalkFovTime[mPvEAutoPlaying==true?1:0];
 			}
@@ -214,7 +211,7 @@ public partial class Puzzle : MonoBehaviour
 	{
 		get
 		{
-			if (MMapChanSys.Self.mMode == MMapChanSys.eMode.PVE)
+			if (MMapChanSys.Self.mMode == ePuzzleMode.PvE)
 			{
 				return PuzzleConst.ModFovTime[mPvEAutoPlaying==true?1:0];
 			}
@@ -229,7 +226,7 @@ public partial class Puzzle : MonoBehaviour
 	{
 		get
 		{
-			if (MMapChanSys.Self.mMode == MMapChanSys.eMode.PVE)
+			if (MMapChanSys.Self.mMode == ePuzzleMode.PvE)
 			{
 				return PuzzleConst.BossFovTime[mPvEAutoPlaying==true?1:0];
 			}
@@ -438,7 +435,7 @@ public partial class Puzzle : MonoBehaviour
 	private string mFixTime = string.Empty;
 	private string mMaximumDeltaTime = string.Empty;
 	
-	public AllFightSpeed mAllFightSpeed = AllFightSpeed.Normal;
+	public AllFightSpeed mAllFightSpeed = default;
 
 	public static IEnumerator Free()
 	{
@@ -452,7 +449,7 @@ public partial class Puzzle : MonoBehaviour
 		Time.fixedDeltaTime = CSystem.OrigFixedUpdateTime;
 		UICamera.mIsFixedTimeImmediate = false;
 		
-		if (MMapChanSys.Self.mMode == MMapChanSys.eMode.PVE)
+		if (MMapChanSys.Self.mMode == ePuzzleMode.PvE)
 		{
 			TParticleMgr.Self.mParticleUI.TextSetParticle(eWeatherParticle.WP_Null);
 			if (TCameraColorMgr.Self.mCameraColorUI != null)

@@ -3,7 +3,6 @@ using System.Collections;
 
 using System.Collections.Generic;
 
-using Aperture;
 using System.Text;
 
 public class MStoreUI : MBaseUI
@@ -554,7 +553,7 @@ public class MStoreUI : MBaseUI
 				this.mVTCBtnEvent.LocalPostion(new Vector3(0f, -699.1808f, 0f));
 
 			}
-            if (CSystem.AndroidCash == eStoreVersion.AndroidGoogle || CSystem.AndroidCash == eStoreVersion.None)
+            if (CSystem.AndroidCash == eStoreVersion.AndroidGoogle || CSystem.AndroidCash == eStoreVersion.AndroidNone)
                 return;
 			for (var i = 0;i < mMaxPointKindCount ; i ++)
 			{

@@ -102,7 +102,7 @@ public class MPauseGameUI : MBaseUI
         Extension.LocalPostion(aTextMesh.gameObject, new Vector3(344.6905f, -167.1138f, 0));
         aTextMesh.text = "<color=#ffCC99ff>" + _Soldier.ToString() + "</color>";
 
-        if (MMapChanSys.Self.mMode == MMapChanSys.TMode.Def)
+        if (MMapChanSys.Self.mMode == ePuzzleMode.PvE)
         {
             int aNowMainWarID = TFileWar.sNowWarID;
             int aMWNID = TFileWar.Self.mWar.FindData(aNowMainWarID).MWNID;

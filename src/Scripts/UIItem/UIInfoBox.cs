@@ -12,7 +12,7 @@ public struct TInfoBoxData
     public TOnEvent OkEvent;
     public TOnEvent CancelEvent;
 
-    public TInfoBoxData(eBoxType iBoxType, string iOkText, string iCancelText, string iTitleText, string iContentText, TOnEvent iOkEvent, TOnEvent iCancelEvent, bool iIsTitle, bool iIsBlack, bool iIsTextMiddle)
+    public TInfoBoxData(eBoxType iBoxType, string iOkText, string iCancelText, string iTitleText, string iContentText, TOnEvent iOkEvent = null, TOnEvent iCancelEvent = null, bool iIsTitle = false, bool iIsBlack = true, bool iIsTextMiddle = false)
     {
         this.BoxType = iBoxType;
         this.OkText = iOkText;

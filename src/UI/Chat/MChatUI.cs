@@ -1382,7 +1382,7 @@ public class MChatUI : MonoBehaviour
         MGameSys.Self.SetInfoBox();
         if (TMainUIManger.Self != null)
         {
-            if (TMainUIManger.sLobbyState == MMapChanSys.MState.Normal && MNpcManager.Self != null)
+            if (TMainUIManger.sLobbyState == eLobby.None && MNpcManager.Self != null)
             {
                 MNpcManager.Self.Visible(true);
             }
@@ -1546,7 +1546,7 @@ public class MChatUI : MonoBehaviour
             return;
         }
 
-        if (MMapChanSys.Self.mScene != EScene.Lobby || MLobbyMap.sNowMapState != MLobbyMap.MState.Normal)
+        if (MMapChanSys.Self.mScene != EScene.Lobby || MLobbyMap.sNowMapState != eMap.Lobby)
         {
             return;
         }

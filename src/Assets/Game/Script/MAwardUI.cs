@@ -934,9 +934,3 @@ public class MAwardUI : MBaseUI
 		}
 	}
 }
-
-public class TGiftWebData
-{
-	public int ID;
-	public string Tilte;	
-}

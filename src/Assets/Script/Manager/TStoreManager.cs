@@ -3,6 +3,11 @@ using UnityEngine;
 
 public class TStoreManager
 {
+    // 商城購買項目
+    public enum StoreItemType
+    {
+        StoreSubLattice = (int)eBuyType.btSItemBox,  // 士兵格子
+    }
 
     public static TStoreManager Self;
     public MStoreUI mUI;

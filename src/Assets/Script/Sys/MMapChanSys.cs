@@ -516,7 +516,7 @@ public class MMapChanSys : MonoBehaviour {
 
             TMainUIManger.Self.mUI.mTweenPos.enabled = false;
             MMainUI.mWordAy[0].gameObject.LocalPostion(new Vector3(-239.9484f, -15.55209f, 43.01641f));
-            if (TMainUIManger.sLobbyState == eLobby.Main)
+            if (TMainUIManger.sLobbyState == eLobby.None)
             {
                 TMainUIManger.Self.mUI.MarqueeDoubleSize();
             }

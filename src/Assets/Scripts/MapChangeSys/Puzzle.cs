@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System.Collections;
-using Extensions;
 using System;
 
 
@@ -49,11 +48,11 @@ public partial class Puzzle : MonoBehaviour
             {
                 aRandIdx = 0;
             }
-            if (aForRandEleData[aRandIdx] == (int)ePuzzleElement.MaxDust)
+            if (aForRandEleData[aRandIdx] == (int)ePuzzleElement.Rand)
             {
                 aPool[aCol, aRow] = (byte)GRandSeed.Range(1, 7);
             }
-            else if (aForRandEleData[aRandIdx] == (int)ePuzzleElement.MaxDark)
+            else if (aForRandEleData[aRandIdx] == (int)ePuzzleElement.BigRand)
             {
                 aPool[aCol, aRow] = (byte)GRandSeed.Range(17, 23);
             }

@@ -24,7 +24,7 @@ public class MCameraColor : MonoBehaviour
             if (GUI.Button(new Rect(100, 300, 120, 30), "CameraColor"))
             {
                 ++mCCIndex;
-                if (mCCIndex >= eCameraColor.CC_MAX)
+                if (mCCIndex >= eCameraColor.CC_Count)
                     mCCIndex = eCameraColor.CC_Null;
                 this.TextSetCameraColor(mCCIndex);
             }

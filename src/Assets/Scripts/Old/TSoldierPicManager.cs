@@ -178,7 +178,7 @@ public class TSoldierPicManager
 		this.mTempAltas=aObj.GetComponent<UIAtlas>();
 	}
 	//設置裝備圖片
-	public IEnumerator SetEquipPic(GameObject iObj,int iID,bool iCardFlag,bool iStar,byte iLV,byte iMark)
+	public IEnumerator SetEquipPic(GameObject iObj,int iID,bool iCardFlag,bool iStar,byte iLV = 0,byte iMark = 0)
 	{
 		Transform aT=iObj.transform.FindChild("SoldierFrame");
 		if(aT!=null)
@@ -193,7 +193,7 @@ public class TSoldierPicManager
 		yield return MGameSys.DoStartCoroutine(SetPic(iObj,aData.Status,aIconName,(byte)aData.StarLv,iCardFlag,iStar,iLV,0,aData.AKind,0,0,0,true,1,0,0,iMark));
 	}
 	//設置怪物圖片
-	public IEnumerator SetMonterPic(GameObject iObj,int iID,bool iCardFlag,bool iStar,byte iLV)
+	public IEnumerator SetMonterPic(GameObject iObj,int iID,bool iCardFlag,bool iStar,byte iLV = 0)
 	{
 		yield return MGameSys.DoStartCoroutine(SetMonterPic(iObj,iID,iCardFlag,iStar,iLV,0,0,0,0));
 	}

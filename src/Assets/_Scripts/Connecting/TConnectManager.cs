@@ -51,7 +51,7 @@ public class TConnectManager
     /// 显示或隐藏连接界面
     /// </summary>
     /// <param name="iVisible"></param>
-    public void Open(bool iVisible,int iKind)
+    public void Open(bool iVisible = true, int iKind = 0)
     {
 
         mUI.Open(iVisible, iKind);

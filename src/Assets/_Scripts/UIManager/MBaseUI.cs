@@ -94,4 +94,37 @@ public class MBaseUI : MonoBehaviour
     {
     }
 
+    //子物件與元件(同Extension, 供子類別直接呼叫)
+    public Transform FindChild(string iPath)
+    {
+        return Extension.FindChild(this, iPath);
+    }
+    public T GetComponent<T>(string iPath) where T : Component
+    {
+        return Extension.GetComponent<T>(this, iPath);
+    }
+    public T GetComponent<T>(Component iObj, string iPath) where T : Component
+    {
+        return Extension.GetComponent<T>(iObj, iPath);
+    }
+    public T AddComponent<T>() where T : Component
+    {
+        return Extension.AddComponent<T>(this);
+    }
+    public T AddComponent<T>(string iPath) where T : Component
+    {
+        return Extension.AddComponent<T>(this, iPath);
+    }
+    public T AddComponent<T>(Component iObj) where T : Component
+    {
+        return Extension.AddComponent<T>(iObj);
+    }
+    public T AddComponent<T>(Component iObj, string iPath) where T : Component
+    {
+        return Extension.AddComponent<T>(iObj, iPath);
+    }
+    public void AddChild(GameObject iChild)
+    {
+        Extension.AddChild(this, iChild);
+    }
 }

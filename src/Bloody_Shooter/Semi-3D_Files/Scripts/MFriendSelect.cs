@@ -446,7 +446,7 @@ public class MFriendSelect : MBaseUI
             mMarkPicAy[i].spriteName = mMarkPicStr[(int)aData.EME];
 
 			string aStr = string.Empty;
-			if (MMapChanSys.Self.mMode == ePuzzleMode.Normal)
+			if (MMapChanSys.Self.mMode == ePuzzleMode.PvE)
 			{
 				if (i < 3)
 				{

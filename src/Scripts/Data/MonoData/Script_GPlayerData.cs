@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Color3;
 public struct TPlayerData
 {
     public uint MainID;

@@ -89,7 +89,7 @@ public class GMsgSell
 		//販売失敗
 		case 2:
 		{
-			TInfoBoxData DataSellEr = null;
+			TInfoBoxData DataSellEr = default;
 			
 			Byte mSellReturnValue = iMsg.GetMsgToByte();
 			Debug.Log("失敗 Get 003_001 : " + tResult + "_" + mSellReturnValue);

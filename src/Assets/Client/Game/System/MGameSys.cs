@@ -3,12 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 //VVV 常數
-public enum eLoadAnimState
-{
-    LoadIngAnim_In,
-    LoadIngAnim_Out,
-    Close
-}
 //AAA
 public class MGameSys : MonoBehaviour
 {

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class MWelcomeUI : MonoBehaviour 
+public class MWelcomeUI : MBaseUI 
 {
     private UIButtonMessage mOkBtn;
     private TweenScale mScale;

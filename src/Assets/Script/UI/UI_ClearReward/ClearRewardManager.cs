@@ -19,7 +19,7 @@ public class TClearRewardManager
         }
         if (Self != null)
         {
-            if (MMapChanSys.Self.mMode == ePuzzleMode.Normal)
+            if (MMapChanSys.Self.mMode == ePuzzleMode.PvE)
             {
                 if (PuzzleConst.PvEAutoClearStage != 0)
                 {
@@ -97,7 +97,7 @@ public class TClearRewardManager
             yield break;
         }
 
-        if (MMapChanSys.Self.mMode == ePuzzleMode.Normal)
+        if (MMapChanSys.Self.mMode == ePuzzleMode.PvE)
         {
             if (PuzzleConst.PvEAutoClearStage != 0)
             {

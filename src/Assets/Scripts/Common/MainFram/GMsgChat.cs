@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using zlib;
 
 public class GMsgChat
 {
@@ -18,7 +17,7 @@ public class GMsgChat
         GSocket.Clear();
         TPacket.PushStringByWordLen(iChatStr);
         TPacket.PushByte(iKind);
-        if (iKind == (byte)eChatChannel.nChat_Private)//iKind为3
+        if (iKind == (byte)eChatChannel.Private)//iKind为3
         {
             TPacket.PushStringByWordLen(iPrivateTargetName);
         }
@@ -50,14 +49,14 @@ public class GMsgChat
         int lNameID = 0;
         byte lItemType;
 
-        if (lFakeChannel == (byte)eChatChannel.nChat_World || lFakeChannel == (byte)eChatChannel.nChat_Private)//(0,3)
+        if (lFakeChannel == (byte)eChatChannel.World || lFakeChannel == (byte)eChatChannel.Private)//(0,3)
         {
             lWsID = iMsg.GetMsgToDWord();
             lSendName = iMsg.GetMsgToWordLenStr();
             lChatStr = iMsg.GetMsgToWordLenStr();
             leTexID = iMsg.GetMsgToWord();
         }
-        else if (lFakeChannel == (byte)eChatChannel.nChat_System)//4   【系統】SYSTEM:123123123123
+        else if (lFakeChannel == (byte)eChatChannel.System)//4   【系統】SYSTEM:123123123123
         {
             lTextID = iMsg.GetMsgToInt();
             lKind = iMsg.GetMsgToByte();
@@ -136,14 +135,14 @@ public class GMsgChat
                     break;
             }
         }
-        else if (lFakeChannel == (byte)eChatChannel.nChat_Link)//5    007_002轉送007_001發送ToALL007_002,NAME,CHATSTR-->007_001,NAME(add ""),CHATSTR(廣播)
+        else if (lFakeChannel == (byte)eChatChannel.OtherPeople)//5    007_002轉送007_001發送ToALL007_002,NAME,CHATSTR-->007_001,NAME(add ""),CHATSTR(廣播)
         {
-            lFakeChannel = (byte)eChatChannel.nChat_System;//	SystemChat
+            lFakeChannel = (byte)eChatChannel.System;//	SystemChat
             lChatStr = iMsg.GetMsgToWordLenStr();
         }
-        else if (lFakeChannel == (byte)eChatChannel.nChat_Pvp)
+        else if (lFakeChannel == (byte)eChatChannel.Pvp)
         {
-            lFakeChannel = (byte)eChatChannel.nChat_System;//4
+            lFakeChannel = (byte)eChatChannel.System;//4
 
             lTextID = iMsg.GetMsgToInt();
             lKind = iMsg.GetMsgToByte();
@@ -216,11 +215,11 @@ public class GMsgChat
                     break;
             }
         }
-        else if (lFakeChannel == (byte)eChatChannel.nChat_SingleMsg)
+        else if (lFakeChannel == (byte)eChatChannel.SingleMsg)
         {
             byte lTalkedChannel = iMsg.GetMsgToByte();
             byte lResult = iMsg.GetMsgToByte();
-            if (lTalkedChannel == (byte)eChatChannel.nChat_Private && lResult == 1)
+            if (lTalkedChannel == (byte)eChatChannel.Private && lResult == 1)
             {
                 if (TChatMgr.Self != null)
                 {
@@ -237,14 +236,14 @@ public class GMsgChat
         }
 
 
-        if (lFakeChannel != (byte)eChatChannel.nChat_System && MChatUI.ChkLockFriend(lSendName)) { return; }
+        if (lFakeChannel != (byte)eChatChannel.System && MChatUI.ChkLockFriend(lSendName)) { return; }
 
         TChatData lCD = new TChatData((eChatChannel)lFakeChannel, lSendName, lChatStr, lMacID, lWsID, lItemID, lSex, leTexID);
         TChatData lCD2 = new TChatData((eChatChannel)lFakeChannel, lSendName, lChatStr2, lMacID, lWsID, lItemID, lSex, leTexID);
 
-        if (lFakeChannel == (byte)eChatChannel.nChat_World || lFakeChannel == (byte)eChatChannel.nChat_System || lFakeChannel == (byte)eChatChannel.nChat_Link)
+        if (lFakeChannel == (byte)eChatChannel.World || lFakeChannel == (byte)eChatChannel.System || lFakeChannel == (byte)eChatChannel.OtherPeople)
         {
-            if (lFakeChannel == (byte)eChatChannel.nChat_World)//系統廣播
+            if (lFakeChannel == (byte)eChatChannel.World)//系統廣播
             {
                 MChatUI.AddWorldMsgData(lCD);
             }
@@ -273,17 +272,17 @@ public class GMsgChat
                 MMainUI.mWordAy[2].text = MMainUI.mWordAy[1].text;
                 MMainUI.mWordAy[1].text = MMainUI.mWordAy[0].text;
 
-                if (lFakeChannel == (byte)eChatChannel.nChat_World)
+                if (lFakeChannel == (byte)eChatChannel.World)
                 {
                     MMainUI.mWordAy[0].text = TUITextManager.Self.GetUIText(200059) + lSendName + "：" + lChatStr;
                 }
-                else if (lFakeChannel == (byte)eChatChannel.nChat_System)
+                else if (lFakeChannel == (byte)eChatChannel.System)
                 {
                     MMainUI.mWordAy[0].text = "<color=#9161F5FF>" + TUITextManager.Self.GetUIText(200060) + "</color>" + lChatStr;
                 }
             }
         }
-        else if (lFakeChannel == (byte)eChatChannel.nChat_Private)
+        else if (lFakeChannel == (byte)eChatChannel.Private)
         {
             MChatUI.AddPrivateMsgData(lCD);
 

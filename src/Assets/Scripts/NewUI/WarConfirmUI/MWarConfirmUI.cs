@@ -192,7 +192,7 @@ public class MWarConfirmUI : MBaseUI
             mIsGoWar = true;
             GMsgSoliderItem.Send_ChangeTeam_Msg(mNowShowTeamIdx);
         }
-        else if (MMapChanSys.Self.mMode == ePuzzleMode.AdventurePvE)
+        else if (MMapChanSys.Self.mMode == ePuzzleMode.PvE)
         {
             //新手引导
             if (!GMark.Is(GManData.mPlayer.GameMark, (int)eGameMark.IsFirstFight))

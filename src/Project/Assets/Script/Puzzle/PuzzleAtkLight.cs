@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using com.minevia.fun;
 
 public class PuzzleAtkLight : MonoBehaviour
 {

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using com.minevia.fun;
 
 public class PuzzleCombo : MonoBehaviour
 {
@@ -16,7 +15,7 @@ public class PuzzleCombo : MonoBehaviour
         set
         {
             _mComboCnt = value;
-            if (MMapChanSys.Self.mMode == ePuzzleMode.Normal)
+            if (MMapChanSys.Self.mMode == ePuzzleMode.PvE)
             {
                 if (Puzzle.Self.mPvEAutoPlaying)
                 {
@@ -87,7 +86,7 @@ public class PuzzleCombo : MonoBehaviour
                 yield break;
         }
 
-        if (MMapChanSys.Self.mMode == ePuzzleMode.Normal)
+        if (MMapChanSys.Self.mMode == ePuzzleMode.PvE)
         {
             foreach (Vector3 aScale in FunMono.Line(PuzzleConst.OrigComboScale * 2, PuzzleConst.OrigComboScale, Puzzle.Self.mAtkLightTime))
             {
@@ -122,7 +121,7 @@ public class PuzzleCombo : MonoBehaviour
         {
             aTime += Time.deltaTime;
             transform.localScale += aScaleV * Time.deltaTime;
-            if (MMapChanSys.Self.mMode == ePuzzleMode.Normal)
+            if (MMapChanSys.Self.mMode == ePuzzleMode.PvE)
             {
                 mColorCount++;
                 if (mColorCount >= PuzzleConst.EleColor.Length)

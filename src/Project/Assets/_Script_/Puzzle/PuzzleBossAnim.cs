@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections;
-using com.minevia.sangobox;
 using System.Collections.Generic;
-using com.minevia.util;
 
 public class PuzzleBossAnim : MonoBehaviour
 {

@@ -1,4 +1,3 @@
-using BabyDragon_Common.MessagePacket;
 using System;
 
 public class TEngeryTime

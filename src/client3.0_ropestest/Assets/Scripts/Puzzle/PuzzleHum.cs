@@ -2310,6 +2310,14 @@ public class PuzzleHum : MonoBehaviour
         return gameObject.transform.position;
     }
 
+    // 攻擊光由自己飛到第iIdx個敵人 (同一深度)
+    public void GetAtkLightPos(int iIdx, ref Vector3 iSour, ref Vector3 iDest)
+    {
+        iSour = mPosition();
+        iDest = mEnemy[iIdx].mPosition();
+        iDest.z = iSour.z;
+    }
+
     public void FileHumLog()
     {
         if (!Puzzle.IsFileLog)

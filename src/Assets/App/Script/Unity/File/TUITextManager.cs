@@ -6,6 +6,15 @@ using UnityEngine;
 
 public class TUITextManager
 {
+    // 介面文字編號
+    public static class Text
+    {
+        public const int friend_search2 = 200024;   // 搜尋好友標題
+        public const int friend_search3 = 200026;
+        public const int friend_search10 = 200162;  // 等級
+        public const int common_cancel = 200173;    // 取消
+        public const int credit_badge32 = 200014;   // 確定
+    }
     public static TUITextManager Self;
     private TSortMgr<TUITextData> mTextData;
     private TUITextManager()

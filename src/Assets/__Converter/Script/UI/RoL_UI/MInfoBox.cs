@@ -208,7 +208,7 @@ public class MInfoBox : MonoBehaviour
     // --------------------------
     public void ShowVIPMessage( string iContent, string iTitle, TOnEvent iOkEvent )
     {
-        TInfoBoxData lData = new TInfoBoxData (eBoxType.OnlyBtn, TUITextManager.Self.GetUIText (100001), TUITextManager.Self.GetUIText (100002), iTitle, iContent, iOkEvent, null, isBlack: true, isTitle: true, isTextMiddle: true);
+        TInfoBoxData lData = new TInfoBoxData (eBoxType.OnlyBtn, TUITextManager.Self.GetUIText (100001), TUITextManager.Self.GetUIText (100002), iTitle, iContent, iOkEvent, null, iIsBlack: true, iIsTitle: true, iIsTextMiddle: true);
         ShowBox (lData);
 
         mContent.text = iContent;
@@ -217,9 +217,9 @@ public class MInfoBox : MonoBehaviour
     /// <summary>
     /// 확인버튼만 있는 메시지 박스.
     /// </summary>
-    public void ShowMessage(string iContent, string iTitle, TOnEvent iOkEvent)
+    public void ShowMessage(string iContent, string iTitle = "", TOnEvent iOkEvent = null)
     {
-        TInfoBoxData lData = new TInfoBoxData (eBoxType.OnlyBtn, TUITextManager.Self.GetUIText (100001), TUITextManager.Self.GetUIText (100002), iTitle, iContent, iOkEvent, null, isBlack: true, isTitle: true, isTextMiddle: true);
+        TInfoBoxData lData = new TInfoBoxData (eBoxType.OnlyBtn, TUITextManager.Self.GetUIText (100001), TUITextManager.Self.GetUIText (100002), iTitle, iContent, iOkEvent, null, iIsBlack: true, iIsTitle: true, iIsTextMiddle: true);
         ShowBox( lData );
     }
 
@@ -228,13 +228,13 @@ public class MInfoBox : MonoBehaviour
     /// </summary>
     public void ShowBox(string iContent, string iTitle, string iOkText, TOnEvent iOkEvent)
     {
-        TInfoBoxData lData = new TInfoBoxData( eBoxType.TwoBtn, iOkText, TUITextManager.Self.GetUIText( 100002 ), iTitle, iContent, iOkEvent, null, isBlack: true, isTitle: true, isTextMiddle: true );
+        TInfoBoxData lData = new TInfoBoxData( eBoxType.TwoBtn, iOkText, TUITextManager.Self.GetUIText( 100002 ), iTitle, iContent, iOkEvent, null, iIsBlack: true, iIsTitle: true, iIsTextMiddle: true );
         ShowBox( lData );
     }
 
     public void ShowBox( string iContent, string iTitle )
     {
-        TInfoBoxData lData = new TInfoBoxData( eBoxType.NoBtn, string.Empty, string.Empty, iTitle, iContent, null, null, isBlack: false, isTitle: false, isTextMiddle: false );
+        TInfoBoxData lData = new TInfoBoxData( eBoxType.NoBtn, string.Empty, string.Empty, iTitle, iContent, null, null, iIsBlack: false, iIsTitle: false, iIsTextMiddle: false );
         ShowBox( lData );
     }
 

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Timers;
 using System;
-using GAssets.Instance;
 
 public class MFriendMailUI : MBaseUI
 {

@@ -1,7 +1,6 @@
 using System.Collections;
 
 using UnityEngine;
-using GAssets.Instance;
 
 public class TFriendMenuManager
 {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using GAssets.Instance;
 
 public class MFriendSearchUI : MBaseUI
 {

@@ -146,7 +146,7 @@ public class MBuyPointUI : MBaseUI
     //=========================================================================
     void SetContent()
     {
-        if (MStoreUI.mCardKind == PointKind.FMOnly)
+        if (MStoreUI.mCardKind == PointKind.Dragon)
         {
             mWordList.text = TUITextManager.Self.GetUIText(200294).ToHtmlColor("#FFFF00");
             mWordTitle.text = TUITextManager.Self.GetUIText(200365).ToHtmlColor("#000000");
@@ -178,7 +178,7 @@ public class MBuyPointUI : MBaseUI
         // 讀取當頁顯示資訊
         for (int i = 0; i < EachPageListNum(); i++)
         {
-            if (MStoreUI.mCardKind == PointKind.FMOnly)
+            if (MStoreUI.mCardKind == PointKind.Dragon)
             {
                 mName = TUITextManager.Self.GetUIText(200364);
                 mPoint = TDragonCardManager.Self.GetCardPoint(i + mNowPage * 4);
@@ -206,7 +206,7 @@ public class MBuyPointUI : MBaseUI
             mLen2 = mJewelCount.ToString().GetBig5Len();
             if (mLen1 == 1)
             {
-                if (MStoreUI.mCardKind == PointKind.FMOnly)
+                if (MStoreUI.mCardKind == PointKind.Dragon)
                 {
                     mPointBGAy[i].LocalPostion(new Vector3(-123.0f, 0.7379150f, -125.0f));
                     mJewelBGAy[i].LocalPostion(new Vector3(-15f, 0.7379150f, -125.0f));
@@ -230,7 +230,7 @@ public class MBuyPointUI : MBaseUI
             }
             else
             {
-                if (MStoreUI.mCardKind == PointKind.FMOnly)
+                if (MStoreUI.mCardKind == PointKind.Dragon)
                 {
                     mPointBGAy[i].LocalPostion(new Vector3(-123.0f, 0.7379150f, -125.0f));
                     mJewelBGAy[i].LocalPostion(new Vector3(-4 + (mLen1 - 2) * 11, 0.7379150f, -125.0f));
@@ -272,7 +272,7 @@ public class MBuyPointUI : MBaseUI
         if (mInputCardID.text == string.Empty || mInputPassword.text == string.Empty)
             return;
 
-        if (MStoreUI.mCardKind == PointKind.FMOnly)
+        if (MStoreUI.mCardKind == PointKind.Dragon)
             GMsgStore.Send_BuyPoint_Msg(mInputCardID.text, mInputPassword.text, 1);
         else if (MStoreUI.mCardKind == PointKind.MyCard)
             GMsgStore.Send_BuyPoint_Msg(mInputCardID.text, mInputPassword.text, 2);
@@ -310,7 +310,7 @@ public class MBuyPointUI : MBaseUI
     private int GetDataLength()
     {
         int mNum = 0;
-        if (MStoreUI.mCardKind == PointKind.FMOnly)
+        if (MStoreUI.mCardKind == PointKind.Dragon)
         {
             mNum = TDragonCardManager.Self.GetDataLength();
         }
@@ -335,7 +335,7 @@ public class MBuyPointUI : MBaseUI
         TMainUIManger.Self.mUI.mNowUI = this;
         Show();
 
-        if (MStoreUI.mCardKind == PointKind.FMOnly)
+        if (MStoreUI.mCardKind == PointKind.Dragon)
         {
             TMainUIManger.Self.BackBtn("MyCardListToStore", gameObject,
                 TUITextManager.Self.GetUIText(200364) + TUITextManager.Self.GetUIText(10295));
@@ -430,7 +430,7 @@ public class MBuyPointUI : MBaseUI
         char[] tXBuff = iStr.ToCharArray();
         string tStr = string.Empty;
         int len = 0;
-        if (MStoreUI.mCardKind == PointKind.FMOnly)
+        if (MStoreUI.mCardKind == PointKind.Dragon)
             len = 10;
         else if (MStoreUI.mCardKind == PointKind.MyCard)
             len = 16;

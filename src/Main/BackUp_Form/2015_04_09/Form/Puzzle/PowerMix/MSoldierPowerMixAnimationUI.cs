@@ -1,7 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using Mogo.Game;
-using Mogo.Util;
 using UnityEngine;
 
 /// <summary>

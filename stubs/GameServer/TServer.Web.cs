@@ -1,0 +1,136 @@
+// The game server's stand-in, web face: the addresses the client requests through WWW (the engine stand-in sends
+// every http:// request here), answered in the text formats the client parses.
+using System;
+using System.Collections.Specialized;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+
+namespace GameServer
+{
+	public partial class TServer
+	{
+		void StartWeb(int iPort)
+		{
+			if (iPort == 0)     // a free port
+			{
+				TcpListener aProbe = new TcpListener(IPAddress.Loopback, 0);
+				aProbe.Start();
+				iPort = ((IPEndPoint)aProbe.LocalEndpoint).Port;
+				aProbe.Stop();
+			}
+			mWebPort = iPort;
+			mWeb = new HttpListener();
+			mWeb.Prefixes.Add("http://127.0.0.1:" + iPort + "/");
+			mWeb.Start();
+			new Thread(ServeWeb) { IsBackground = true }.Start();
+		}
+
+		void ServeWeb()
+		{
+			while (true)
+			{
+				HttpListenerContext aContext;
+				try { aContext = mWeb.GetContext(); }
+				catch (Exception) { return; }
+				string aPath = aContext.Request.Url.AbsolutePath;
+				NameValueCollection aQuery = aContext.Request.QueryString;
+				byte[] aReply;
+				lock (this)
+					aReply = Answer(aPath, aQuery);
+				if (aReply == null)
+					aContext.Response.StatusCode = 404;
+				else
+					aContext.Response.OutputStream.Write(aReply, 0, aReply.Length);
+				aContext.Response.Close();
+			}
+		}
+
+		byte[] Answer(string iPath, NameValueCollection iQuery)
+		{
+			string aName = iPath.Substring(iPath.LastIndexOf('/') + 1);
+			if (iPath.StartsWith("/Ftp/"))
+			{
+				string aFile = Path.Combine(mFtpPath, aName);
+				return File.Exists(aFile) ? File.ReadAllBytes(aFile) : null;
+			}
+			if (aName.EndsWith("addpoint.aspx"))
+				return Text("4");           // payments are never granted: "4" top-up failed
+			switch (aName)
+			{
+				case "Get_ServerList.aspx":     // name|ip|state (1: open)
+					return Text("GameServer|127.0.0.1" + (mSocketPort == cSocketPort ? "" : ":" + mSocketPort) + "|1\n");
+				case "Account_SignUp.aspx":
+					return Text(SignUp(iQuery));
+				case "get_giftList.aspx":       // ID|Title after the last known ID
+					StringBuilder aGifts = new StringBuilder();
+					int aLast = int.Parse(iQuery["lastcode"] ?? "0");
+					foreach (TGiftWebData aGift in mGiftTitleAy)
+						if (aGift.ID > aLast)
+							aGifts.Append(aGift.ID + "|" + aGift.Tilte + "\n");
+					return Text(aGifts.ToString());
+				case "get_FtpList.aspx":
+					return Text(FtpList(iQuery));
+			}
+			return null;
+		}
+
+		static byte[] Text(string iText)
+		{
+			return Encoding.UTF8.GetBytes(iText);
+		}
+
+		// The asset list: "ver|ver|ver", then FileName|FileSize|FileSize2|SecondName|DLoadPath for each file in mFtpPath,
+		// unless the client already has this version
+		string FtpList(NameValueCollection iQuery)
+		{
+			string[] aFileAy = Directory.Exists(mFtpPath) ? Directory.GetFiles(mFtpPath) : new string[0];
+			ulong aVer = 0;
+			foreach (string aFile in aFileAy)
+				aVer = Math.Max(aVer, ulong.Parse(File.GetLastWriteTime(aFile).ToString("yyyyMMddHHmmss")));
+			StringBuilder aList = new StringBuilder(aVer + "|" + aVer + "|" + aVer + "\n");
+			if (iQuery["spv"] == aVer.ToString() && iQuery["fpv"] == aVer.ToString() && iQuery["gpv"] == aVer.ToString())
+				return aList.ToString();
+			foreach (string aFile in aFileAy)
+			{
+				long aSize = new FileInfo(aFile).Length;
+				string aName = Path.GetFileName(aFile);
+				aList.Append(Path.GetFileNameWithoutExtension(aFile) + "|" + aSize + "|" + aSize + "||http://127.0.0.1:" + mWebPort + "/Ftp/" + aName + "\n");
+			}
+			return aList.ToString();
+		}
+
+		// Account_SignUp.aspx: new (av, ap = Encrypt(md5(pw)), as, CheckSum, ts) or old (as = name@kind,
+		// ap = Encrypt(ts[8..12] + pw + ts[5..11]), ts) -> "status|acc@len|md5", acc = Encrypt(5 chars + game account)
+		string SignUp(NameValueCollection iQuery)
+		{
+			string aAs = iQuery["as"], aAp = iQuery["ap"], aTs = iQuery["ts"], aAv = iQuery["av"];
+			if (aAs == null || aAp == null || aTs == null || aTs.Length != 14)
+				return "2||";
+			TAccount aAccount;
+			if (aAv != null)
+			{
+				if (iQuery["CheckSum"] != (aTs.Substring(5, 3) + aAv + aTs.Substring(8, 4) + aAs + aAp + aTs.Substring(0, 6)).ToMD5().ToLower())
+					return "3||";
+				string aName = aAs + aAv.Substring(aAv.LastIndexOf('@'));
+				if (mAccountAy.Exists(a => a.mSignUpName == aName))
+					return "0||";
+				string aGameAccount = "AC" + (100000000 + mAccountAy.Count);
+				aAccount = NewAccount(aGameAccount, aGameAccount.Reverse());
+				aAccount.mSignUpName = aName;
+				aAccount.mSignUpPassword = GSecurity.Decrypt(aAp);
+			}
+			else
+			{
+				aAccount = mAccountAy.Find(a => a.mSignUpName == aAs);
+				string aPass = GSecurity.Decrypt(aAp);
+				if (aAccount == null || aPass.Length < 10 || aPass.Substring(4, aPass.Length - 10).ToMD5().ToLower() != aAccount.mSignUpPassword)
+					return "5||";
+			}
+			string aAcc = GSecurity.Encrypt(aTs.Substring(0, 5) + aAccount.mAccount) + "@" + aAccount.mAccount.Length;
+			return "1|" + aAcc + "|" + (aTs.Substring(1, 7) + aAcc + aTs.Substring(5, 4) + "1").ToMD5().ToLower();
+		}
+	}
+}

@@ -1,0 +1,96 @@
+// Stand-in for NGUI 2's panels and layout (UIPanel, UIDrawCall's clipping kinds, UIRoot, UICamera, UIGrid,
+// UIDraggablePanel, UIDragPanelContents, UISlider): they hold their settings; UIGrid lays its children out.
+// The touches that NGUI's UICamera turns into OnPress/OnClick/OnDrop messages come from the host's lines.
+using System.Collections.Generic;
+using UnityEngine;
+
+public class UIDrawCall : MonoBehaviour
+{
+	public enum Clipping { None, HardClip, AlphaClip, SoftClip }
+}
+
+public class UIPanel : MonoBehaviour
+{
+	public enum DebugInfo { None, Gizmos, Geometry }
+
+	public DebugInfo debugInfo = DebugInfo.Gizmos;
+	public UIDrawCall.Clipping clipping;
+	public Vector4 clipRange;
+
+	// Rebuilds the draw calls of the panel's widgets; there are none to rebuild here.
+	public void Refresh() { }
+}
+
+public class UIRoot : MonoBehaviour
+{
+	public int manualHeight = 720;
+}
+
+public class UICamera : MonoBehaviour
+{
+	// This game's own addition to NGUI: set while a puzzle element is being dragged.
+	public static bool mIsFixedTimeImmediate;
+
+	// Every event camera, for NGUITools.FindCameraForLayer.
+	internal static List<UICamera> sList = new List<UICamera>();
+
+	void Awake() { sList.Add(this); }
+	void OnDestroy() { sList.Remove(this); }
+}
+
+public class UIGrid : MonoBehaviour
+{
+	public float cellWidth = 200f;
+	public float cellHeight = 200f;
+	public int maxPerLine;
+	public bool sorted;
+	public bool repositionNow;
+
+	void Start() { Reposition(); }
+
+	void Update()
+	{
+		if (!repositionNow) return;
+		repositionNow = false;
+		Reposition();
+	}
+
+	// Lays the active children out in rows of maxPerLine cells (one row if 0), left to right, top to bottom.
+	public void Reposition()
+	{
+		List<Transform> aList = new List<Transform>();
+		foreach (Transform aChild in transform)
+		{
+			if (aChild.gameObject.activeSelf) aList.Add(aChild);
+		}
+		if (sorted) aList.Sort((iA, iB) => string.CompareOrdinal(iA.name, iB.name));
+		int aX = 0, aY = 0;
+		foreach (Transform aChild in aList)
+		{
+			aChild.localPosition = new Vector3(cellWidth * aX, -cellHeight * aY, aChild.localPosition.z);
+			if (++aX >= maxPerLine && maxPerLine > 0) { aX = 0; ++aY; }
+		}
+	}
+}
+
+public class UIDraggablePanel : MonoBehaviour
+{
+	public enum DragEffect { None, Momentum, MomentumAndSpring }
+
+	public DragEffect dragEffect = DragEffect.MomentumAndSpring;
+	public bool disableDragIfFits;
+
+	// Scrolls back to the start; the host has no scroll gesture, so the contents never leave it.
+	public void ResetPosition() { }
+}
+
+public class UIDragPanelContents : MonoBehaviour
+{
+	public UIDraggablePanel draggablePanel;
+}
+
+public class UISlider : MonoBehaviour
+{
+	float mValue = 1f;
+	public float sliderValue { get { return mValue; } set { mValue = Mathf.Clamp01(value); } }
+}

@@ -1,0 +1,205 @@
+// The engine stand-in's host: the frame loop, and the host lines that stand in for the screen and the touch device.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Reflection;
+using System.Threading;
+
+namespace UnityEngine
+{
+	public static class Host
+	{
+		public static TextWriter Output = System.Console.Out;
+		public static string DataPath = Environment.GetEnvironmentVariable("GAME_DATA_PATH") ?? Path.Combine(AppContext.BaseDirectory, "Assets");
+		public static string UserPath = Environment.GetEnvironmentVariable("GAME_USER_PATH")
+			?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "PuzzleRPG");
+		public static string GameHost = Environment.GetEnvironmentVariable("GAME_HOST") ?? "127.0.0.1:15801";
+		public static int RealMsPerFrame = 2;
+		public static bool QuitRequested;
+		static readonly object sLock = new object();
+		static float sFixedTime;
+
+		internal static void Print(string iLine) { lock (sLock) Output.WriteLine(iLine); }
+
+		// Reads host lines until the end of the input or `quit`, one frame after each; then quits.
+		public static void Run(TextReader iInput)
+		{
+			string aLine;
+			while (!QuitRequested && (aLine = iInput.ReadLine()) != null)
+			{
+				Execute(aLine);
+				Frame();
+			}
+			Quit();
+		}
+
+		// The program's end: OnApplicationQuit to every behaviour, then every object is destroyed.
+		public static void Quit()
+		{
+			foreach (MonoBehaviour aMb in MonoBehaviour.sAll.ToArray()) if (aMb.mAwoken) aMb.Call("OnApplicationQuit");
+			foreach (GameObject aGo in GameObject.sAll.ToArray()) if (aGo.transform.mParent == null) aGo.DestroyNow(true);
+		}
+
+		public static void Execute(string iLine)
+		{
+			string aLine = iLine.Trim();
+			int aSpace = aLine.IndexOf(' ');
+			string aCmd = aSpace < 0 ? aLine : aLine.Substring(0, aSpace);
+			string aArg = aSpace < 0 ? "" : aLine.Substring(aSpace + 1).Trim();
+			switch (aCmd)
+			{
+				case "": break;
+				case "click": Click(aArg); break;
+				case "drag": Drag(aArg.Split(' ', StringSplitOptions.RemoveEmptyEntries)); break;
+				case "type":
+					int aCut = aArg.IndexOf(' ');
+					GameObject aGo = Target(aCut < 0 ? aArg : aArg.Substring(0, aCut));
+					if (aGo != null) aGo.Send("OnInput", aCut < 0 ? "" : aArg.Substring(aCut + 1), true, SendMessageOptions.DontRequireReceiver);
+					break;
+				case "wait":
+					if (float.TryParse(aArg, NumberStyles.Float, CultureInfo.InvariantCulture, out float aSeconds)) Wait(aSeconds);
+					else Print("host: bad wait: " + iLine);
+					break;
+				case "screen":
+					foreach (string aText in Screen()) Print(aText);
+					Print("--");
+					break;
+				case "quit": Application.Quit(); break;
+				default: Print("host: unknown line: " + iLine); break;
+			}
+		}
+
+		// The active object whose path is PATH or ends with "/PATH"; the most recently created if several.
+		static GameObject Target(string iPath)
+		{
+			for (int i = GameObject.sAll.Count - 1; i >= 0; i--)
+			{
+				GameObject aGo = GameObject.sAll[i];
+				if (!aGo.activeInHierarchy) continue;
+				string aPath = aGo.Path;
+				if (aPath == iPath || aPath.EndsWith("/" + iPath)) return aGo;
+			}
+			Print("host: no active object at " + iPath);
+			return null;
+		}
+
+		static void Click(string iPath)
+		{
+			GameObject aGo = Target(iPath);
+			if (aGo == null) return;
+			var aCol = (Collider)aGo.FindComp(typeof(Collider));
+			if (aCol != null && !aCol.enabled) { Print("host: " + iPath + " has a disabled collider: the tap does not reach it"); return; }
+			Input.Click(aGo);
+			aGo.Send("OnPress", true, true, SendMessageOptions.DontRequireReceiver);
+			aGo.Send("OnPress", false, true, SendMessageOptions.DontRequireReceiver);
+			aGo.Send("OnClick", null, false, SendMessageOptions.DontRequireReceiver);
+		}
+
+		static void Drag(string[] iPaths)
+		{
+			var aGos = new List<GameObject>();
+			foreach (string aPath in iPaths)
+			{
+				GameObject aGo = Target(aPath);
+				if (aGo == null) return;
+				aGos.Add(aGo);
+			}
+			if (aGos.Count == 0) return;
+			const SendMessageOptions aDont = SendMessageOptions.DontRequireReceiver;
+			aGos[0].Send("OnPress", true, true, aDont);
+			for (int i = 1; i < aGos.Count; i++)
+			{
+				Frame();
+				aGos[i - 1].Send("OnTouchHover", false, true, aDont);
+				aGos[i].Send("OnTouchHover", true, true, aDont);
+			}
+			Frame();
+			aGos[aGos.Count - 1].Send("OnDrop", aGos[0], true, aDont);
+			Frame();
+			aGos[0].Send("OnPress", false, true, aDont);
+		}
+
+		// "path: text" of every shown TextMesh or UILabel, in hierarchy order.
+		public static List<string> Screen()
+		{
+			var aLines = new List<string>();
+			foreach (GameObject aRoot in GameObject.sAll.ToArray())
+			{
+				if (aRoot.transform.mParent != null || !aRoot.activeInHierarchy) continue;
+				foreach (GameObject aGo in aRoot.Tree(false))
+					foreach (Component aComp in aGo.mComps)
+					{
+						string aText = ShownText(aComp);
+						if (!string.IsNullOrEmpty(aText)) aLines.Add(aGo.Path + ": " + aText.Replace("\r", "").Replace("\n", "\\n"));
+					}
+			}
+			return aLines;
+		}
+
+		static string ShownText(Component iComp)
+		{
+			if (iComp.mDestroyed) return null;
+			if (iComp is TextMesh aMesh) return aMesh.text;
+			Type aType = iComp.GetType();
+			while (aType != null && aType.Name != "UILabel") aType = aType.BaseType;
+			if (aType == null || !((Behaviour)iComp).enabled) return null;
+			PropertyInfo aProp = aType.GetProperty("text");
+			return (string)(aProp != null ? aProp.GetValue(iComp) : aType.GetField("text")?.GetValue(iComp));
+		}
+
+		// One frame (1/30 s of game time).
+		public static void Frame()
+		{
+			Time.sFrame++;
+			Input.NextFrame();
+			MonoBehaviour[] aMbs = MonoBehaviour.sAll.ToArray();
+			foreach (MonoBehaviour aMb in aMbs)
+				if (aMb.Running && !aMb.mStarted) { aMb.mStarted = true; aMb.Call("Start"); }
+			Each(aMbs, "Update");
+			Coroutine.RunFrame();
+			CoreInvoke.RunDue();
+			Each(aMbs, "LateUpdate");
+			if (Time.fixedDeltaTime > 0)
+				for (sFixedTime += Math.Min(Time.deltaTime, Time.maximumDeltaTime); sFixedTime >= Time.fixedDeltaTime - 1e-6f; sFixedTime -= Time.fixedDeltaTime)
+					Each(aMbs, "FixedUpdate");
+			Object.FlushDestroys();
+			Time.sTime += Time.deltaTime;
+			if (RealMsPerFrame > 0) Thread.Sleep(RealMsPerFrame);
+		}
+		static void Each(MonoBehaviour[] iMbs, string iMethod)
+		{
+			foreach (MonoBehaviour aMb in iMbs) if (aMb.Running && aMb.mStarted) aMb.Call(iMethod);
+		}
+
+		public static void Wait(float iSeconds)
+		{
+			for (int n = (int)Math.Ceiling(iSeconds * 30f - 1e-3f); n > 0 && !QuitRequested; n--) Frame();
+		}
+
+		public static bool WaitUntil(Func<bool> iCond, float iMaxSeconds)
+		{
+			for (int n = (int)Math.Ceiling(iMaxSeconds * 30f - 1e-3f); n > 0; n--)
+			{
+				if (iCond()) return true;
+				Frame();
+			}
+			return iCond();
+		}
+
+		// Destroys every object without calling game code and clears time, input, coroutines and invokes.
+		public static void Reset()
+		{
+			foreach (GameObject aGo in GameObject.sAll.ToArray()) aGo.DestroyNow(false);
+			GameObject.sAll.Clear();
+			MonoBehaviour.sAll.Clear();
+			Coroutine.sAll.Clear();
+			CoreInvoke.sAll.Clear();
+			Object.sToDestroy.Clear();
+			Time.sTime = 0; Time.sFrame = 0; sFixedTime = 0;
+			Time.timeScale = 1f; Time.fixedDeltaTime = 0.02f; Time.maximumDeltaTime = 1f / 3f;
+			Input.Clear();
+			QuitRequested = false;
+		}
+	}
+}
