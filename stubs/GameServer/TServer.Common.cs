@@ -358,12 +358,12 @@ namespace GameServer
 		// D ManID, S name, W soldier, W weapon, B awakened card
 		static void PushLobbyPlayer(ByteArray iData, TBaseType iPlayer)
 		{
-			TSaveItem aLeader = Leader(iPlayer);
+			uint aKey = LeaderKey(iPlayer);
 			iData.PushDWord(iPlayer.ManID);
 			iData.PushStringByWordLen(iPlayer.Name);
-			iData.PushWord(aLeader.ID);
-			iData.PushWord(aLeader.EquipAy[0] == 0 ? (ushort)0 : iPlayer.EItemAy[aLeader.EquipAy[0] - 1].ID);
-			iData.PushByte((byte)(GMark.Is(aLeader.Mark, 1) ? 1 : 0));
+			iData.PushWord((ushort)(aKey >> 16));
+			iData.PushWord((ushort)aKey);
+			iData.PushByte((byte)(GMark.Is(Leader(iPlayer).Mark, 1) ? 1 : 0));
 		}
 
 		void LeaveLobby(TSession iSession)

@@ -169,6 +169,19 @@ namespace GameServer
 				case 2 * 256 + 2: RecExitLobby(iSession, iMsg); break;
 				case 2 * 256 + 3: RecMove(iSession, iMsg); break;
 				case 2 * 256 + 6: RecPlayerAction(iSession, iMsg); break;
+				case 3 * 256 + 1: RecSellSoldier(iSession, iMsg); break;
+				case 3 * 256 + 2: RecTeamBuild(iSession, iMsg); break;
+				case 3 * 256 + 4: RecChangeTeam(iSession, iMsg); break;
+				case 3 * 256 + 8: RecItemEquip(iSession, iMsg); break;
+				case 7 * 256 + 1: RecChat(iSession, iMsg); break;
+				case 11 * 256 + 1: RecAddFriend(iSession, iMsg); break;
+				case 11 * 256 + 2: RecDelFriend(iSession, iMsg); break;
+				case 11 * 256 + 5: RecSearch(iSession, iMsg); break;
+				case 11 * 256 + 9: RecReplyBeFriend(iSession, iMsg); break;
+				case 11 * 256 + 55: RecGetRank(iSession, iMsg); break;
+				case 11 * 256 + 56: RecGetMonData(iSession, iMsg); break;
+				case 11 * 256 + 57: RecEntertainCode(iSession, iMsg); break;
+				case 11 * 256 + 58: RecCheckCode(iSession, iMsg); break;
 				default: System.Console.WriteLine("GameServer: no answer for message " + iMsg.MsgNo + "/" + iMsg.SubNo); break;
 			}
 		}
