@@ -173,6 +173,7 @@ namespace GameServer
 				case 3 * 256 + 2: RecTeamBuild(iSession, iMsg); break;
 				case 3 * 256 + 4: RecChangeTeam(iSession, iMsg); break;
 				case 3 * 256 + 8: RecItemEquip(iSession, iMsg); break;
+				case 6 * 256 + 1: RecStoreBuy(iSession, iMsg); break;
 				case 7 * 256 + 1: RecChat(iSession, iMsg); break;
 				case 11 * 256 + 1: RecAddFriend(iSession, iMsg); break;
 				case 11 * 256 + 2: RecDelFriend(iSession, iMsg); break;

@@ -73,6 +73,13 @@ namespace UnityEngine
 		// The active object whose path is PATH or ends with "/PATH"; the most recently created if several.
 		static GameObject Target(string iPath)
 		{
+			GameObject aGo = Active(iPath);
+			if (aGo == null) Print("host: no active object at " + iPath);
+			return aGo;
+		}
+
+		public static GameObject Active(string iPath)
+		{
 			for (int i = GameObject.sAll.Count - 1; i >= 0; i--)
 			{
 				GameObject aGo = GameObject.sAll[i];
@@ -80,7 +87,6 @@ namespace UnityEngine
 				string aPath = aGo.Path;
 				if (aPath == iPath || aPath.EndsWith("/" + iPath)) return aGo;
 			}
-			Print("host: no active object at " + iPath);
 			return null;
 		}
 

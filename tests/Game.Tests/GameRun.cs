@@ -3,8 +3,10 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Runtime.Loader;
+using GameServer;
 
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
 
@@ -21,22 +23,30 @@ public sealed class GameRun : IDisposable
 		}
 	}
 
+	// The game server's stand-in, in this process on free loopback ports, shared by every run.
+	static TServer sServer;
+	public static TServer Server { get { return sServer ?? (sServer = TServer.Start(0, 0)); } }
+
 	readonly GameContext mContext = new GameContext();
 	readonly Assembly mGame;
 	readonly Type mHost;
 	public readonly StringWriter Log = new StringWriter();
 	public readonly string UserPath;
+	public readonly string DeviceID;
 
-	public GameRun(string iUserPath = null, string iGameHost = null)
+	// A new device (its own id, so its own default account) on a fresh user folder, unless they are given.
+	public GameRun(string iUserPath = null, string iDeviceID = null, string iGameHost = null)
 	{
 		UserPath = iUserPath ?? Directory.CreateTempSubdirectory("game-user").FullName;
+		DeviceID = iDeviceID ?? Guid.NewGuid().ToString("N");
 		mGame = mContext.LoadFromAssemblyName(new AssemblyName("Game"));
-		mHost = mContext.LoadFromAssemblyName(new AssemblyName("UnityEngine")).GetType("UnityEngine.Host");
+		Assembly aEngine = mContext.LoadFromAssemblyName(new AssemblyName("UnityEngine"));
+		mHost = aEngine.GetType("UnityEngine.Host");
+		aEngine.GetType("UnityEngine.SystemInfo").GetProperty("deviceUniqueIdentifier").SetValue(null, DeviceID);
 		SetHost("Output", Log);
 		SetHost("UserPath", UserPath);
 		SetHost("DataPath", Path.Combine(AppContext.BaseDirectory, "Assets"));
-		if (iGameHost != null)
-			SetHost("GameHost", iGameHost);
+		SetHost("GameHost", iGameHost ?? "127.0.0.1:" + Server.mWebPort);
 		Host("Reset");
 		mGame.GetType("Program").GetMethod("Start").Invoke(null, null);
 	}
@@ -54,6 +64,44 @@ public sealed class GameRun : IDisposable
 		}
 	}
 
+	// From the first start to the title screen: the install-size choice (first run only), the asset update, the
+	// server list, the login cutscene.
+	public void ToTitle()
+	{
+		if (!WaitFor("LoginMenu/Ver") && Screen().Contains("InstallMode/Title_Word"))
+			Do("click InstallMode/Button_1");
+		Assert(WaitFor("LoginMenu/Ver"), "no title screen");
+	}
+
+	// Logs in with this device's default account, which already has a player named iName, up to the lobby.
+	public void ToLobby(string iName = "Tester")
+	{
+		Server.AddPlayer(DeviceID, new string(DeviceID.ToCharArray().Reverse().ToArray()), iName, 1);
+		ToTitle();
+		Tap("StartBtn");
+		Tap("ServerSelect/Frame_2");
+		Assert(WaitFor(iName), "no lobby");
+	}
+
+	// Waits until an object at iPath is active, then taps it.
+	public void Tap(string iPath, float iSeconds = 60f)
+	{
+		Assert(WaitForObject(iPath, iSeconds), "nothing to tap at " + iPath);
+		Do("click " + iPath);
+	}
+
+	public bool WaitForObject(string iPath, float iSeconds = 60f)
+	{
+		MethodInfo aActive = mHost.GetMethod("Active");
+		return (bool)Host("WaitUntil", (Func<bool>)(() => aActive.Invoke(null, new object[] { iPath }) != null), iSeconds);
+	}
+
+	public void Assert(bool iOk, string iWhat)
+	{
+		if (!iOk)
+			throw new Xunit.Sdk.XunitException(iWhat + "\n" + Screen() + "\n" + Log);
+	}
+
 	public string Screen() { return string.Join("\n", (List<string>)Host("Screen")); }
 
 	// Runs frames until the screen shows iText; false if it does not within iSeconds of game time.
@@ -62,12 +110,29 @@ public sealed class GameRun : IDisposable
 		return (bool)Host("WaitUntil", (Func<bool>)(() => Screen().Contains(iText)), iSeconds);
 	}
 
-	// A static field or property of the game, by type and member name ("GManData", "mPlayer").
-	public object Static(string iType, string iMember)
+	const BindingFlags cAll = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.Instance;
+
+	// The game's state by a path of fields and properties from a type: "GManData.mPlayer.Name".
+	public object Get(string iPath)
 	{
-		Type aType = mGame.GetType(iType);
-		FieldInfo aField = aType.GetField(iMember, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static);
-		return aField != null ? aField.GetValue(null) : aType.GetProperty(iMember, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+		string[] aParts = iPath.Split('.');
+		object aObj = null;
+		Type aType = mGame.GetType(aParts[0]);
+		for (int i = 1; i < aParts.Length; i++)
+		{
+			FieldInfo aField = aType.GetField(aParts[i], cAll);
+			aObj = aField != null ? aField.GetValue(aObj) : aType.GetProperty(aParts[i], cAll).GetValue(aObj);
+			aType = aObj?.GetType();
+		}
+		return aObj;
+	}
+
+	// Calls a method of the object at iPath (or a static one of the type iPath names).
+	public object Call(string iPath, string iMethod, params object[] iArgs)
+	{
+		object aObj = iPath.Contains('.') ? Get(iPath) : null;
+		Type aType = aObj != null ? aObj.GetType() : mGame.GetType(iPath);
+		return aType.GetMethod(iMethod, cAll).Invoke(aObj, iArgs);
 	}
 
 	public void Dispose()

@@ -45,7 +45,7 @@ public static class FirePanda_Extension
 	}
 
 	// DWORD 長度 + 資料 (iIsZip: zlib 壓縮)
-	public static byte[] GetMsgToBlock(this TNetMsg iMsg, bool iIsZip)
+	static byte[] GetMsgToBlock(TNetMsg iMsg, bool iIsZip)
 	{
 		int aLen = (int)iMsg.GetMsgToDWord();
 		byte[] aAy = new byte[aLen];
@@ -56,12 +56,12 @@ public static class FirePanda_Extension
 	// 一段 JSON 文字, 欄位名稱與型別的欄位相同
 	public static T GetMsgToJsonType<T>(this TNetMsg iMsg, bool iIsZip = false)
 	{
-		return JsonConvert.DeserializeObject<T>(Encoding.UTF8.GetString(iMsg.GetMsgToBlock(iIsZip)));
+		return JsonConvert.DeserializeObject<T>(Encoding.UTF8.GetString(GetMsgToBlock(iMsg, iIsZip)));
 	}
 
 	// 一段(壓縮的)資料放到 TPacket.TempBuf, 之後從那裡讀
 	public static void GetMsgToTemp(this TNetMsg iMsg, bool iIsZip)
 	{
-		TPacket.TempBuf = new TNetMsg(iMsg.MsgNo, iMsg.SubNo, iMsg.GetMsgToBlock(iIsZip));
+		TPacket.TempBuf = new TNetMsg(iMsg.MsgNo, iMsg.SubNo, GetMsgToBlock(iMsg, iIsZip));
 	}
 }
