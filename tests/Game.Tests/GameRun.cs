@@ -27,6 +27,9 @@ public sealed class GameRun : IDisposable
 	static TServer sServer;
 	public static TServer Server { get { return sServer ?? (sServer = TServer.Start(0, 0)); } }
 
+	// The shipped data (src/Assets/StreamingAssets, copied beside the game).
+	public static readonly string ShippedData = Path.Combine(AppContext.BaseDirectory, "Assets");
+
 	readonly GameContext mContext = new GameContext();
 	readonly Assembly mGame;
 	readonly Type mHost;
@@ -35,7 +38,7 @@ public sealed class GameRun : IDisposable
 	public readonly string DeviceID;
 
 	// A new device (its own id, so its own default account) on a fresh user folder, unless they are given.
-	public GameRun(string iUserPath = null, string iDeviceID = null, string iGameHost = null)
+	public GameRun(string iUserPath = null, string iDeviceID = null, string iGameHost = null, string iDataPath = null)
 	{
 		UserPath = iUserPath ?? Directory.CreateTempSubdirectory("game-user").FullName;
 		DeviceID = iDeviceID ?? Guid.NewGuid().ToString("N");
@@ -45,7 +48,7 @@ public sealed class GameRun : IDisposable
 		aEngine.GetType("UnityEngine.SystemInfo").GetProperty("deviceUniqueIdentifier").SetValue(null, DeviceID);
 		SetHost("Output", Log);
 		SetHost("UserPath", UserPath);
-		SetHost("DataPath", Path.Combine(AppContext.BaseDirectory, "Assets"));
+		SetHost("DataPath", iDataPath ?? ShippedData);
 		SetHost("GameHost", iGameHost ?? "127.0.0.1:" + Server.mWebPort);
 		Host("Reset");
 		mGame.GetType("Program").GetMethod("Start").Invoke(null, null);
@@ -68,9 +71,11 @@ public sealed class GameRun : IDisposable
 	// server list, the login cutscene.
 	public void ToTitle()
 	{
-		if (!WaitFor("LoginMenu/Ver") && Screen().Contains("InstallMode/Title_Word"))
+		MethodInfo aActive = mHost.GetMethod("Active");
+		Host("WaitUntil", (Func<bool>)(() => aActive.Invoke(null, new object[] { "StartBtn" }) != null || aActive.Invoke(null, new object[] { "InstallMode/Button_1" }) != null), 60f);
+		if (aActive.Invoke(null, new object[] { "InstallMode/Button_1" }) != null)
 			Do("click InstallMode/Button_1");
-		Assert(WaitFor("LoginMenu/Ver"), "no title screen");
+		Assert(WaitForObject("StartBtn"), "no title screen");
 	}
 
 	// Logs in with this device's default account, which already has a player named iName, up to the lobby.
@@ -125,6 +130,17 @@ public sealed class GameRun : IDisposable
 			aType = aObj?.GetType();
 		}
 		return aObj;
+	}
+
+	// A member of a game object by a path of fields and properties: Member(aSoldier, "Data.ID").
+	public static object Member(object iObj, string iPath)
+	{
+		foreach (string aPart in iPath.Split('.'))
+		{
+			FieldInfo aField = iObj.GetType().GetField(aPart, cAll);
+			iObj = aField != null ? aField.GetValue(iObj) : iObj.GetType().GetProperty(aPart, cAll).GetValue(iObj);
+		}
+		return iObj;
 	}
 
 	// Calls a method of the object at iPath (or a static one of the type iPath names).
