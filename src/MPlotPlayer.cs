@@ -343,7 +343,7 @@ public class MPlotPlayer : MonoBehaviour
     IEnumerator InitScheduling()
 	{
         int aPID = 0;
-        if (TFileWar.sNowWarID >= cFirstIDNum && TFileWar.sNowWarID < 30000)
+        if (TFileWar.sNowWarID < 30000)
         {
             aPID = TFileWar.Self.FindWar(TFileWar.sNowWarID).PID;
         }

@@ -20,7 +20,9 @@ public static class Program
 		aUICamera.AddComponent<UICamera>();
 		Child(aUICamera, "Anchor");
 
-		GameObject aChatCamera = Child(new GameObject("Chat Root"), "Camera");
+		GameObject aChatRoot = new GameObject("Chat Root");
+		aChatRoot.AddComponent<UIRoot>();
+		GameObject aChatCamera = Child(aChatRoot, "Camera");
 		aChatCamera.AddComponent<Camera>();
 		Child(aChatCamera, "Anchor");
 

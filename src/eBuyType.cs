@@ -8,6 +8,6 @@ public enum eBuyType : byte
 	btPVPReset = 6,             // PvP重置
 	btWarPriceRefresh = 7,      // 戰利品刷新
 	btWarPriceRefreshDia = 8,   // 戰利品刷新(鑽石)
-	btClearStageCD = 10,        // 重置關卡CD
-	btPVPChanllege = 12,        // PvP挑戰次數
+	btPVPChanllege = 10,        // PvP挑戰次數 (MPVPUI.BuyChanllegeEvent)
+	btClearStageCD = 11,        // 重置關卡CD (MWarConfirmUI.BuyClearStageCD)
 }

@@ -248,6 +248,7 @@ public static class GIDMgr
 	{
 		TIDSetData aData = XmlSaveLoad< TIDSetData >.LoadXml( cSignupPath );
 		if( aData.AccountAy == null ) aData.AccountAy = new string[ 5 ]; //只能存放五個帳號
+		if( aData.CodeAy == null ) aData.CodeAy = new string[ 5 ];
 		
 		return aData;
 	}

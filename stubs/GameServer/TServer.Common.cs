@@ -162,11 +162,13 @@ namespace GameServer
 			iSession.Send(1, 51, aData);
 		}
 
-		// 1/122: B switch -> B switch, B value (4: has the player ever stored value)
+		// 1/122: B switch -> B switch, B value (4: the jewel store, which the end of the new-player teaching opens)
 		void RecControlSwitch(TSession iSession, TNetMsg iMsg)
 		{
 			byte aKind = iMsg.GetMsgToByte();
-			iSession.Send(1, 122, Data(aKind, (byte)(aKind == 4 && iSession.mAccount.mStoredValue ? 1 : 0)));
+			if (aKind == 4)
+				iSession.mAccount.mStoredValue = true;
+			iSession.Send(1, 122, Data(aKind, (byte)(aKind == 4 ? 1 : 0)));
 		}
 
 		// 1/5: the account's player is deleted -> B 1

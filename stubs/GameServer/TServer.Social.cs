@@ -16,8 +16,11 @@ namespace GameServer
 			return mAccountAy.Find(a => a.mHavePlayer && a.mPlayer.ManID == iManID);
 		}
 
+		Dictionary<TAccount, List<ByteArray>> mOfflineChatAy = new Dictionary<TAccount, List<ByteArray>>();     // private messages kept for a player who is away
+
 		// 7/1: S text, B channel, (private: S target) -> world: everyone B 0, D ManID, S name, S text, W 0;
-		// private: the target B 3 and the same, the sender B 2 (single message), B 3, B 1; no such player: 7/9 B 2
+		// private: the target B 3 and the same (kept until 7/8 when away), the sender B 2 (single message), B 3, B 1;
+		// no such player: 7/9 B 2
 		void RecChat(TSession iSession, TNetMsg iMsg)
 		{
 			string aText = iMsg.GetMsgToWordLenStr();
@@ -37,14 +40,31 @@ namespace GameServer
 				return;
 			}
 			string aTarget = iMsg.GetMsgToWordLenStr();
-			TSession aTo = mSessionAy.Find(s => s.mAccount != null && s.mAccount.mHavePlayer && (string)s.mAccount.mPlayer.Name == aTarget);
+			TAccount aTo = mAccountAy.Find(a => a.mHavePlayer && (string)a.mPlayer.Name == aTarget);
 			if (aTo == null)
 			{
 				iSession.Send(7, 9, Data(2));
 				return;
 			}
-			aTo.Send(7, 1, aData);
+			TSession aToSession = FindSession(aTo);
+			if (aToSession != null)
+				aToSession.Send(7, 1, aData);
+			else
+			{
+				if (!mOfflineChatAy.ContainsKey(aTo))
+					mOfflineChatAy[aTo] = new List<ByteArray>();
+				mOfflineChatAy[aTo].Add(aData);
+			}
 			iSession.Send(7, 1, Data((byte)eChatChannel.SingleMsg, (byte)eChatChannel.Private, 1));
+		}
+
+		// 7/8 (after log-in): the private messages kept while away, each as 7/1
+		void RecOfflineChat(TSession iSession, TNetMsg iMsg)
+		{
+			if (mOfflineChatAy.TryGetValue(iSession.mAccount, out List<ByteArray> aChatAy))
+				foreach (ByteArray aData in aChatAy)
+					iSession.Send(7, 1, aData);
+			mOfflineChatAy.Remove(iSession.mAccount);
 		}
 
 		// 11/1: D ManID -> B result; the other player gets 11/8: D ManID, S name
@@ -198,11 +218,14 @@ namespace GameServer
 			iSession.Send(11, 56, aData);
 		}
 
-		// 11/57: I referrer ManID (from the entertain code) -> B Success / Fail
+		// 11/57: I referrer ManID (from the entertain code) -> B Success / Fail; the referrer counts one more invitation (FCN)
 		void RecEntertainCode(TSession iSession, TNetMsg iMsg)
 		{
 			TAccount aFound = AccountOf((uint)iMsg.GetMsgToInt());
-			iSession.Send(11, 57, Data((byte)(aFound == null || aFound == iSession.mAccount ? GResultCode.Fail : GResultCode.Success)));
+			bool aOk = aFound != null && aFound != iSession.mAccount;
+			if (aOk)
+				aFound.mPlayer.FCN++;
+			iSession.Send(11, 57, Data((byte)(aOk ? GResultCode.Success : GResultCode.Fail)));
 		}
 
 		// 11/58: I ManID -> I ManID, B Success / Fail

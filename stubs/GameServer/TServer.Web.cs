@@ -1,6 +1,7 @@
 // The game server's stand-in, web face: the addresses the client requests through WWW (the engine stand-in sends
 // every http:// request here), answered in the text formats the client parses.
 using System;
+using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.IO;
 using System.Net;
@@ -37,6 +38,9 @@ namespace GameServer
 				catch (Exception) { return; }
 				string aPath = aContext.Request.Url.AbsolutePath;
 				NameValueCollection aQuery = aContext.Request.QueryString;
+				if (aContext.Request.HasEntityBody)     // a POST's form (the purchase receipts)
+					using (StreamReader aReader = new StreamReader(aContext.Request.InputStream))
+						aQuery = System.Web.HttpUtility.ParseQueryString(aReader.ReadToEnd());
 				byte[] aReply;
 				lock (this)
 					aReply = Answer(aPath, aQuery);
@@ -57,7 +61,7 @@ namespace GameServer
 				return File.Exists(aFile) ? File.ReadAllBytes(aFile) : null;
 			}
 			if (aName.EndsWith("addpoint.aspx"))
-				return Text("4");           // payments are never granted: "4" top-up failed
+				return Text(AddPoint(iQuery));
 			switch (aName)
 			{
 				case "Get_ServerList.aspx":     // name|ip|state (1: open)
@@ -126,11 +130,43 @@ namespace GameServer
 			{
 				aAccount = mAccountAy.Find(a => a.mSignUpName == aAs);
 				string aPass = GSecurity.Decrypt(aAp);
+				if (aAccount == null && aAs.EndsWith("@FB") && aPass.Length > 10)     // the first Facebook sign-in makes the account
+				{
+					string aGameAccount = "AC" + (100000000 + mAccountAy.Count);
+					aAccount = NewAccount(aGameAccount, aGameAccount.Reverse());
+					aAccount.mSignUpName = aAs;
+					aAccount.mSignUpPassword = aPass.Substring(4, aPass.Length - 10).ToMD5().ToLower();
+				}
 				if (aAccount == null || aPass.Length < 10 || aPass.Substring(4, aPass.Length - 10).ToMD5().ToLower() != aAccount.mSignUpPassword)
 					return "5||";
 			}
 			string aAcc = GSecurity.Encrypt(aTs.Substring(0, 5) + aAccount.mAccount) + "@" + aAccount.mAccount.Length;
 			return "1|" + aAcc + "|" + (aTs.Substring(1, 7) + aAcc + aTs.Substring(5, 4) + "1").ToMD5().ToLower();
+		}
+
+		List<string> mOrderAy = new List<string>();     // the purchase orders already granted
+
+		// googleaddpoint.aspx (POST): uid, serverno, flow, signature ('+' as '_'), message (the purchase's JSON),
+		// hash = md5(uid + serverno + flow + signature + key) -> "0" granted (the product's jewels), "2" the order was
+		// granted before, "1" bad data, "4" no paid order: only a purchase the billing stand-in completed (its test
+		// switch GoogleIAB.SucceedNextPurchase) has an order, signed with its order id.
+		string AddPoint(NameValueCollection iQuery)
+		{
+			string aUid = iQuery["uid"], aSignature = (iQuery["signature"] ?? "").Replace('_', '+'), aMessage = iQuery["message"] ?? "";
+			if (iQuery["hash"] != (aUid + iQuery["serverno"] + iQuery["flow"] + aSignature + "YOUR_PURCHASE_HASH_KEY").ToMD5().ToLower())
+				return "1";
+			TAccount aAccount = uint.TryParse(aUid, out uint aManID) ? mAccountAy.Find(a => a.mHavePlayer && a.mPlayer.ManID == aManID) : null;
+			Newtonsoft.Json.Linq.JObject aPurchase = aMessage.StartsWith("{") ? Newtonsoft.Json.Linq.JObject.Parse(aMessage) : null;
+			string aOrder = (string)aPurchase?["orderId"], aProduct = (string)aPurchase?["productId"] ?? "";
+			if (aAccount == null || aOrder == null || aOrder != aSignature)
+				return "4";
+			if (mOrderAy.Contains(aOrder))
+				return "2";
+			if (!uint.TryParse(aProduct.Substring(aProduct.LastIndexOf(".dm") + 3), out uint aJewels))
+				return "1";
+			mOrderAy.Add(aOrder);
+			aAccount.mPlayer.KeepData.Diamond += aJewels;
+			return "0";
 		}
 	}
 }

@@ -172,9 +172,26 @@ namespace GameServer
 				case 3 * 256 + 1: RecSellSoldier(iSession, iMsg); break;
 				case 3 * 256 + 2: RecTeamBuild(iSession, iMsg); break;
 				case 3 * 256 + 4: RecChangeTeam(iSession, iMsg); break;
+				case 3 * 256 + 6: RecPowerMix(iSession, iMsg, false); break;
+				case 3 * 256 + 7: RecPowerMix(iSession, iMsg, true); break;
 				case 3 * 256 + 8: RecItemEquip(iSession, iMsg); break;
+				case 3 * 256 + 9: RecAddSTA(iSession, iMsg); break;
+				case 3 * 256 + 10: RecToolPowerMix(iSession, iMsg); break;
+				case 3 * 256 + 11: RecToolDecompose(iSession, iMsg); break;
+				case 3 * 256 + 12: RecToolMassDecompose(iSession, iMsg); break;
+				case 5 * 256 + 1: RecIntoNormalWar(iSession, iMsg); break;
+				case 5 * 256 + 2: RecGetWarBonus(iSession, iMsg); break;
+				case 5 * 256 + 3: RecIntoSiegeWar(iSession, iMsg); break;
 				case 6 * 256 + 1: RecStoreBuy(iSession, iMsg); break;
+				case 6 * 256 + 2: RecCapsuleToy(iSession, iMsg); break;
+				case 6 * 256 + 4: RecLoginGift(iSession, iMsg); break;
+				case 6 * 256 + 5: RecGetPrizeBox(iSession, iMsg); break;
+				case 6 * 256 + 8: RecBuyPoint(iSession, iMsg); break;
 				case 7 * 256 + 1: RecChat(iSession, iMsg); break;
+				case 7 * 256 + 8: RecOfflineChat(iSession, iMsg); break;
+				case 8 * 256 + 1: RecGetBonus(iSession, iMsg); break;
+				case 8 * 256 + 2: RecGetGift(iSession, iMsg); break;
+				case 8 * 256 + 7: RecActivityGift(iSession, iMsg); break;
 				case 11 * 256 + 1: RecAddFriend(iSession, iMsg); break;
 				case 11 * 256 + 2: RecDelFriend(iSession, iMsg); break;
 				case 11 * 256 + 5: RecSearch(iSession, iMsg); break;
@@ -183,6 +200,8 @@ namespace GameServer
 				case 11 * 256 + 56: RecGetMonData(iSession, iMsg); break;
 				case 11 * 256 + 57: RecEntertainCode(iSession, iMsg); break;
 				case 11 * 256 + 58: RecCheckCode(iSession, iMsg); break;
+				case 11 * 256 + 59: RecSimulatePVP(iSession, iMsg); break;
+				case 13 * 256 + 1: RecPVP(iSession, iMsg); break;
 				default: System.Console.WriteLine("GameServer: no answer for message " + iMsg.MsgNo + "/" + iMsg.SubNo); break;
 			}
 		}

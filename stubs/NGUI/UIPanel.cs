@@ -24,6 +24,9 @@ public class UIPanel : MonoBehaviour
 public class UIRoot : MonoBehaviour
 {
 	public int manualHeight = 720;
+
+	// The UI's pixels to world units: the screen's height (manualHeight pixels) is 2 units high.
+	void Update() { transform.localScale = Vector3.one * (2f / manualHeight); }
 }
 
 public class UICamera : MonoBehaviour
@@ -42,7 +45,7 @@ public class UIGrid : MonoBehaviour
 {
 	public float cellWidth = 200f;
 	public float cellHeight = 200f;
-	public int maxPerLine;
+	public int maxPerLine = 5;   // the prefabs' grids (the soldier list: a 600-pixel panel of 120-pixel cells)
 	public bool sorted;
 	public bool repositionNow;
 

@@ -1,8 +1,9 @@
 // Stand-in for the Google Play in-app billing plug-in for Android (GoogleIAB, GoogleIABManager, GooglePurchase,
 // GoogleSkuInfo). Every answer arrives on a later frame through GoogleIABManager's events, as the plug-in's do.
 // No money is ever taken: init answers billing supported; queryInventory answers one GoogleSkuInfo per id asked
-// (title = the id, price "0") and the purchases not yet consumed (none, unless a test made one); purchaseProduct
-// answers purchaseFailedEvent (unpaid); consumeProduct answers consumePurchaseFailedEvent unless that product was bought.
+// (title = the id and, as Google Play gives it, the app's name in brackets; price "0") and the purchases not yet
+// consumed (none, unless a test made one); purchaseProduct answers purchaseFailedEvent (unpaid); consumeProduct
+// answers consumePurchaseFailedEvent unless that product was bought.
 // Only tests call GoogleIAB.SucceedNextPurchase(), which makes the next purchase succeed.
 using System;
 using System.Collections.Generic;
@@ -36,7 +37,7 @@ public static class GoogleIAB
 	public static void queryInventory(string[] iSkus)
 	{
 		List<GoogleSkuInfo> aSkus = new List<GoogleSkuInfo>();
-		foreach (string aId in iSkus) aSkus.Add(new GoogleSkuInfo { productId = aId, title = aId, price = "0" });
+		foreach (string aId in iSkus) aSkus.Add(new GoogleSkuInfo { productId = aId, title = aId + " (Puzzle RPG)", price = "0" });
 		List<GooglePurchase> aOwned = new List<GooglePurchase>(sOwned);
 		PluginCallback.Later(() => GoogleIABManager.QueryInventorySucceeded(aOwned, aSkus));
 	}

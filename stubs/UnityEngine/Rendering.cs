@@ -80,7 +80,7 @@ namespace UnityEngine
 
 		public Material[] materials
 		{
-			get { if (mMaterials == null || mMaterials.Length == 0) mMaterials = new Material[] { new Material() }; return mMaterials; }
+			get { if (mMaterials == null || mMaterials.Length == 0) mMaterials = BlankMaterials(); return mMaterials; }
 			set { mMaterials = value; }
 		}
 		public Material material
@@ -89,6 +89,15 @@ namespace UnityEngine
 			set { Material[] aAy = (Material[])materials.Clone(); aAy[0] = value; mMaterials = aAy; }
 		}
 		public Material sharedMaterial { get { return material; } set { material = value; } }
+
+		// Missing art: a blank model's renderer has as many blank material slots as this game's models have at most
+		// (the gacha machine's has 21); another renderer has one.
+		Material[] BlankMaterials()
+		{
+			Material[] aAy = new Material[gameObject.mPlaceholder ? 32 : 1];
+			for (int i = 0; i < aAy.Length; i++) aAy[i] = new Material();
+			return aAy;
+		}
 	}
 
 	public class MeshRenderer : Renderer { }

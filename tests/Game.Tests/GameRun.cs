@@ -23,6 +23,13 @@ public sealed class GameRun : IDisposable
 		}
 	}
 
+	// XmlSerializer's generated code for a List<T> of the game's types lands in a non-collectible assembly, which may
+	// not reference the game loaded in a collectible context: serialize by reflection (what the game saves is the same).
+	static GameRun()
+	{
+		typeof(System.Xml.Serialization.XmlSerializer).GetProperty("Mode", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, 1);
+	}
+
 	// The game server's stand-in, in this process on free loopback ports, shared by every run.
 	static TServer sServer;
 	public static TServer Server { get { return sServer ?? (sServer = TServer.Start(0, 0)); } }
@@ -79,9 +86,13 @@ public sealed class GameRun : IDisposable
 	}
 
 	// Logs in with this device's default account, which already has a player named iName, up to the lobby.
-	public void ToLobby(string iName = "Tester")
+	public void ToLobby(string iName = "Tester") { ToLobby(null, iName); }
+
+	// As ToLobby; iSetup first changes the player on the server (soldiers, tools, money, marks).
+	public void ToLobby(Action<TAccount> iSetup, string iName = "Tester")
 	{
-		Server.AddPlayer(DeviceID, new string(DeviceID.ToCharArray().Reverse().ToArray()), iName, 1);
+		TAccount aAccount = Server.AddPlayer(DeviceID, new string(DeviceID.ToCharArray().Reverse().ToArray()), iName, 1);
+		iSetup?.Invoke(aAccount);
 		ToTitle();
 		Tap("StartBtn");
 		Tap("ServerSelect/Frame_2");
@@ -113,6 +124,18 @@ public sealed class GameRun : IDisposable
 	public bool WaitFor(string iText, float iSeconds = 60f)
 	{
 		return (bool)Host("WaitUntil", (Func<bool>)(() => Screen().Contains(iText)), iSeconds);
+	}
+
+	// Runs frames until iCond holds.
+	public bool WaitUntil(Func<bool> iCond, float iSeconds = 60f)
+	{
+		return (bool)Host("WaitUntil", iCond, iSeconds);
+	}
+
+	// Runs frames until the log holds iText.
+	public bool WaitForLog(string iText, float iSeconds = 60f)
+	{
+		return (bool)Host("WaitUntil", (Func<bool>)(() => Log.ToString().Contains(iText)), iSeconds);
 	}
 
 	const BindingFlags cAll = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.Instance;

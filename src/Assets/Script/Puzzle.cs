@@ -91,6 +91,7 @@ public partial class Puzzle : MonoBehaviour
 		m3DCamera.rect = new Rect(0f, 0.45f, 1f, 0.6f);
 		
 		m2DCamera = MGameSys.Self.Anchor2D.parent.gameObject.GetComponent<Camera>();
+		Extension.FindChild(mUI, "Cursor/Sprite").gameObject.AddComponent<PuzzleCursor>();
 		PuzzleCursor.mInstance.uiCamera = m2DCamera;
 		
 		LoadMusic();

@@ -214,7 +214,7 @@ public class GMsgPowerMix
 			
 			GManData.SetItem(TSoldierPowerMixManager.Self.mMixProUI.mSoldierIndexMain, mPowerMixProSuccess_Item);
 			//扣金錢
-			GManData.SetMoney(-100);
+			GManData.SetMoney(-TSoldierPowerMixManager.Self.mMixProUI.mCost);
 			
 			TSoldierPowerMixManager.Self.mAnimationUI.SetSuccessLevelWord(101);
 			//播放強化動畫

@@ -155,7 +155,8 @@ public class GMsgCommon
 			TConnectManager.Self.Open(false);
 		GetPlayerData aKind = (GetPlayerData)iMsg.GetMsgToWord();
 		byte aValue = iMsg.GetMsgToByte();
-		for (int i = iMsg.GetMsgToByte(); i > 0; i--)
+		bool aAfterWar = aKind == GetPlayerData.Base && aValue == 2 && MMapChanSys.Self.mScene == EScene.Game;    // 戰鬥獎勵後: 結算畫面播完才由(4,3)更新
+		for (int i = aAfterWar ? 0 : iMsg.GetMsgToByte(); i > 0; i--)
 			ReadPlayerData(iMsg, (GetPlayerData)iMsg.GetMsgToWord());
 		Console.Print("Rec001_120 Kind=" + aKind + " Value=" + aValue);
 
@@ -163,7 +164,10 @@ public class GMsgCommon
 		{
 			case GetPlayerData.Login:
 				if (MMapChanSys.Self.mScene == EScene.Login)
+				{
+					GMsgChat.Send_OfflineFrequencies_Msg();     // 本機存的密語與封鎖名單, 離線時收到的密語
 					TLoginManager.Self.mUI.ToLobby();
+				}
 				break;
 			case GetPlayerData.FriendHelp:
 			case GetPlayerData.FriendList:
@@ -191,6 +195,10 @@ public class GMsgCommon
 			case GetPlayerData.Gem:
 				if (aValue == 1)
 					TStoreKitManager.BuyFinish();
+				break;
+			case GetPlayerData.Base:
+				if (aAfterWar)
+					MGameSys.DoStartCoroutine(MMapChanSys.Self.ToLobby());
 				break;
 		}
 	}

@@ -481,6 +481,7 @@ public class PuzzleEnemy : PuzzleHum {
 		// 消失
 		DoDieButDoNotClear();
 		UpdatePos();
+		if(Puzzle.Self.mTargetIdx == mIndex) Puzzle.Self.mTargetIdx = -1;
 		
 		if(MMapChanSys.Self.mMode == ePuzzleMode.PvE) {
 			if(CSystem.sStandaloneFlag) {

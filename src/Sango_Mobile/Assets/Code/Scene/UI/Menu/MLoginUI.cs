@@ -62,6 +62,7 @@ public class MLoginUI : MonoBehaviour
         mWelcomeObj = this.FindChild("Welcome").gameObject;
         GameObject aGradientBg = mWelcomeObj.FindChild("GradientBg").gameObject;
         aGradientBg.SetActive(false);
+        mFirstFlag = !GGameMark.Get(EGameMark.FirstCutScene);
         if (mFirstFlag)
         {
             mIndexBtnObj.SetActive(false);

@@ -1,0 +1,524 @@
+// The game server's stand-in: battles (main 5: PvE stages, siege floors, arena fights) and what they give. The
+// stages, monsters and rewards come from the shipped tables the client reads (SangoGemNormalWarC, SangoGemMMosC,
+// SangoGemPStatusAddC), so what the battle shows is what the server grants.
+using System;
+using System.Collections.Generic;
+
+namespace GameServer
+{
+	public partial class TServer
+	{
+		// A PvE battle the player is in: the stages sent to the client, and what winning it gives
+		public class TWarRun
+		{
+			public int mWarID;
+			public TMissonResultType mData;
+			public int mFriendIdx;      // the helper's index in the friend list + 1; 0 a stranger or an NPC
+		}
+		public Dictionary<TAccount, TWarRun> mWarRunAy = new Dictionary<TAccount, TWarRun>();
+
+		TFileWarDataC WarData(int iID)
+		{
+			return Array.Find(Table<TFileWarDataC>("SangoGemNormalWarC"), w => w.ID == iID);
+		}
+
+		TFileMMonDataC MMonData(int iID)
+		{
+			return Array.Find(Table<TFileMMonDataC>("SangoGemMMosC"), m => m.ID == iID);
+		}
+
+		// The energy a stage takes: half on weekends (as the client counts it)
+		static int WarEnergy(TFileWarDataC iWar)
+		{
+			DayOfWeek aDay = DateTime.Now.DayOfWeek;
+			return aDay == DayOfWeek.Saturday || aDay == DayOfWeek.Sunday ? iWar.ENG / 2 : iWar.ENG;
+		}
+
+		// 5/1: I stage, B helper (friend list index + 1; 0 a stranger or an NPC), B sweep -> B 1, J TMissonResultType (stage i
+		// fights the monster WAAy[i], the last one the boss group with the stage's id (SangoGemDMMonsterC, stage MK bit 0);
+		// per monster MK bit 0 a treasure, bit 1 the soldier joins); or B 2, B reason
+		// (0 not open, 1 no such stage, 2 energy, 3 soldier box full, 5 no such friend)
+		void RecIntoNormalWar(TSession iSession, TNetMsg iMsg)
+		{
+			int aWarID = iMsg.GetMsgToInt();
+			int aFriendIdx = iMsg.GetMsgToByte();
+			iMsg.GetMsgToByte();
+			TAccount aAccount = iSession.mAccount;
+			TBaseType aPlayer = aAccount.mPlayer;
+			TFileWarDataC aWar = WarData(aWarID);
+			int aReason = aWar.ID == 0 ? 1
+				: aWarID > aPlayer.NFID && aWarID < 9000 ? 0
+				: WarEnergy(aWar) > aPlayer.Energy ? 2
+				: FreeSlots(Array.ConvertAll(aPlayer.ItemAy, i => i.ID), aPlayer.MaxBoxNum + aPlayer.KeepData.BuyBoxNum) <= 0 ? 3
+				: aFriendIdx > aPlayer.FriendAy.Length ? 5 : -1;
+			if (aReason >= 0)
+			{
+				iSession.Send(5, 1, Data(2, (byte)aReason));
+				return;
+			}
+			TMissonResultType aData = new TMissonResultType { ID = aWarID, DataAy = new TMRMonsterType2[10] };
+			for (int i = 0; i < aData.DataAy.Length; i++)
+			{
+				aData.DataAy[i].DataAy = new TMRMonsterType[5];
+				if (i >= aWar.WAN)
+					continue;
+				bool aBoss = i == aWar.WAN - 1;
+				aData.DataAy[i].MK = (byte)(aBoss ? 1 : 0);
+				aData.DataAy[i].DataAy[0].ID = aBoss ? aWarID : aWar.WAAy[i];
+				aData.DataAy[i].DataAy[0].MK = (byte)((aBoss ? 0 : mRandom.Next(3) == 0 ? 1 : 0) | (mRandom.Next(4) == 0 ? 2 : 0));
+			}
+			mWarRunAy[aAccount] = new TWarRun { mWarID = aWarID, mData = aData, mFriendIdx = aFriendIdx };
+			ByteArray aReply = Data(1);
+			aReply.PushJson(aData, false);
+			iSession.Send(5, 1, aReply);
+		}
+
+		// 5/2: I stage -> B 1, B 1, J TMissonResultSave (the stage's money and experience, the soldiers that joined); the
+		// energy is taken, a first clear opens the next stage, the player may level up. B 0 when no battle is on.
+		void RecGetWarBonus(TSession iSession, TNetMsg iMsg)
+		{
+			int aWarID = iMsg.GetMsgToInt();
+			TAccount aAccount = iSession.mAccount;
+			TWarRun aRun;
+			if (!mWarRunAy.TryGetValue(aAccount, out aRun) || aRun.mWarID != aWarID)
+			{
+				iSession.Send(5, 2, Data(0));
+				return;
+			}
+			mWarRunAy.Remove(aAccount);
+			if (aRun.mData.ID >= 40000)
+			{
+				SiegeBonus(iSession, aRun);
+				return;
+			}
+			ref TBaseType aPlayer = ref aAccount.mPlayer;
+			TFileWarDataC aWar = WarData(aWarID);
+			TMissonResultSave aBonus = new TMissonResultSave { WID = aWarID, ITAy = new TMissonResultItem[10] };
+			int aCoin = aRun.mData.Bonus == 1 ? 2 : 1;
+			int aItemNum = 0;
+			foreach (TMRMonsterType2 aStage in aRun.mData.DataAy)
+				foreach (TMRMonsterType aMon in aStage.DataAy)
+				{
+					if (aMon.ID == 0)
+						continue;
+					TFileMMonDataC aData = MMonData(aMon.ID);
+					if (GMark.Is(aStage.MK, 0))
+					{
+						TFileDMonsterDataC aBoss = Array.Find(Table<TFileDMMonsterDataC>("SangoGemDMMonsterC"), d => d.ID == aMon.ID).MDataAy[0];
+						aData = new TFileMMonDataC { MID = aBoss.MID, EXP = aBoss.EXP, MN = aBoss.MN, BMN = aBoss.BMN };
+					}
+					aBonus.EXP += aData.EXP;
+					aBonus.MN += (aData.MN + (GMark.Is(aMon.MK, 0) ? aData.BMN : 0)) * aCoin;
+					if (GMark.Is(aMon.MK, 1) && aItemNum < aBonus.ITAy.Length)
+					{
+						int aIdx = AddSoldier(aPlayer, aData.MID, 1);
+						aBonus.ITAy[aItemNum++] = new TMissonResultItem { ID = aData.MID, LV = 1, No = aPlayer.ItemAy[aIdx].NumStack };
+					}
+				}
+			aPlayer.Money += aBonus.MN;
+			aPlayer.FShip += (uint)HelperPoints(ref aPlayer, aRun.mFriendIdx);
+			aPlayer.Energy = (ushort)Math.Max(aPlayer.Energy - WarEnergy(aWar), 0);
+			if (aWarID == aPlayer.NFID && aWar.NID != 0)
+				aPlayer.NFID = (ushort)aWar.NID;
+			AddExp(ref aPlayer, aBonus.EXP);
+			ByteArray aReply = Data(1, 1);
+			aReply.PushJson(aBonus, false);
+			iSession.Send(5, 2, aReply);
+		}
+
+		// Friend points for the helper (as the clear-reward screen counts them): 5 for a stranger or an NPC; for a friend
+		// 10, 15 or 20 when last helped 1, 11 or 21 hours ago
+		static int HelperPoints(ref TBaseType iPlayer, int iFriendIdx)
+		{
+			if (iFriendIdx == 0)
+				return 5;
+			ref TBaseFriendDataType aFriend = ref iPlayer.FriendAy[iFriendIdx - 1];
+			double aHours = (DateTime.Now - aFriend.LastUT.DotNETDateTime).TotalHours;
+			if (aHours < 1)
+				return 0;
+			aFriend.LastUT = Now();
+			return aHours < 11 ? 10 : aHours < 21 ? 15 : 20;
+		}
+
+		// The player's experience; each level reached adds its SangoGemPStatusAddC row (energy, boxes, leadership, friends)
+		void AddExp(ref TBaseType iPlayer, int iExp)
+		{
+			iPlayer.EXP += (uint)iExp;
+			TFilePlayerStatusAddC[] aTable = Table<TFilePlayerStatusAddC>("SangoGemPStatusAddC");
+			for (int aLv = iPlayer.LV; Array.Exists(aTable, r => r.LV == aLv + 1) && iPlayer.EXP >= Array.Find(aTable, r => r.LV == aLv).EXP; aLv = iPlayer.LV)
+			{
+				iPlayer.LV++;
+				TFilePlayerStatusAddC aNew = Array.Find(aTable, r => r.LV == aLv + 1);
+				iPlayer.MaxEnergy += (byte)aNew.POG;
+				iPlayer.Energy += aNew.POG;
+				iPlayer.MaxBoxNum += (byte)aNew.SLG;
+				iPlayer.MaxEBoxNum += aNew.EQG;
+				iPlayer.LeadPower += aNew.LPG;
+				iPlayer.MaxFNum += (byte)aNew.FRG;
+			}
+		}
+
+		// The arena: the players in rank order (rank 1 first), and each one's challenges, cooldown and fights
+		public class TPvPRecord
+		{
+			public int mChallengeNum;
+			public DateTime mCDEnd;
+			public List<TPvPFight> mFightAy = new List<TPvPFight>();
+		}
+		public class TPvPFight
+		{
+			public string mRival;
+			public ePVPResult mResult;
+			public TDateTime mTime;
+			public bool mLeftWin;
+			public int[] mSeed;
+			public TPushFightHum[] mLeft, mRight;
+		}
+		public List<TAccount> mPvPRankAy = new List<TAccount>();
+		public Dictionary<TAccount, TPvPRecord> mPvPAy = new Dictionary<TAccount, TPvPRecord>();
+		Dictionary<TSession, int> mPvPSentAy = new Dictionary<TSession, int>();   // fights already shown to the session
+
+		// A player's arena record; players not ranked yet join at the bottom, in the order they were made
+		TPvPRecord PvP(TAccount iAccount)
+		{
+			foreach (TAccount aAccount in mAccountAy)
+				if (aAccount.mHavePlayer && !mPvPAy.ContainsKey(aAccount))
+				{
+					mPvPAy[aAccount] = new TPvPRecord();
+					mPvPRankAy.Add(aAccount);
+				}
+			return mPvPAy[iAccount];
+		}
+
+		// Challenges a day by VIP (TPVPTime.GetChallengeNum), and the ones bought (5 each)
+		static int ChallengeMax(TBaseType iPlayer)
+		{
+			return (iPlayer.KeepData.VIP == 0 ? 15 : iPlayer.KeepData.VIP < 3 ? 20 : 30) + iPlayer.BPVPCHNum * 5;
+		}
+
+		// A team as the battle loads it: the soldiers in the slots (1-based, 0 empty) with their tools
+		static TPushFightHum[] FightTeam(TBaseType iPlayer, byte[] iSlotAy)
+		{
+			TPushFightHum[] aTeam = new TPushFightHum[PuzzleConst.MaxPet];
+			for (int i = 0; i < aTeam.Length; i++)
+			{
+				aTeam[i].EquipAy = new TPushFightEquip[3];
+				if (i >= iSlotAy.Length || iSlotAy[i] == 0)
+					continue;
+				TSaveItem aItem = iPlayer.ItemAy[iSlotAy[i] - 1];
+				aTeam[i] = new TPushFightHum { ID = aItem.ID, Lv = aItem.Lv, FWP = aItem.FWP, EMK = aItem.EMK, Mark = aItem.Mark, EquipAy = new TPushFightEquip[3] };
+				for (int j = 0; j < 3; j++)
+					if (aItem.EquipAy[j] != 0)
+						aTeam[i].EquipAy[j] = iPlayer.EItemAy[aItem.EquipAy[j] - 1];
+			}
+			return aTeam;
+		}
+
+		// A team's strength: its soldiers' HP and attack at their levels (Puzzle.CalcStats) and their tools'
+		int Strength(TPushFightHum[] iTeam)
+		{
+			int aSum = 0;
+			foreach (TPushFightHum aHum in iTeam)
+			{
+				if (aHum.ID == 0)
+					continue;
+				TFileMonsterDataC aData = MonsterData(aHum.ID);
+				aSum += Puzzle.CalcStats(aData.HP, aData.MHP, aData.HPM, aHum.Lv, aData.MLV, aHum.Mark) + Puzzle.CalcStats(aData.ATB, aData.MAT, aData.ATM, aHum.Lv, aData.MLV, aHum.Mark);
+				foreach (TPushFightEquip aEquip in aHum.EquipAy)
+					if (aEquip.ID != 0)
+						aSum += EquipData(aEquip.ID).AValue;
+			}
+			return aSum;
+		}
+
+		// A fight between two teams: the stronger wins (the challenger on a tie); the replay's random-table seed
+		TPvPFight Fight(TAccount iLeft, TAccount iRight)
+		{
+			TPvPFight aFight = new TPvPFight { mRival = iRight.mPlayer.Name, mTime = Now(), mSeed = new[] { mRandom.Next(5), mRandom.Next(1, 100), mRandom.Next(10000) } };
+			aFight.mLeft = FightTeam(iLeft.mPlayer, iLeft.mPlayer.PvPTeam);
+			aFight.mRight = FightTeam(iRight.mPlayer, iRight.mPlayer.DBattleTeam);
+			aFight.mLeftWin = Strength(aFight.mLeft) >= Strength(aFight.mRight);
+			aFight.mResult = aFight.mLeftWin ? ePVPResult.IWin : ePVPResult.IFailure;
+			return aFight;
+		}
+
+		// 5/7: B 1, B win, I page, I step, I start (the replay's random table), J own team, J rival team
+		static void SendFight(TSession iSession, TPvPFight iFight)
+		{
+			ByteArray aData = Data(1, (byte)(iFight.mLeftWin ? 1 : 0));
+			foreach (int aSeed in iFight.mSeed)
+				aData.PushInt(aSeed);
+			aData.PushJson(iFight.mLeft, false);
+			aData.PushJson(iFight.mRight, false);
+			iSession.Send(5, 7, aData);
+		}
+
+		// 13/1 sub 3: S rival, B result, J time; each fight once a session
+		void SendNewFights(TSession iSession, TPvPRecord iRecord)
+		{
+			int aSent;
+			mPvPSentAy.TryGetValue(iSession, out aSent);
+			for (; aSent < iRecord.mFightAy.Count; aSent++)
+			{
+				TPvPFight aFight = iRecord.mFightAy[aSent];
+				ByteArray aData = Data(3);
+				aData.PushStringByWordLen(aFight.mRival);
+				aData.PushByte((byte)aFight.mResult);
+				aData.PushJson(aFight.mTime, true);
+				iSession.Send(13, 1, aData);
+			}
+			mPvPSentAy[iSession] = aSent;
+		}
+
+		// 13/1: B kind. 1 D rank: challenge the player at that rank (sub 3 the fight, sub 1 B result: 1 done, 2 no
+		// challenges left, 3 cooling down, 5 no such rival; then 5/7 the replay; a win takes the rival's rank when it is
+		// better; +10 reputation and silver); 2 B open the arena (sub 2 status, sub 3 new fights, with the screen sub 4
+		// the five players ranked above); 3 leave (sub 2); 4 B n: replay the n-th of the fights the screen lists.
+		void RecPVP(TSession iSession, TNetMsg iMsg)
+		{
+			byte aKind = iMsg.GetMsgToByte();
+			TAccount aAccount = iSession.mAccount;
+			TPvPRecord aRecord = PvP(aAccount);
+			if (aKind == 1)
+			{
+				int aRank = (int)iMsg.GetMsgToDWord();
+				TAccount aRival = aRank >= 1 && aRank <= mPvPRankAy.Count ? mPvPRankAy[aRank - 1] : null;
+				byte aResult = aRecord.mChallengeNum >= ChallengeMax(aAccount.mPlayer) ? (byte)2 : aRecord.mCDEnd > DateTime.Now ? (byte)3
+					: aRival == null || aRival == aAccount ? (byte)5 : (byte)1;
+				if (aResult == 1)
+				{
+					TPvPFight aFight = Fight(aAccount, aRival);
+					aRecord.mFightAy.Add(aFight);
+					TPvPFight aDefence = new TPvPFight { mRival = aAccount.mPlayer.Name, mTime = aFight.mTime, mSeed = aFight.mSeed, mLeft = aFight.mLeft, mRight = aFight.mRight,
+						mLeftWin = aFight.mLeftWin, mResult = aFight.mLeftWin ? ePVPResult.RivalWin : ePVPResult.RivalFailure };
+					PvP(aRival).mFightAy.Add(aDefence);
+					int aMine = mPvPRankAy.IndexOf(aAccount);
+					if (aFight.mLeftWin && aRank - 1 < aMine)
+					{
+						mPvPRankAy[aMine] = aRival;
+						mPvPRankAy[aRank - 1] = aAccount;
+					}
+					aRecord.mChallengeNum++;
+					if (!aFight.mLeftWin || aAccount.mPlayer.KeepData.VIP <= 3)
+						aRecord.mCDEnd = DateTime.Now.AddMinutes(10);
+					aAccount.mPlayer.Reputation += 10;
+					aAccount.mPlayer.SMoney += 10;
+					SendNewFights(iSession, aRecord);
+				}
+				iSession.Send(13, 1, Data(1, aResult));
+				if (aResult == 1)
+					SendFight(iSession, aRecord.mFightAy[aRecord.mFightAy.Count - 1]);
+				return;
+			}
+			if (aKind == 4)
+			{
+				int aSent;
+				mPvPSentAy.TryGetValue(iSession, out aSent);
+				int aIdx = aSent - Math.Min(aSent, MPVPUI.mMaxCount) + iMsg.GetMsgToByte() - 1;
+				if (aIdx >= 0 && aIdx < aSent)
+					SendFight(iSession, aRecord.mFightAy[aIdx]);
+				else
+					iSession.Send(5, 7, Data(2, 2));
+				return;
+			}
+			bool aOpen = aKind == 2 && iMsg.GetMsgToByte() != 0;
+			DateTime aMidnight = DateTime.Today.AddDays(1);
+			ByteArray aData = Data(2, (byte)Math.Max(aRecord.mChallengeNum - aAccount.mPlayer.BPVPCHNum * 5, 0), (byte)Math.Ceiling(Math.Max((aRecord.mCDEnd - DateTime.Now).TotalMinutes, 0)));
+			aData.PushDWord((uint)new DateTimeOffset(aMidnight).ToUnixTimeSeconds());
+			aData.PushDWord(0);
+			aData.PushByte(0);
+			aData.PushByte(0);
+			iSession.Send(13, 1, aData);
+			SendNewFights(iSession, aRecord);
+			if (!aOpen)
+				return;
+			int aMyRank = mPvPRankAy.IndexOf(aAccount) + 1;
+			aData = Data(4);
+			aData.PushDWord((uint)aMyRank);
+			int aFirst = Math.Max(aMyRank - 1 - MPVPUI.mMaxCount, 0);
+			for (int i = aFirst; i < aFirst + MPVPUI.mMaxCount; i++)
+			{
+				TAccount aRival = i < mPvPRankAy.Count && mPvPRankAy[i] != aAccount ? mPvPRankAy[i] : null;
+				aData.PushDWord((uint)(aRival == null ? 0 : i + 1));
+				aData.PushWord(aRival == null ? (ushort)0 : aRival.mPlayer.LV);
+				aData.PushStringByWordLen(aRival == null ? "" : (string)aRival.mPlayer.Name);
+				aData.PushJson(aRival == null ? new TFMonsterData { EDataAy = new TFMonsterEquipData[3] } : Monster(aRival.mPlayer, aRival.mPlayer.DBattleTeam[0]), false);
+			}
+			aData.PushInt(aMyRank);
+			for (int i = aFirst; i < aFirst + MPVPUI.mMaxCount; i++)
+				aData.PushDWord(i < mPvPRankAy.Count && mPvPRankAy[i] != aAccount ? mPvPRankAy[i].mPlayer.ManID : 0);
+			iSession.Send(13, 1, aData);
+		}
+
+		// 11/59: D ManID -> 5/7: a practice fight with that player's defence team (nothing changes); B 2, B 2 if no such player
+		void RecSimulatePVP(TSession iSession, TNetMsg iMsg)
+		{
+			TAccount aRival = AccountOf(iMsg.GetMsgToDWord());
+			if (aRival == null)
+				iSession.Send(5, 7, Data(2, 2));
+			else
+				SendFight(iSession, Fight(iSession.mAccount, aRival));
+		}
+
+		// The store buys of the battle screens (6/1): the arena's cooldown (a jewel a minute left), the castle or hero prize
+		// boxes made ready again (jewels by the refreshes made, as MWarPrizeDetail.GetResetBoxCost, a number a day by VIP);
+		// -1: not for sale now
+		int BattleBuyPrice(TAccount iAccount, eBuyType iKind)
+		{
+			TPvPRecord aRecord = PvP(iAccount);
+			switch (iKind)
+			{
+				case eBuyType.btPVPCD:
+					return aRecord.mCDEnd > DateTime.Now ? (int)Math.Ceiling((aRecord.mCDEnd - DateTime.Now).TotalMinutes) : -1;
+				case eBuyType.btWarPriceRefresh:
+				case eBuyType.btWarPriceRefreshDia:
+					TBaseType aPlayer = iAccount.mPlayer;
+					return aPlayer.RFCTN < new byte[] { 1, 1, 2, 2, 3, 3, 4, 5, 6, 6, 6 }[aPlayer.KeepData.VIP] ? new[] { 0, 50, 80, 120, 170, 230 }[aPlayer.RFCTN] : -1;
+			}
+			return -1;
+		}
+
+		void BattleBuy(TAccount iAccount, eBuyType iKind)
+		{
+			switch (iKind)
+			{
+				case eBuyType.btPVPCD:
+					PvP(iAccount).mCDEnd = DateTime.Now;
+					break;
+				case eBuyType.btWarPriceRefresh:
+				case eBuyType.btWarPriceRefreshDia:
+					iAccount.mPlayer.RFCTN++;
+					for (int i = 0; i < 5; i++)
+						GMark.Is(ref iAccount.mPlayer.PushMapTBoxMark, i + (iKind == eBuyType.btWarPriceRefresh ? 0 : 5), true);
+					break;
+			}
+		}
+
+		// 5/3: I floor (the player's NPID), B PvP friend (index + 1, 0 none), B auto with a friend -> B 1, J TMissonResultType
+		// (stage i fights the SangoGemDPushMapMonsterC group WAAy[i] of the floor's SangoGemPushMapWarC row); or B 2, B
+		// reason (1 not this floor, 2 soldier box full, 3 no such friend)
+		void RecIntoSiegeWar(TSession iSession, TNetMsg iMsg)
+		{
+			int aWarID = iMsg.GetMsgToInt();
+			int aFriendIdx = iMsg.GetMsgToByte();
+			iMsg.GetMsgToByte();
+			TAccount aAccount = iSession.mAccount;
+			TBaseType aPlayer = aAccount.mPlayer;
+			TFilePushMapWarC aWar = Array.Find(Table<TFilePushMapWarC>("SangoGemPushMapWarC"), w => w.ID == aWarID);
+			int aReason = aWar.ID == 0 || aWarID != aPlayer.NPID ? 1
+				: FreeSlots(Array.ConvertAll(aPlayer.ItemAy, i => i.ID), aPlayer.MaxBoxNum + aPlayer.KeepData.BuyBoxNum) <= 0 ? 2
+				: aFriendIdx > aPlayer.FriendAy.Length ? 3 : -1;
+			if (aReason >= 0)
+			{
+				iSession.Send(5, 3, Data(2, (byte)aReason));
+				return;
+			}
+			TMissonResultType aData = new TMissonResultType { ID = aWarID, DataAy = new TMRMonsterType2[10] };
+			for (int i = 0; i < aData.DataAy.Length; i++)
+			{
+				aData.DataAy[i].DataAy = new TMRMonsterType[5];
+				if (i < aWar.WAAy.Length)
+					aData.DataAy[i].DataAy[0].ID = aWar.WAAy[i];
+			}
+			mWarRunAy[aAccount] = new TWarRun { mWarID = aWarID, mData = aData, mFriendIdx = aFriendIdx };
+			ByteArray aReply = Data(1);
+			aReply.PushJson(aData, false);
+			iSession.Send(5, 3, aReply);
+		}
+
+		// 5/2 for a castle floor: B 1, B 2, J TPMissonResult (the floor's reputation and silver); the next floor opens, and
+		// a first clear makes the floor's prize box (CBox) ready
+		void SiegeBonus(TSession iSession, TWarRun iRun)
+		{
+			ref TBaseType aPlayer = ref iSession.mAccount.mPlayer;
+			TFilePushMapWarC[] aTable = Table<TFilePushMapWarC>("SangoGemPushMapWarC");
+			TFilePushMapWarC aWar = Array.Find(aTable, w => w.ID == iRun.mWarID);
+			TPMissonResult aBonus = new TPMissonResult { WID = aWar.ID, Reputation = aWar.Reputation, SMN = aWar.SMoney, MaterialAy = new byte[5], ITAy = new TMissonResultItem[10] };
+			aPlayer.Reputation += aWar.Reputation;
+			aPlayer.SMoney += aWar.SMoney;
+			if (aWar.ID > aPlayer.NPID2)
+			{
+				aPlayer.NPID2 = (ushort)aWar.ID;
+				GMark.Is(ref aPlayer.PushMapTBoxMark, aWar.CBox - 1, true);     // the floor's prize box opens
+			}
+			if (Array.Find(aTable, w => w.ID == aWar.NID).Kind == 2)
+				aPlayer.NPID = (ushort)aWar.NID;
+			ByteArray aReply = Data(1, 2);
+			aReply.PushJson(aBonus, false);
+			iSession.Send(5, 2, aReply);
+		}
+
+		// 6/5: B box (1-5 castle, 6-10 hero prizes; the floors cleared open up to their CBox) -> B eSRe_Sus, J (zipped) TPMBoxResult (money and silver by the box,
+		// a crystal), the box is spent; or B eSRe_Lack, B eExpLack.ThereNotwarPrizeBox when the box is not ready
+		void RecGetPrizeBox(TSession iSession, TNetMsg iMsg)
+		{
+			byte aBox = iMsg.GetMsgToByte();
+			ref TBaseType aPlayer = ref iSession.mAccount.mPlayer;
+			ushort aCleared = aPlayer.NPID2;
+			int aUnlock = Array.Find(Table<TFilePushMapWarC>("SangoGemPushMapWarC"), w => w.ID == aCleared).CBox;
+			if (aBox < 1 || aBox > aUnlock || !GMark.Is(aPlayer.PushMapTBoxMark, aBox - 1))
+			{
+				iSession.Send(6, 5, Data((byte)eSRetMsg.eSRe_Lack, (byte)eExpLack.ThereNotwarPrizeBox));
+				return;
+			}
+			GMark.Is(ref aPlayer.PushMapTBoxMark, aBox - 1, false);
+			TPMBoxResult aPrize = new TPMBoxResult { ID = aBox, MN = 100 * aBox, SMN = 50 * aBox, MaterialAy = new byte[5] };
+			aPrize.MaterialAy[mRandom.Next(5)] = 1;
+			aPlayer.Money += aPrize.MN;
+			aPlayer.SMoney += aPrize.SMN;
+			for (int i = 0; i < 5; i++)
+				aPlayer.MtarialAy[i] = (byte)Math.Min(aPlayer.MtarialAy[i] + aPrize.MaterialAy[i], 255);
+			ByteArray aReply = Data((byte)eSRetMsg.eSRe_Sus);
+			aReply.PushJson(aPrize, true);
+			iSession.Send(6, 5, aReply);
+		}
+
+		// 6/4: the next login gift (the lowest day in KeepData.LoginGiftMark, MNoviceTeachUI.mLoginGift) once its minutes of
+		// play since the last gift (LoginGiftTime) have passed -> B eSRe_Sus, B day; or B eSRe_Lack, B etRTimeOver, W seconds
+		// left; or B eSRe_Lack, B etNotEnough when no gift is left
+		void RecLoginGift(TSession iSession, TNetMsg iMsg)
+		{
+			ref TBaseType aPlayer = ref iSession.mAccount.mPlayer;
+			int aDay = 0;
+			while (aDay < 8 && !GMark.Is(aPlayer.KeepData.LoginGiftMark, aDay))
+				aDay++;
+			if (aDay == 8)
+			{
+				iSession.Send(6, 4, Data((byte)eSRetMsg.eSRe_Lack, (byte)eReceiveEnergeType.etNotEnough));
+				return;
+			}
+			TLoginGift aGift = MNoviceTeachUI.mLoginGift[aDay];
+			double aLeft = (aPlayer.LoginGiftTime.DotNETDateTime.AddMinutes(aGift.LoginMin) - DateTime.Now).TotalSeconds;
+			if (aLeft > 0)
+			{
+				ByteArray aWait = Data((byte)eSRetMsg.eSRe_Lack, (byte)eReceiveEnergeType.etRTimeOver);
+				aWait.PushWord((ushort)Math.Ceiling(aLeft));
+				iSession.Send(6, 4, aWait);
+				return;
+			}
+			GMark.Is(ref aPlayer.KeepData.LoginGiftMark, aDay, false);
+			aPlayer.LoginGiftTime = Now();
+			aPlayer.Money += aGift.Money;
+			aPlayer.KeepData.Diamond += (uint)aGift.Diamond;
+			aPlayer.SMoney += aGift.SMoney;
+			iSession.Send(6, 4, Data((byte)eSRetMsg.eSRe_Sus, (byte)(aDay + 1)));
+		}
+
+		// 8/7: B 1 the noon or 2 the evening activity gift (the client keeps the hours) -> B 1 (30 jewels, 2 energy items,
+		// the day's mark), or B 2 when already taken today
+		void RecActivityGift(TSession iSession, TNetMsg iMsg)
+		{
+			int aKind = iMsg.GetMsgToByte();
+			ref TBaseType aPlayer = ref iSession.mAccount.mPlayer;
+			int aMark = aKind == 1 ? (int)EDayMark.ActivityFirst : (int)EDayMark.ActivitySecond;
+			bool aOk = (aKind == 1 || aKind == 2) && !GMark.Is(aPlayer.DayMark, aMark);
+			if (aOk)
+			{
+				aPlayer.KeepData.Diamond += 30;
+				aPlayer.UGEAy[0] = (byte)Math.Min(aPlayer.UGEAy[0] + 2, 255);
+				GMark.Is(ref aPlayer.DayMark, aMark, true);
+			}
+			iSession.Send(8, 7, Data((byte)(aOk ? 1 : 2)));
+		}
+	}
+}
