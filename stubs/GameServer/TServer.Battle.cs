@@ -1,6 +1,8 @@
-// The game server's stand-in: battles (main 5: PvE stages, siege floors, arena fights) and what they give. The
-// stages, monsters and rewards come from the shipped tables the client reads (SangoGemNormalWarC, SangoGemMMosC,
-// SangoGemPStatusAddC), so what the battle shows is what the server grants.
+// The game server's stand-in: battles and what they give (main 5: PvE and hero stages, castle floors, arena fights),
+// the arena (13/1, 11/59), the castle's revives and prize boxes, the login and activity gifts (6/4-6/6, 8/7) and the
+// store buys of these screens. Stages, monsters and rewards come from the shipped tables the client reads
+// (SangoGemNormalWarC, SangoGemYYWarC, SangoGemMMosC, SangoGemDMMonsterC, SangoGemPushMapWarC, SangoGemPStatusAddC),
+// so what the battle shows is what the server grants.
 using System;
 using System.Collections.Generic;
 
@@ -14,6 +16,7 @@ namespace GameServer
 			public int mWarID;
 			public TMissonResultType mData;
 			public int mFriendIdx;      // the helper's index in the friend list + 1; 0 a stranger or an NPC
+			public int mReviveNum;      // castle soldiers revived in this battle
 		}
 		public Dictionary<TAccount, TWarRun> mWarRunAy = new Dictionary<TAccount, TWarRun>();
 
@@ -73,8 +76,9 @@ namespace GameServer
 			iSession.Send(5, 1, aReply);
 		}
 
-		// 5/2: I stage -> B 1, B 1, J TMissonResultSave (the stage's money and experience, the soldiers that joined); the
-		// energy is taken, a first clear opens the next stage, the player may level up. B 0 when no battle is on.
+		// 5/2: I stage -> B 1, B 1 (3 a hero stage), J TMissonResultSave (the stage's money and experience, the soldiers
+		// that joined); the energy (and a hero stage's helper gold) is taken, a first clear opens the next stage, the player
+		// may level up. B 0 when no battle is on.
 		void RecGetWarBonus(TSession iSession, TNetMsg iMsg)
 		{
 			int aWarID = iMsg.GetMsgToInt();
@@ -115,13 +119,16 @@ namespace GameServer
 						aBonus.ITAy[aItemNum++] = new TMissonResultItem { ID = aData.MID, LV = 1, No = aPlayer.ItemAy[aIdx].NumStack };
 					}
 				}
-			aPlayer.Money += aBonus.MN;
-			aPlayer.FShip += (uint)HelperPoints(ref aPlayer, aRun.mFriendIdx);
-			aPlayer.Energy = (ushort)Math.Max(aPlayer.Energy - WarEnergy(aWar), 0);
+			bool aYY = aWarID >= 30000;
+			TFileYYWarDataC aYYWar = Array.Find(Table<TFileYYWarDataC>("SangoGemYYWarC"), w => w.MID == aWarID);
+			aPlayer.Money += aBonus.MN - (aYY ? aYYWar.NMN : 0);
+			if (!aYY)
+				aPlayer.FShip += (uint)HelperPoints(ref aPlayer, aRun.mFriendIdx);
+			aPlayer.Energy = (ushort)Math.Max(aPlayer.Energy - (aYY ? aYYWar.ENG : WarEnergy(aWar)), 0);
 			if (aWarID == aPlayer.NFID && aWar.NID != 0)
 				aPlayer.NFID = (ushort)aWar.NID;
 			AddExp(ref aPlayer, aBonus.EXP);
-			ByteArray aReply = Data(1, 1);
+			ByteArray aReply = Data(1, (byte)(aYY ? 3 : 1));
 			aReply.PushJson(aBonus, false);
 			iSession.Send(5, 2, aReply);
 		}
@@ -232,9 +239,10 @@ namespace GameServer
 		}
 
 		// A fight between two teams: the stronger wins (the challenger on a tie); the replay's random-table seed
+		// (page 0: the shipped table has one page of the five the client could read)
 		TPvPFight Fight(TAccount iLeft, TAccount iRight)
 		{
-			TPvPFight aFight = new TPvPFight { mRival = iRight.mPlayer.Name, mTime = Now(), mSeed = new[] { mRandom.Next(5), mRandom.Next(1, 100), mRandom.Next(10000) } };
+			TPvPFight aFight = new TPvPFight { mRival = iRight.mPlayer.Name, mTime = Now(), mSeed = new[] { 0, mRandom.Next(1, 100), mRandom.Next(10000) } };
 			aFight.mLeft = FightTeam(iLeft.mPlayer, iLeft.mPlayer.PvPTeam);
 			aFight.mRight = FightTeam(iRight.mPlayer, iRight.mPlayer.DBattleTeam);
 			aFight.mLeftWin = Strength(aFight.mLeft) >= Strength(aFight.mRight);
@@ -360,7 +368,8 @@ namespace GameServer
 				SendFight(iSession, Fight(iSession.mAccount, aRival));
 		}
 
-		// The store buys of the battle screens (6/1): the arena's cooldown (a jewel a minute left), the castle or hero prize
+		// The store buys of the battle screens (6/1): the arena's cooldown (a jewel a minute left), the castle war back to its
+		// first floor (GManData.PVPResetNeedDimond: free once, then more jewels and VIP a time), the castle or hero prize
 		// boxes made ready again (jewels by the refreshes made, as MWarPrizeDetail.GetResetBoxCost, a number a day by VIP);
 		// -1: not for sale now
 		int BattleBuyPrice(TAccount iAccount, eBuyType iKind)
@@ -370,6 +379,9 @@ namespace GameServer
 			{
 				case eBuyType.btPVPCD:
 					return aRecord.mCDEnd > DateTime.Now ? (int)Math.Ceiling((aRecord.mCDEnd - DateTime.Now).TotalMinutes) : -1;
+				case eBuyType.btPVPReset:
+					int aNum = iAccount.mPlayer.NPNum;
+					return aNum <= 6 && iAccount.mPlayer.KeepData.VIP >= new[] { 0, 2, 3, 5, 6, 7, 8 }[aNum] ? new[] { 0, 30, 50, 80, 120, 170, 230 }[aNum] : -1;
 				case eBuyType.btWarPriceRefresh:
 				case eBuyType.btWarPriceRefreshDia:
 					TBaseType aPlayer = iAccount.mPlayer;
@@ -384,6 +396,10 @@ namespace GameServer
 			{
 				case eBuyType.btPVPCD:
 					PvP(iAccount).mCDEnd = DateTime.Now;
+					break;
+				case eBuyType.btPVPReset:
+					iAccount.mPlayer.NPID = 40001;
+					iAccount.mPlayer.NPNum++;
 					break;
 				case eBuyType.btWarPriceRefresh:
 				case eBuyType.btWarPriceRefreshDia:
@@ -519,6 +535,69 @@ namespace GameServer
 				GMark.Is(ref aPlayer.DayMark, aMark, true);
 			}
 			iSession.Send(8, 7, Data((byte)(aOk ? 1 : 2)));
+		}
+
+		// 6/6: B soldier's place -> B eSRe_Sus: a castle soldier revived (as PuzzlePvPPet.GetReviveCost: the first three
+		// for 1,000, 2,000, 3,000 gold, then jewels; the later ones need VIP); or B eSRe_Lack, B 2 jewels, 3 gold, 4 not now
+		void RecRevive(TSession iSession, TNetMsg iMsg)
+		{
+			iMsg.GetMsgToByte();
+			TWarRun aRun;
+			ref TBaseType aPlayer = ref iSession.mAccount.mPlayer;
+			int aCost = 0;
+			byte aLack = !mWarRunAy.TryGetValue(iSession.mAccount, out aRun) || aRun.mData.ID < 40000 || aRun.mReviveNum > 9
+				|| aPlayer.KeepData.VIP < new byte[] { 0, 0, 0, 2, 5, 5, 6, 6, 7, 7 }[aRun.mReviveNum] ? (byte)4 : (byte)0;
+			if (aLack == 0)
+			{
+				aCost = new[] { 1000, 2000, 3000, 10, 20, 20, 40, 40, 80, 120 }[aRun.mReviveNum];
+				aLack = aRun.mReviveNum < 3 ? (aPlayer.Money < aCost ? (byte)3 : (byte)0) : (aPlayer.KeepData.Diamond < aCost ? (byte)2 : (byte)0);
+			}
+			if (aLack != 0)
+			{
+				iSession.Send(6, 6, Data((byte)eSRetMsg.eSRe_Lack, aLack));
+				return;
+			}
+			if (aRun.mReviveNum < 3)
+				aPlayer.Money -= aCost;
+			else
+				aPlayer.KeepData.Diamond -= (uint)aCost;
+			aRun.mReviveNum++;
+			iSession.Send(6, 6, Data((byte)eSRetMsg.eSRe_Sus));
+		}
+
+		// 5/6: I hero stage (SangoGemYYWarC), B helper (its index in the stage's HMT), B sweep -> as 5/1 (the last stage is
+		// the boss group with the stage's id); or B 2, B reason (1 no such stage, 2 energy, 3 gold for the helper, 4 VIP,
+		// 5 no such helper, 6 reputation, 9 soldier box full)
+		void RecIntoYYWar(TSession iSession, TNetMsg iMsg)
+		{
+			int aWarID = iMsg.GetMsgToInt();
+			int aHelper = iMsg.GetMsgToByte();
+			iMsg.GetMsgToByte();
+			TAccount aAccount = iSession.mAccount;
+			TBaseType aPlayer = aAccount.mPlayer;
+			TFileYYWarDataC aWar = Array.Find(Table<TFileYYWarDataC>("SangoGemYYWarC"), w => w.MID == aWarID);
+			int aReason = aWar.MID == 0 ? 1 : aPlayer.KeepData.VIP < aWar.VLM ? 4 : aPlayer.Reputation < aWar.RLMS ? 6
+				: aWar.ENG > aPlayer.Energy ? 2 : aHelper >= aWar.HMT.Length || aWar.HMT[aHelper].MID == 0 ? 5 : aPlayer.Money < aWar.NMN ? 3
+				: FreeSlots(Array.ConvertAll(aPlayer.ItemAy, i => i.ID), aPlayer.MaxBoxNum + aPlayer.KeepData.BuyBoxNum) <= 0 ? 9 : -1;
+			if (aReason >= 0)
+			{
+				iSession.Send(5, 6, Data(2, (byte)aReason));
+				return;
+			}
+			TMissonResultType aData = new TMissonResultType { ID = aWarID, DataAy = new TMRMonsterType2[10] };
+			for (int i = 0; i < aData.DataAy.Length; i++)
+			{
+				aData.DataAy[i].DataAy = new TMRMonsterType[5];
+				if (i >= aWar.WAN)
+					continue;
+				bool aBoss = i == aWar.WAN - 1;
+				aData.DataAy[i].MK = (byte)(aBoss ? 1 : 0);
+				aData.DataAy[i].DataAy[0].ID = aBoss ? aWarID : aWar.WAAy[i];
+			}
+			mWarRunAy[aAccount] = new TWarRun { mWarID = aWarID, mData = aData };
+			ByteArray aReply = Data(1);
+			aReply.PushJson(aData, false);
+			iSession.Send(5, 6, aReply);
 		}
 	}
 }

@@ -182,10 +182,12 @@ namespace GameServer
 				case 5 * 256 + 1: RecIntoNormalWar(iSession, iMsg); break;
 				case 5 * 256 + 2: RecGetWarBonus(iSession, iMsg); break;
 				case 5 * 256 + 3: RecIntoSiegeWar(iSession, iMsg); break;
+				case 5 * 256 + 6: RecIntoYYWar(iSession, iMsg); break;
 				case 6 * 256 + 1: RecStoreBuy(iSession, iMsg); break;
 				case 6 * 256 + 2: RecCapsuleToy(iSession, iMsg); break;
 				case 6 * 256 + 4: RecLoginGift(iSession, iMsg); break;
 				case 6 * 256 + 5: RecGetPrizeBox(iSession, iMsg); break;
+				case 6 * 256 + 6: RecRevive(iSession, iMsg); break;
 				case 6 * 256 + 8: RecBuyPoint(iSession, iMsg); break;
 				case 7 * 256 + 1: RecChat(iSession, iMsg); break;
 				case 7 * 256 + 8: RecOfflineChat(iSession, iMsg); break;

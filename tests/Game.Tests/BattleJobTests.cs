@@ -1,0 +1,309 @@
+using System;
+using System.Linq;
+using GameServer;
+using Xunit;
+
+// J17-J19 PvE stages, J20-J22 castle war and arena, J33 gifts, J38 tutorial, J39 story playback.
+public class BattleJobTests
+{
+	// A player past the tutorial at level 23 (no level-up on the first stages), at the lobby with its buttons up
+	static GameRun Lobby(Action<TAccount> iSetup = null)
+	{
+		GameRun aRun = new GameRun();
+		aRun.ToLobby(a =>
+		{
+			GMark.Is(ref a.mPlayer.GameMark, 1, true);
+			a.mPlayer.LV = 23;
+			iSetup?.Invoke(a);
+		});
+		aRun.Assert(aRun.WaitForObject("MainUi_Down/FightBtn"), "the lobby's buttons are not up");
+		return aRun;
+	}
+
+	// Lobby -> chapter -> the first stage's helper list
+	static void ToFriendHelp(GameRun iRun)
+	{
+		iRun.Tap("MainUi_Down/FightBtn");
+		iRun.Assert(iRun.WaitFor("Yellow Turban Rebellion"), "no chapter list");
+		iRun.Do("wait 1");
+		iRun.Tap("MainWar/Frame/Frame");
+		iRun.Assert(iRun.WaitFor("Village Gate"), "no stage list");
+		iRun.Do("wait 1");
+		iRun.Tap("SecondWar/Frame/Frame");
+		iRun.Assert(iRun.WaitFor("FriendHelp/Frame/Frame/Word_PlayerName"), "no helper list");
+		iRun.Do("wait 1");
+	}
+
+	// J17, J39, J18 (auto), J19: a stranger helps on the first stage; its story plays, the battle is won by auto-play,
+	// the reward is the server's, and the helper is asked to be a friend.
+	[Fact]
+	public void StageWithAStrangerHelperGivesItsRewardAndAsksTheHelperAsFriend()
+	{
+		string aAllyDevice = Guid.NewGuid().ToString("N");
+		TAccount aAlly = GameRun.Server.AddPlayer(aAllyDevice, aAllyDevice, "Ally", 9);
+		aAlly.mPlayer.LV = 27;
+		TAccount aAcc = null;
+		using (GameRun aRun = Lobby(a => { aAcc = a; a.mPlayer.LV = 27; }))
+		{
+			ToFriendHelp(aRun);
+			aRun.Tap("MainUi_Title/RightBtn");      // refresh: strangers near the player's level
+			aRun.Assert(aRun.WaitFor("/Word_PlayerName: <color=#ffffffff>Ally"), "the stranger is not offered");
+			string aRow = aRun.Screen().Split('\n').First(l => l.Contains("/Word_PlayerName: <color=#ffffffff>Ally"));
+			aRun.Do("wait 1");
+			aRun.Tap(aRow.Substring(aRow.IndexOf("FriendHelp/"), aRow.IndexOf("/Word_PlayerName") - aRow.IndexOf("FriendHelp/")));
+			aRun.Tap("SoldierInfo/Page_2/OkBtn");
+			aRun.Assert(aRun.WaitFor("WarConfirm/Word_SecondWar: <color=#000000>Village Gate"), "no team confirmation");
+			aRun.Do("wait 1");
+			aRun.Tap("WarConfirm/OkBtn");
+
+			foreach (string aLine in new[] { "Rebels are", "Leave it to", "Charge!" })
+			{
+				aRun.Assert(aRun.WaitFor(aLine), "the story does not show " + aLine);
+				aRun.Do("wait 1.5", "click PlotPlane/InfoFrame_1_1");
+			}
+			aRun.Assert(aRun.WaitUntil(() => State(aRun) == "WaitSelectAuto"), "no auto or manual choice");
+			aRun.Tap("AutoFight(Clone)/FightBtn_1");
+			aRun.Assert(aRun.WaitFor("ClearReward/Word_SecondWar", 300), "no clear reward");
+			TMissonResultSave aBonus = FromGame<TMissonResultSave>(aRun.Get("GMsgWar.mBonusData"));
+			aRun.Assert(aRun.WaitFor("Word_Coins_Num: <color=#000000>" + aBonus.MN + "<"), "the reward screen does not show the money");
+			aRun.Assert(aRun.WaitFor("AddHelpFriend/Word_PlayerName: Ally"), "the helper is not offered as a friend");
+			aRun.Tap("AddHelpFriend/OkBtn");
+			aRun.Assert(aRun.WaitUntil(() => Array.IndexOf(aAlly.mPlayer.ASKFAy, aAcc.mPlayer.ManID) >= 0, 10), "the helper got no friend request");
+			aRun.Assert(aRun.WaitFor("Word_Coin_Num: " + aAcc.mPlayer.Money), "the lobby does not show the new money");
+			Assert.Equal(102, aAcc.mPlayer.NFID);
+			Assert.Equal(5u, aAcc.mPlayer.FShip);
+			Assert.Equal(aBonus.EXP, (int)aAcc.mPlayer.EXP);
+		}
+	}
+
+	static string State(GameRun iRun)
+	{
+		return iRun.Get("Puzzle.Self") == null ? null : iRun.Get("Puzzle.Self.mState").ToString();
+	}
+
+	// J17, J18, J39: a battle whose story is skipped and that is given up from the pause menu grants nothing; a stage
+	// the server finds the stamina short for is refused with the client's message, and the player stays in the lobby.
+	[Fact]
+	public void GivingUpGrantsNothingAndTheServerRefusesAStageWithoutStamina()
+	{
+		TAccount aAcc = null;
+		using (GameRun aRun = Lobby(a => aAcc = a))
+		{
+			ToFriendHelp(aRun);
+			aRun.Tap("FriendHelp/Frame/Frame");
+			aRun.Tap("SoldierInfo/Page_2/OkBtn");
+			aRun.Assert(aRun.WaitFor("Team 1"), "no team confirmation");
+			aRun.Do("wait 1");
+			aRun.Tap("WarConfirm/OkBtn");
+			aRun.Assert(aRun.WaitFor("Rebels are"), "no story");
+			aRun.Tap("PuzzleUI(Clone)/Skip");
+			aRun.Assert(aRun.WaitUntil(() => State(aRun) == "WaitSelectAuto"), "the story is not skipped");
+			aRun.Tap("AutoFight(Clone)/FightBtn_2");
+			aRun.Assert(aRun.WaitUntil(() => State(aRun) == "WaitDrag"), "no turn");
+			aRun.Tap("PuzzleUI(Clone)/Menu");
+			aRun.Assert(aRun.WaitFor("PauseGame/Word_SecondWar: <color=#FF9999ff>Village Gate Battle 1/"), "no pause menu");
+			aRun.Tap("PauseGame/GiveUpBtn");
+			aRun.Tap("InfoBox/SystemFrame/Button_2");
+			aRun.Assert(aRun.WaitUntil(() => aRun.Get("MMapChanSys.Self.mScene").ToString() == "Lobby") && aRun.WaitForObject("MainUi_Down/FightBtn"), "giving up does not lead to the lobby");
+			Assert.Equal(0, aAcc.mPlayer.Money);
+			Assert.Equal(101, aAcc.mPlayer.NFID);
+			Assert.Equal(120, aAcc.mPlayer.Energy);
+
+			aAcc.mPlayer.Energy = 2;
+			aRun.Do("wait 2");
+			ToFriendHelp(aRun);
+			aRun.Tap("FriendHelp/Frame/Frame");
+			aRun.Tap("SoldierInfo/Page_2/OkBtn");
+			aRun.Assert(aRun.WaitFor("Team 1"), "no team confirmation");
+			aRun.Do("wait 1");
+			aRun.Tap("WarConfirm/OkBtn");
+			aRun.Assert(aRun.WaitFor("Main_Word: <color=#FFFFFF>Not enough stamina."), "the refusal is not shown");
+			aRun.Do("wait 3");
+			Assert.Equal("Lobby", aRun.Get("MMapChanSys.Self.mScene").ToString());
+			Assert.Equal(2, (int)(ushort)aRun.Get("GManData.mPlayer.Energy"));
+		}
+	}
+
+	// J22: the arena lists the players ranked above; a challenge replays the fight, a win takes the rival's rank and
+	// gives reputation, uses a challenge and starts a cooldown, which blocks the next challenge until it is bought off
+	// with jewels; the fight can be watched again from the history.
+	[Fact]
+	public void ArenaChallengeTakesTheRankAndTheCooldownIsBoughtOff()
+	{
+		string aRivalDevice = Guid.NewGuid().ToString("N");
+		TAccount aRival = GameRun.Server.AddPlayer(aRivalDevice, aRivalDevice, "Rival", 9);
+		TAccount aAcc = null;
+		using (GameRun aRun = Lobby(a => { aAcc = a; a.mPlayer.KeepData.Diamond = 100; a.mPlayer.ItemAy[0].Lv = 10; }))
+		{
+			aRun.Tap("MainUi_Up/UpBtn/PVPBtn");
+			aRun.Assert(aRun.WaitFor("Word_Name: Rival") && aRun.WaitFor("Challenges left: <color=#FFFF99>15<"), "the arena does not list the rival");
+			int aRank = GameRun.Server.mPvPRankAy.IndexOf(aAcc) + 1;
+			Assert.Equal(aRank - 1, GameRun.Server.mPvPRankAy.IndexOf(aRival) + 1);
+			aRun.Do("wait 1");
+			aRun.Tap("PlayerChoose/Frame/PVPBtn");
+			aRun.Assert(aRun.WaitUntil(() => State(aRun) != null) && aRun.WaitFor("History/Word_You: YouJust now challenged <color=#99FF00>Rival</color> <color=#00FFFF>Success", 120), "no fight, or no history of it");
+			aRun.Assert(aRun.WaitFor("My rank:" + (aRank - 1)) && aRun.WaitFor("Challenges left: <color=#FFFF99>14<") && aRun.WaitFor("Reputation:10"), "the win does not show");
+			Assert.Equal(aRank, GameRun.Server.mPvPRankAy.IndexOf(aRival) + 1);
+
+			aRun.Do("wait 1");
+			aRun.Tap("PlayerChoose/Frame/PVPBtn");
+			aRun.Assert(aRun.WaitFor("Reset the PvP cooldown for"), "the cooldown does not stop the challenge");
+			aRun.Tap("InfoBox/SystemFrame/Button_2");
+			aRun.Assert(aRun.WaitFor("PvP cooldown reset."), "the cooldown is not bought off");
+			Assert.InRange(aAcc.mPlayer.KeepData.Diamond, 89u, 99u);
+			Assert.Equal(aAcc.mPlayer.KeepData.Diamond, (uint)aRun.Get("GManData.mPlayer.KeepData.Diamond"));
+			Assert.Equal(0f, (float)aRun.Get("TPVPTime.mCDSecond"));
+
+			aRun.Do("wait 1", "click InfoBox/SystemFrame/Button_2", "wait 1");
+			aRun.Tap("PVP_3/History");
+			aRun.Assert(aRun.WaitUntil(() => State(aRun) != null) && aRun.WaitUntil(() => State(aRun) == null, 120) && aRun.WaitFor("PVP_3/History/Word_You"), "the fight is not replayed");
+			Assert.Equal(2, aRun.Log.ToString().Split("Rec_IntoSiegePVP_Msg").Length - 1);
+		}
+	}
+
+	// J20, J21: in the castle the main team takes a floor's stages; the win gives its reputation and silver, opens the
+	// next floor and makes the floor's prize box ready, which gives its prize once and is then refused.
+	[Fact]
+	public void CastleFloorWinOpensTheNextFloorAndItsPrizeBoxOnce()
+	{
+		TAccount aAcc = null;
+		using (GameRun aRun = Lobby(a =>
+		{
+			aAcc = a;
+			a.mPlayer.ItemAy[0].ID = 9;
+			a.mPlayer.ItemAy[0].Lv = 40;
+			for (int i = 0; i < 4; i++)
+				GameRun.Server.AddSoldier(a.mPlayer, 9, 40);
+			a.mPlayer.DBattleTeam = new byte[] { 1, 2, 3, 4, 5, 0, 0, 0, 0, 0 };
+			a.mPlayer.LeadPower = 100;
+		}))
+		{
+			aRun.Tap("MainUi_Up/UpBtn/GoFightBtn");
+			aRun.Do("wait 3");
+			aRun.Tap("MainUi_Up/UpBtn/AttackBtn");
+			aRun.Assert(aRun.WaitFor("Main Team"), "no castle team choice");
+			aRun.Do("wait 1");
+			aRun.Tap("FriendSelect/Frame/Frame1");
+			aRun.Assert(aRun.WaitFor("Enemy power"), "no castle team");
+			aRun.Do("wait 1");
+			aRun.Tap("PVPTeamBuild/OkBtn");
+			for (int aStage = 0; aStage < 2; aStage++)
+			{
+				aRun.Assert(aRun.WaitUntil(() => aRun.Get("Puzzle.Self") != null && aRun.Get("Puzzle.Self.mSiegePvEState").ToString() == "Prepare", 120), "stage " + aStage + " does not wait for its start");
+				aRun.Tap("Puzzle/StartBtn");
+			}
+			aRun.Assert(aRun.WaitFor("Word_SecondWar: <color=#000000>Gate of Xuchang~", 240), "no castle reward");
+			aRun.Assert(aRun.WaitFor("Word_Coins_Num: <color=#000000>100<") && aRun.WaitFor("Word_EXP_Num: <color=#000000>10<"), "the reward shows no silver or reputation");
+			aRun.Do("wait 1");
+			aRun.Tap("ClearReward/WhiteBg");
+			aRun.Assert(aRun.WaitForObject("MainUi_Down/KachaBtn"), "no castle lobby");
+			Assert.Equal(40101, aAcc.mPlayer.NPID);
+			Assert.Equal(10u, aAcc.mPlayer.Reputation);
+			Assert.Equal(100, aAcc.mPlayer.SMoney);
+
+			aRun.Do("wait 1");
+			aRun.Tap("MainUi_Down/KachaBtn");
+			aRun.Assert(aRun.WaitFor("Castle Prizes"), "no prize list");
+			aRun.Do("wait 1");
+			// the castle and hero prize rows are both "Frame/Frame": the host's click reaches only the latest, so the
+			// castle row is pressed through its own button message
+			aRun.Call("TWarPrizeManager.Self.mUI", "WarPrizeDetailBtnEvent", GameRun.Member(((Array)aRun.Get("TWarPrizeManager.Self.mUI.mWarPrizeBtnEventAy")).GetValue(0), "gameObject"));
+			aRun.Tap("WarPrizeDetail/BoxBtn_1");
+			aRun.Assert(aRun.WaitFor("WarPrizeEnd/Word_Gold_Num: 100") && aRun.WaitFor("WarPrizeEnd/Word_Silver_Num: 50"), "the box gives no prize");
+			aRun.Tap("WarPrizeEnd/OkBtn");
+			Assert.Equal(150, aAcc.mPlayer.SMoney);
+			aRun.Do("wait 1");
+			aRun.Tap("WarPrizeDetail/BoxBtn_1");
+			aRun.Assert(aRun.WaitFor("Main_Word: <color=#FFFFFF>There is no prize box"), "a spent box is not refused");
+		}
+	}
+
+	// J33: the teacher of the activity button hands out the login gift; the next one needs its minutes of play on the
+	// server's clock, and asked for earlier it is refused with the time left.
+	[Fact]
+	public void LoginGiftIsGivenOnceAndTheNextWaitsForItsTime()
+	{
+		TAccount aAcc = null;
+		using (GameRun aRun = Lobby(a => { aAcc = a; a.mPlayer.KeepData.LoginGiftMark = 255; }))
+		{
+			aRun.Tap("MainUi_Up/UpBtn/PVPBtn");     // the activity button, made after the arena's from its copy
+			aRun.Assert(aRun.WaitFor("TeachPage/Text(Clone): <color=#000000>You already got"), "no teacher");
+			aRun.Do("wait 1", "click TeachPage");
+			aRun.Assert(aRun.WaitFor("10000 Gold、\\n30 Jewels"), "the teacher does not show the gift");
+			aRun.Do("wait 1", "click TeachPage");
+			aRun.Assert(aRun.WaitFor("Word_Coin_Num: 10000") && aRun.WaitFor("Word_Jewel_Num: 30"), "the gift is not given");
+			Assert.Equal(10000, aAcc.mPlayer.Money);
+			Assert.Equal(254, aAcc.mPlayer.KeepData.LoginGiftMark);
+
+			aRun.Do("wait 130");    // the client's two minutes of play pass; the server's clock has not
+			aRun.Tap("MainUi_Up/UpBtn/PVPBtn");
+			aRun.Do("wait 2", "click TeachPage", "wait 2");
+			aRun.Assert(aRun.WaitFor("Main_Word: <color=#FFFFFF>The activity gift is not\\nready yet."), "the early gift is not refused");
+			Assert.Equal(254, aAcc.mPlayer.KeepData.LoginGiftMark);
+			Assert.Equal(10000, aAcc.mPlayer.Money);
+		}
+	}
+
+	// J38, J18: a new player's tutorial leads to its first battle; its guided drags clear lines on the fixed board of
+	// the teaching table (the line search, the fall and the refill of UpdatePvEState's Determine and Down states), the
+	// battle is won, the tutorial's reward shows and the lobby goes on with the tutorial.
+	[Fact]
+	public void TutorialFirstBattleClearsTheGuidedLinesAndGivesItsReward()
+	{
+		using (GameRun aRun = new GameRun())
+		{
+			aRun.ToLobby();
+			aRun.Assert(aRun.WaitFor("Tap Fight to go to"), "no tutorial in the lobby");
+			aRun.Tap("MainUi_Down/FightBtn");
+			foreach (string[] aStep in new[] { new[] { "Training Grounds", "MainWar/Frame/Frame" }, new[] { "Drill 1", "SecondWar/Frame/Frame" },
+				new[] { "Tutor", "FriendHelp/Frame/Frame" }, new[] { "Details", "SoldierInfo/Page_2/OkBtn" }, new[] { "Team 1", "WarConfirm/OkBtn" } })
+			{
+				aRun.Assert(aRun.WaitFor(aStep[0]), "no " + aStep[0]);
+				aRun.Do("wait 1");
+				aRun.Tap(aStep[1]);
+			}
+			aRun.Assert(aRun.WaitUntil(() => State(aRun) == "WaitSelectAuto"), "no auto or manual choice");
+			aRun.Tap("AutoFight(Clone)/FightBtn_2");
+			aRun.Assert(aRun.WaitFor("Drag an orb"), "the teacher does not teach the drag");
+			for (int i = 0; i < 4; i++)
+				aRun.Do("wait 2", "click HowToPlay/Teacher");
+			aRun.Do("wait 2");
+			Assert.Equal("HDRRHR DDGLDB GHBHRD DBGLBH DLRLBH", Board(aRun));
+
+			// three fires in the top row vanish; the teaching table drops dark, light and wood into the gap
+			aRun.Do("drag ElementBtn5 ElementBtn4");
+			aRun.Assert(aRun.WaitFor("Heart orbs"), "the first drag does not end its turn");
+			Assert.Equal("HDDLGH DDGLDB GHBHRD DBGLBH DLRLBH", Board(aRun));
+
+			// four darks down the left column vanish, the heart above falls to the bottom, four new orbs fill the top
+			aRun.Do("wait 1", "click Wall01/Enemy1", "wait 2", "drag ElementBtn7 ElementBtn13 ElementBtn12");
+			aRun.Assert(aRun.WaitFor("Tap a soldier"), "the second drag does not end its turn");
+			Assert.Equal("BDDLGH GHGLDB BGBHRD BBGLBH HLRLBH", Board(aRun));
+
+			aRun.Do("wait 1", "click HowToPlay/Teacher", "wait 2", "drag ElementBtn25 ElementBtn26 ElementBtn20 ElementBtn14 ElementBtn15");
+			aRun.Assert(aRun.WaitFor("ClearReward/Word_SecondWar: <color=#000000>Drill 1~"), "no tutorial reward");
+			aRun.Assert(aRun.WaitFor("Word_EXP_Num: <color=#000000>16<"), "the tutorial reward shows no experience");
+			aRun.Assert(aRun.WaitUntil(() => aRun.Get("MNewUserGuide.Self.mStep").ToString() == "Lobby_Step_Run2_1"), "the tutorial does not go on in the lobby");
+		}
+	}
+
+	// The board's rows, top to bottom, one letter an orb: G wood, R fire, B water, D dark, L light, H heart
+	static string Board(GameRun iRun)
+	{
+		Array aBoard = (Array)iRun.Get("Puzzle.Self.mElement");
+		string aRows = "";
+		for (int j = 5; j < 10; j++)
+		{
+			for (int i = 0; i < 6; i++)
+				aRows += "GRBDLH"[(int)aBoard.GetValue(i, j) - 1];
+			aRows += j < 9 ? " " : "";
+		}
+		return aRows;
+	}
+
+	// A game struct read across the load contexts, by its JSON
+	static T FromGame<T>(object iGameValue)
+	{
+		return Newtonsoft.Json.JsonConvert.DeserializeObject<T>(Newtonsoft.Json.JsonConvert.SerializeObject(iGameValue));
+	}
+}
