@@ -1,7 +1,8 @@
-// The game server's stand-in: battles and what they give (main 5: PvE and hero stages, castle floors, arena fights),
-// the arena (13/1, 11/59), the castle's revives and prize boxes, the login and activity gifts (6/4-6/6, 8/7) and the
-// store buys of these screens. Stages, monsters and rewards come from the shipped tables the client reads
-// (SangoGemNormalWarC, SangoGemYYWarC, SangoGemMMosC, SangoGemDMMonsterC, SangoGemPushMapWarC, SangoGemPStatusAddC),
+// The game server's stand-in: battles and what they give (main 5: PvE, limited-time and hero stages and their sweep,
+// castle floors, arena fights), the arena and its midnight awards (13/1, 11/59, 8/6), the castle's revives and prize
+// boxes, the login and activity gifts (6/4-6/6, 8/7), the store buys of these screens and the tutorial's end. Stages,
+// monsters and rewards come from the shipped tables the client reads (SangoGemNormalWarC, SangoGemMBonusTimeC,
+// SangoGemYYWarC, SangoGemMMosC, SangoGemDMMonsterC, SangoGemPushMapWarC, SangoGemPStatusAddC, SangoGemPVPRankAward),
 // so what the battle shows is what the server grants.
 using System;
 using System.Collections.Generic;
@@ -30,27 +31,50 @@ namespace GameServer
 			return Array.Find(Table<TFileMMonDataC>("SangoGemMMosC"), m => m.ID == iID);
 		}
 
-		// The energy a stage takes: half on weekends (as the client counts it)
+		// The energy a stage takes: a normal stage half on weekends (as the client counts it)
 		static int WarEnergy(TFileWarDataC iWar)
 		{
-			DayOfWeek aDay = DateTime.Now.DayOfWeek;
-			return aDay == DayOfWeek.Saturday || aDay == DayOfWeek.Sunday ? iWar.ENG / 2 : iWar.ENG;
+			DayOfWeek aDay = Clock().DayOfWeek;
+			return iWar.ID < 20000 && (aDay == DayOfWeek.Saturday || aDay == DayOfWeek.Sunday) ? iWar.ENG / 2 : iWar.ENG;
 		}
+
+		// A limited-time stage's row (SangoGemMBonusTimeC; MID 0 for other stages)
+		TFileMissonBonusTimeC BonusTime(int iWarID)
+		{
+			return Array.Find(Table<TFileMissonBonusTimeC>("SangoGemMBonusTimeC"), b => b.MID == iWarID);
+		}
+
+		// The plays of a limited-time stage (its BPSAy slot counts the stage played last in its world)
+		static int Plays(TBaseType iPlayer, TFileMissonBonusTimeC iBonus)
+		{
+			TBonusPlaySaveData aSlot = iPlayer.BPSAy[iBonus.UseIDX - 1];
+			return aSlot.WID == iBonus.MID ? aSlot.Count : 0;
+		}
+
+		Dictionary<TAccount, DateTime> mSweepCDAy = new Dictionary<TAccount, DateTime>();  // the VIP sweep's cooldown
+		const int cSweepCDMin = 10;
 
 		// 5/1: I stage, B helper (friend list index + 1; 0 a stranger or an NPC), B sweep -> B 1, J TMissonResultType (stage i
 		// fights the monster WAAy[i], the last one the boss group with the stage's id (SangoGemDMMonsterC, stage MK bit 0);
 		// per monster MK bit 0 a treasure, bit 1 the soldier joins); or B 2, B reason
-		// (0 not open, 1 no such stage, 2 energy, 3 soldier box full, 5 no such friend)
+		// (0 not open, 1 no such stage, 2 energy, 3 soldier box full, 5 no such friend). A limited-time stage is open in its
+		// time and for MUseNum plays; its VIP sweep (VipLv, once played, out of cooldown) first sends B 3, B 1, B cooldown
+		// minutes, and the battle is not fought.
 		void RecIntoNormalWar(TSession iSession, TNetMsg iMsg)
 		{
 			int aWarID = iMsg.GetMsgToInt();
 			int aFriendIdx = iMsg.GetMsgToByte();
-			iMsg.GetMsgToByte();
+			bool aSweep = iMsg.GetMsgToByte() == 1;
 			TAccount aAccount = iSession.mAccount;
 			TBaseType aPlayer = aAccount.mPlayer;
 			TFileWarDataC aWar = WarData(aWarID);
+			TFileMissonBonusTimeC aBonus = BonusTime(aWarID);
+			DateTime aSweepCD;
+			mSweepCDAy.TryGetValue(aAccount, out aSweepCD);
 			int aReason = aWar.ID == 0 ? 1
 				: aWarID > aPlayer.NFID && aWarID < 9000 ? 0
+				: aBonus.MID != 0 && (Clock() < aBonus.StartT.DotNETDateTime || Clock() > aBonus.EndT.DotNETDateTime || Plays(aPlayer, aBonus) >= aBonus.MUseNum) ? 0
+				: aSweep && (aBonus.MID == 0 || aBonus.VipLv >= 99 || aPlayer.KeepData.VIP < aBonus.VipLv || Plays(aPlayer, aBonus) == 0 || aSweepCD > Clock()) ? 0
 				: WarEnergy(aWar) > aPlayer.Energy ? 2
 				: FreeSlots(Array.ConvertAll(aPlayer.ItemAy, i => i.ID), aPlayer.MaxBoxNum + aPlayer.KeepData.BuyBoxNum) <= 0 ? 3
 				: aFriendIdx > aPlayer.FriendAy.Length ? 5 : -1;
@@ -71,14 +95,19 @@ namespace GameServer
 				aData.DataAy[i].DataAy[0].MK = (byte)((aBoss ? 0 : mRandom.Next(3) == 0 ? 1 : 0) | (mRandom.Next(4) == 0 ? 2 : 0));
 			}
 			mWarRunAy[aAccount] = new TWarRun { mWarID = aWarID, mData = aData, mFriendIdx = aFriendIdx };
+			if (aSweep)
+			{
+				mSweepCDAy[aAccount] = Clock().AddMinutes(cSweepCDMin);
+				iSession.Send(5, 1, Data(3, 1, cSweepCDMin));
+			}
 			ByteArray aReply = Data(1);
 			aReply.PushJson(aData, false);
 			iSession.Send(5, 1, aReply);
 		}
 
 		// 5/2: I stage -> B 1, B 1 (3 a hero stage), J TMissonResultSave (the stage's money and experience, the soldiers
-		// that joined); the energy (and a hero stage's helper gold) is taken, a first clear opens the next stage, the player
-		// may level up. B 0 when no battle is on.
+		// that joined); the energy (and a hero stage's helper gold or jewels) is taken, a limited-time stage's play counted,
+		// a first clear opens the next stage, the player may level up. B 0 when no battle is on.
 		void RecGetWarBonus(TSession iSession, TNetMsg iMsg)
 		{
 			int aWarID = iMsg.GetMsgToInt();
@@ -121,12 +150,20 @@ namespace GameServer
 				}
 			bool aYY = aWarID >= 30000;
 			TFileYYWarDataC aYYWar = Array.Find(Table<TFileYYWarDataC>("SangoGemYYWarC"), w => w.MID == aWarID);
-			aPlayer.Money += aBonus.MN - (aYY ? aYYWar.NMN : 0);
+			aPlayer.Money += aBonus.MN - (aYY && aRun.mFriendIdx < 4 ? aYYWar.NMN : 0);
+			if (aYY && aRun.mFriendIdx == 4)
+			{
+				aPlayer.KeepData.Diamond -= (uint)EliteHelperPrice(aPlayer);
+				aPlayer.YHSPNum++;
+			}
 			if (!aYY)
 				aPlayer.FShip += (uint)HelperPoints(ref aPlayer, aRun.mFriendIdx);
 			aPlayer.Energy = (ushort)Math.Max(aPlayer.Energy - (aYY ? aYYWar.ENG : WarEnergy(aWar)), 0);
 			if (aWarID == aPlayer.NFID && aWar.NID != 0)
 				aPlayer.NFID = (ushort)aWar.NID;
+			TFileMissonBonusTimeC aBonusTime = BonusTime(aWarID);
+			if (aBonusTime.MID != 0)
+				aPlayer.BPSAy[aBonusTime.UseIDX - 1] = new TBonusPlaySaveData { WID = aWarID, Count = (byte)(Plays(aPlayer, aBonusTime) + 1) };
 			AddExp(ref aPlayer, aBonus.EXP);
 			ByteArray aReply = Data(1, (byte)(aYY ? 3 : 1));
 			aReply.PushJson(aBonus, false);
@@ -140,20 +177,22 @@ namespace GameServer
 			if (iFriendIdx == 0)
 				return 5;
 			ref TBaseFriendDataType aFriend = ref iPlayer.FriendAy[iFriendIdx - 1];
-			double aHours = (DateTime.Now - aFriend.LastUT.DotNETDateTime).TotalHours;
+			double aHours = (Clock() - aFriend.LastUT.DotNETDateTime).TotalHours;
 			if (aHours < 1)
 				return 0;
 			aFriend.LastUT = Now();
 			return aHours < 11 ? 10 : aHours < 21 ? 15 : 20;
 		}
 
-		// The player's experience; each level reached adds its SangoGemPStatusAddC row (energy, boxes, leadership, friends)
+		// The player's experience; a level takes its SangoGemPStatusAddC row's EXP (as GManData.SetExp counts it), and each
+		// level reached adds its row (energy, boxes, leadership, friends)
 		void AddExp(ref TBaseType iPlayer, int iExp)
 		{
 			iPlayer.EXP += (uint)iExp;
 			TFilePlayerStatusAddC[] aTable = Table<TFilePlayerStatusAddC>("SangoGemPStatusAddC");
 			for (int aLv = iPlayer.LV; Array.Exists(aTable, r => r.LV == aLv + 1) && iPlayer.EXP >= Array.Find(aTable, r => r.LV == aLv).EXP; aLv = iPlayer.LV)
 			{
+				iPlayer.EXP -= Array.Find(aTable, r => r.LV == aLv).EXP;
 				iPlayer.LV++;
 				TFilePlayerStatusAddC aNew = Array.Find(aTable, r => r.LV == aLv + 1);
 				iPlayer.MaxEnergy += (byte)aNew.POG;
@@ -171,6 +210,8 @@ namespace GameServer
 			public int mChallengeNum;
 			public DateTime mCDEnd;
 			public List<TPvPFight> mFightAy = new List<TPvPFight>();
+			public int mAwardRank;      // the rank of the last settlement that has an award (SangoGemPVPRankAward), 0 none
+			public DateTime mAwardEnd;  // until when the award may be taken
 		}
 		public class TPvPFight
 		{
@@ -185,7 +226,10 @@ namespace GameServer
 		public Dictionary<TAccount, TPvPRecord> mPvPAy = new Dictionary<TAccount, TPvPRecord>();
 		Dictionary<TSession, int> mPvPSentAy = new Dictionary<TSession, int>();   // fights already shown to the session
 
-		// A player's arena record; players not ranked yet join at the bottom, in the order they were made
+		DateTime mPvPSettled;   // the arena's last settlement (each midnight; the first is the day the arena is first asked for)
+
+		// A player's arena record; players not ranked yet join at the bottom, in the order they were made. Each midnight
+		// passed settles the arena: the players whose rank has an award may take it for a day.
 		TPvPRecord PvP(TAccount iAccount)
 		{
 			foreach (TAccount aAccount in mAccountAy)
@@ -194,7 +238,42 @@ namespace GameServer
 					mPvPAy[aAccount] = new TPvPRecord();
 					mPvPRankAy.Add(aAccount);
 				}
+			if (mPvPSettled == default(DateTime))
+				mPvPSettled = Clock().Date;
+			while (mPvPSettled < Clock().Date)
+			{
+				mPvPSettled = mPvPSettled.AddDays(1);
+				for (int i = 0; i < mPvPRankAy.Count; i++)
+				{
+					mPvPAy[mPvPRankAy[i]].mAwardRank = PvPAward(i + 1).Rank;
+					mPvPAy[mPvPRankAy[i]].mAwardEnd = mPvPSettled.AddDays(1);
+				}
+			}
 			return mPvPAy[iAccount];
+		}
+
+		TPVPRankAwardData PvPAward(int iRank)
+		{
+			return Array.Find(Table<TPVPRankAwardData>("SangoGemPVPRankAward"), r => r.Rank == iRank);
+		}
+
+		// 8/6: the arena award of the last settlement -> B 1 (its gold, silver, merit and reputation), or B 2 when there is
+		// none to take
+		void RecPVPBonus(TSession iSession, TNetMsg iMsg)
+		{
+			TPvPRecord aRecord = PvP(iSession.mAccount);
+			ref TBaseType aPlayer = ref iSession.mAccount.mPlayer;
+			bool aOk = aRecord.mAwardRank != 0 && aRecord.mAwardEnd > Clock();
+			if (aOk)
+			{
+				TPVPRankAwardData aAward = PvPAward(aRecord.mAwardRank);
+				aPlayer.Money += aAward.Money;
+				aPlayer.SMoney += aAward.SMoney;
+				aPlayer.GBrand = (byte)(aPlayer.GBrand + aAward.GBrand);
+				aPlayer.Reputation += (uint)aAward.Reputation;
+				aRecord.mAwardRank = 0;
+			}
+			iSession.Send(8, 6, Data((byte)(aOk ? 1 : 2)));
 		}
 
 		// Challenges a day by VIP (TPVPTime.GetChallengeNum), and the ones bought (5 each)
@@ -280,8 +359,9 @@ namespace GameServer
 
 		// 13/1: B kind. 1 D rank: challenge the player at that rank (sub 3 the fight, sub 1 B result: 1 done, 2 no
 		// challenges left, 3 cooling down, 5 no such rival; then 5/7 the replay; a win takes the rival's rank when it is
-		// better; +10 reputation and silver); 2 B open the arena (sub 2 status, sub 3 new fights, with the screen sub 4
-		// the five players ranked above); 3 leave (sub 2); 4 B n: replay the n-th of the fights the screen lists.
+		// better; +10 reputation and silver); 2 B open the arena (sub 2 status: B challenges, B cooldown minutes, D next
+		// settlement, D award deadline, B award rank, B 0; sub 3 new fights; with the screen sub 4 the five players ranked
+		// above); 3 the status (sub 2); 4 B n: replay the n-th of the fights the screen lists.
 		void RecPVP(TSession iSession, TNetMsg iMsg)
 		{
 			byte aKind = iMsg.GetMsgToByte();
@@ -291,7 +371,7 @@ namespace GameServer
 			{
 				int aRank = (int)iMsg.GetMsgToDWord();
 				TAccount aRival = aRank >= 1 && aRank <= mPvPRankAy.Count ? mPvPRankAy[aRank - 1] : null;
-				byte aResult = aRecord.mChallengeNum >= ChallengeMax(aAccount.mPlayer) ? (byte)2 : aRecord.mCDEnd > DateTime.Now ? (byte)3
+				byte aResult = aRecord.mChallengeNum >= ChallengeMax(aAccount.mPlayer) ? (byte)2 : aRecord.mCDEnd > Clock() ? (byte)3
 					: aRival == null || aRival == aAccount ? (byte)5 : (byte)1;
 				if (aResult == 1)
 				{
@@ -308,7 +388,7 @@ namespace GameServer
 					}
 					aRecord.mChallengeNum++;
 					if (!aFight.mLeftWin || aAccount.mPlayer.KeepData.VIP <= 3)
-						aRecord.mCDEnd = DateTime.Now.AddMinutes(10);
+						aRecord.mCDEnd = Clock().AddMinutes(10);
 					aAccount.mPlayer.Reputation += 10;
 					aAccount.mPlayer.SMoney += 10;
 					SendNewFights(iSession, aRecord);
@@ -330,11 +410,11 @@ namespace GameServer
 				return;
 			}
 			bool aOpen = aKind == 2 && iMsg.GetMsgToByte() != 0;
-			DateTime aMidnight = DateTime.Today.AddDays(1);
-			ByteArray aData = Data(2, (byte)Math.Max(aRecord.mChallengeNum - aAccount.mPlayer.BPVPCHNum * 5, 0), (byte)Math.Ceiling(Math.Max((aRecord.mCDEnd - DateTime.Now).TotalMinutes, 0)));
-			aData.PushDWord((uint)new DateTimeOffset(aMidnight).ToUnixTimeSeconds());
-			aData.PushDWord(0);
-			aData.PushByte(0);
+			bool aAward = aRecord.mAwardRank != 0 && aRecord.mAwardEnd > Clock();
+			ByteArray aData = Data(2, (byte)Math.Max(aRecord.mChallengeNum - aAccount.mPlayer.BPVPCHNum * 5, 0), (byte)Math.Ceiling(Math.Max((aRecord.mCDEnd - Clock()).TotalMinutes, 0)));
+			aData.PushDWord((uint)new DateTimeOffset(mPvPSettled.AddDays(1)).ToUnixTimeSeconds());
+			aData.PushDWord(aAward ? (uint)new DateTimeOffset(aRecord.mAwardEnd).ToUnixTimeSeconds() : 0);
+			aData.PushByte((byte)(aAward ? aRecord.mAwardRank : 0));
 			aData.PushByte(0);
 			iSession.Send(13, 1, aData);
 			SendNewFights(iSession, aRecord);
@@ -368,20 +448,23 @@ namespace GameServer
 				SendFight(iSession, Fight(iSession.mAccount, aRival));
 		}
 
-		// The store buys of the battle screens (6/1): the arena's cooldown (a jewel a minute left), the castle war back to its
-		// first floor (GManData.PVPResetNeedDimond: free once, then more jewels and VIP a time), the castle or hero prize
-		// boxes made ready again (jewels by the refreshes made, as MWarPrizeDetail.GetResetBoxCost, a number a day by VIP);
-		// -1: not for sale now
+		// The store buys of the battle screens (6/1): the arena's and the sweep's cooldowns (a jewel a minute left), the castle
+		// war back to its first floor (GManData.PVPResetNeedDimond: free once, then more jewels and VIP a time), the castle or
+		// hero prize boxes made ready again (jewels by the refreshes made, as MWarPrizeDetail.GetResetBoxCost, a number a day
+		// by VIP); -1: not for sale now
 		int BattleBuyPrice(TAccount iAccount, eBuyType iKind)
 		{
 			TPvPRecord aRecord = PvP(iAccount);
 			switch (iKind)
 			{
 				case eBuyType.btPVPCD:
-					return aRecord.mCDEnd > DateTime.Now ? (int)Math.Ceiling((aRecord.mCDEnd - DateTime.Now).TotalMinutes) : -1;
+					return aRecord.mCDEnd > Clock() ? (int)Math.Ceiling((aRecord.mCDEnd - Clock()).TotalMinutes) : -1;
 				case eBuyType.btPVPReset:
 					int aNum = iAccount.mPlayer.NPNum;
 					return aNum <= 6 && iAccount.mPlayer.KeepData.VIP >= new[] { 0, 2, 3, 5, 6, 7, 8 }[aNum] ? new[] { 0, 30, 50, 80, 120, 170, 230 }[aNum] : -1;
+				case eBuyType.btClearStageCD:
+					DateTime aSweepCD;
+					return mSweepCDAy.TryGetValue(iAccount, out aSweepCD) && aSweepCD > Clock() ? (int)Math.Ceiling((aSweepCD - Clock()).TotalMinutes) : -1;
 				case eBuyType.btWarPriceRefresh:
 				case eBuyType.btWarPriceRefreshDia:
 					TBaseType aPlayer = iAccount.mPlayer;
@@ -395,7 +478,10 @@ namespace GameServer
 			switch (iKind)
 			{
 				case eBuyType.btPVPCD:
-					PvP(iAccount).mCDEnd = DateTime.Now;
+					PvP(iAccount).mCDEnd = Clock();
+					break;
+				case eBuyType.btClearStageCD:
+					mSweepCDAy.Remove(iAccount);
 					break;
 				case eBuyType.btPVPReset:
 					iAccount.mPlayer.NPID = 40001;
@@ -504,7 +590,7 @@ namespace GameServer
 				return;
 			}
 			TLoginGift aGift = MNoviceTeachUI.mLoginGift[aDay];
-			double aLeft = (aPlayer.LoginGiftTime.DotNETDateTime.AddMinutes(aGift.LoginMin) - DateTime.Now).TotalSeconds;
+			double aLeft = (aPlayer.LoginGiftTime.DotNETDateTime.AddMinutes(aGift.LoginMin) - Clock()).TotalSeconds;
 			if (aLeft > 0)
 			{
 				ByteArray aWait = Data((byte)eSRetMsg.eSRe_Lack, (byte)eReceiveEnergeType.etRTimeOver);
@@ -565,9 +651,27 @@ namespace GameServer
 			iSession.Send(6, 6, Data((byte)eSRetMsg.eSRe_Sus));
 		}
 
-		// 5/6: I hero stage (SangoGemYYWarC), B helper (its index in the stage's HMT), B sweep -> as 5/1 (the last stage is
-		// the boss group with the stage's id); or B 2, B reason (1 no such stage, 2 energy, 3 gold for the helper, 4 VIP,
-		// 5 no such helper, 6 reputation, 9 soldier box full)
+		// The player data the tutorial leaves (the tutorial runs on the client's own copy): the game's own rule
+		// (GManData.SetBeginnerData) run on the server's copy of the player, as the client runs it at the tutorial's end
+		void BeginnerData(ref TBaseType iPlayer)
+		{
+			if (TEquip.Self == null)
+			{
+				new TEquip().mData = new TSortMgr<TFileEquipDataC>();
+				foreach (TFileEquipDataC aEquip in Table<TFileEquipDataC>("SangoGemEquipItemC"))
+					TEquip.Self.mData.Add(aEquip.ID, aEquip);
+			}
+			GManData.mPlayer = iPlayer;
+			GManData.mFirstSoldierID = iPlayer.ItemAy[0].ID;
+			GManData.mIsStoredValue = true;     // else it sends the client's jewel-store switch
+			GManData.SetBeginnerData();
+			iPlayer = GManData.mPlayer;
+		}
+
+		// 5/6: I hero stage (SangoGemYYWarC), B helper (its index in the stage's HMT: 0-3 for the stage's gold, 4 the elite
+		// helper for jewels), B sweep -> as 5/1 (the last stage is the boss group with the stage's id); or B 2, B reason (1 no
+		// such stage, 2 energy, 3 gold for the helper, 4 VIP, 5 no such helper, 6 reputation, 7 no elite helper left, 8 jewels
+		// for the elite helper, 9 soldier box full)
 		void RecIntoYYWar(TSession iSession, TNetMsg iMsg)
 		{
 			int aWarID = iMsg.GetMsgToInt();
@@ -577,7 +681,8 @@ namespace GameServer
 			TBaseType aPlayer = aAccount.mPlayer;
 			TFileYYWarDataC aWar = Array.Find(Table<TFileYYWarDataC>("SangoGemYYWarC"), w => w.MID == aWarID);
 			int aReason = aWar.MID == 0 ? 1 : aPlayer.KeepData.VIP < aWar.VLM ? 4 : aPlayer.Reputation < aWar.RLMS ? 6
-				: aWar.ENG > aPlayer.Energy ? 2 : aHelper >= aWar.HMT.Length || aWar.HMT[aHelper].MID == 0 ? 5 : aPlayer.Money < aWar.NMN ? 3
+				: aWar.ENG > aPlayer.Energy ? 2 : aHelper >= aWar.HMT.Length || aWar.HMT[aHelper].MID == 0 ? 5 : aHelper < 4 && aPlayer.Money < aWar.NMN ? 3
+				: aHelper == 4 && EliteHelperPrice(aPlayer) == 0 ? 7 : aHelper == 4 && aPlayer.KeepData.Diamond < EliteHelperPrice(aPlayer) ? 8
 				: FreeSlots(Array.ConvertAll(aPlayer.ItemAy, i => i.ID), aPlayer.MaxBoxNum + aPlayer.KeepData.BuyBoxNum) <= 0 ? 9 : -1;
 			if (aReason >= 0)
 			{
@@ -594,10 +699,18 @@ namespace GameServer
 				aData.DataAy[i].MK = (byte)(aBoss ? 1 : 0);
 				aData.DataAy[i].DataAy[0].ID = aBoss ? aWarID : aWar.WAAy[i];
 			}
-			mWarRunAy[aAccount] = new TWarRun { mWarID = aWarID, mData = aData };
+			mWarRunAy[aAccount] = new TWarRun { mWarID = aWarID, mData = aData, mFriendIdx = aHelper };
 			ByteArray aReply = Data(1);
 			aReply.PushJson(aData, false);
 			iSession.Send(5, 6, aReply);
+		}
+
+		// The elite helper (a hero stage's HMT[4]) in jewels by its uses today and the VIP level, as
+		// GManData.BuyYYHelpNeedDimond counts it; 0 when none is left
+		static int EliteHelperPrice(TBaseType iPlayer)
+		{
+			int aTier = Array.FindIndex(new[] { 1, 2, 3, 5, 10, 15, 20, 25, 30 }, n => iPlayer.YHSPNum < n);
+			return aTier >= 0 && iPlayer.KeepData.VIP >= aTier ? new[] { 10, 20, 40, 40, 80, 120, 160, 200, 240 }[aTier] : 0;
 		}
 	}
 }

@@ -123,7 +123,7 @@ namespace GameServer
 			aPlayer.MtarialAy = new byte[5];
 			aPlayer.FriendAy = new TBaseFriendDataType[0];
 			aPlayer.ASKFAy = new uint[0];
-			aPlayer.BPSAy = new TBonusPlaySaveData[0];
+			aPlayer.BPSAy = new TBonusPlaySaveData[2];       // a slot for each limited-time world (SangoGemMBonusTimeC UseIDX)
 			aPlayer.MaxBoxNum = 20;
 			aPlayer.MaxEBoxNum = 20;
 			aPlayer.ItemAy = new TSaveItem[211];
@@ -142,7 +142,7 @@ namespace GameServer
 			iAccount.mHavePlayer = true;
 		}
 
-		// 1/77, 1/79: B 1 (1/79 also marks the new-player teaching done)
+		// 1/77, 1/79: B 1 (1/79 also ends the new-player teaching: the player gets the beginner's data)
 		void RecCreateLookAnimaFin(TSession iSession, TNetMsg iMsg)
 		{
 			iSession.Send(1, 77, Data(1));
@@ -150,7 +150,7 @@ namespace GameServer
 
 		void RecNewPlayerTeachFin(TSession iSession, TNetMsg iMsg)
 		{
-			GMark.Is(ref iSession.mAccount.mPlayer.GameMark, 1, true);
+			BeginnerData(ref iSession.mAccount.mPlayer);
 			iSession.Send(1, 79, Data(1));
 		}
 

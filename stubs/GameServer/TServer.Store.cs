@@ -71,7 +71,7 @@ namespace GameServer
 		// 1,500 jewels, VIP 3, one more free; 5 friend x10; 6 silver x10) -> B eSRe_Sus, B reply kind (1 edict,
 		// 4 jewels, 5 rare x11, 2 / 6 friend, 3 / 7 silver), W price, n x (W soldier, W weapon, B bonus marks,
 		// B card mark); or B eSRe_Lack, B reason (1 jewels, 2 friend points, 3 silver, 4 soldier box, 5 tool box,
-		// 6 VIP). A soldier comes with a weapon; silver draws give weapons only.
+		// 6 VIP). A soldier comes with a weapon; silver draws give weapons only; the soldiers of a rare draw are announced.
 		void RecCapsuleToy(TSession iSession, TNetMsg iMsg)
 		{
 			byte aDraw = iMsg.GetMsgToByte();
@@ -121,8 +121,27 @@ namespace GameServer
 				aData.PushWord(aWeapon);
 				aData.PushByte(0);
 				aData.PushByte(0);
+				if (aKind == 1 || aKind == 4 || aKind == 5)
+					Announce(aPlayer, aID);
 			}
 			iSession.Send(6, 2, aData);
+		}
+
+		// 7/1 to every player: B System, I 220001 ("%Name% recruited %Item%!"), B 1, S name, B nMonster, W soldier, B card
+		// mark, D ManID: a soldier from a rare draw, which the chat links to its detail
+		void Announce(TBaseType iPlayer, ushort iSoldierID)
+		{
+			ByteArray aData = Data((byte)eChatChannel.System);
+			aData.PushInt(220001);
+			aData.PushByte(1);
+			aData.PushStringByWordLen(iPlayer.Name);
+			aData.PushByte((byte)ePickItemType.nMonster);
+			aData.PushWord(iSoldierID);
+			aData.PushByte(0);
+			aData.PushDWord(iPlayer.ManID);
+			foreach (TSession aSession in mSessionAy)
+				if (aSession.mAccount != null && aSession.mAccount.mHavePlayer)
+					aSession.Send(7, 1, aData);
 		}
 
 		static int FreeSlots(System.Collections.Generic.IEnumerable<ushort> iIDAy, int iMax)

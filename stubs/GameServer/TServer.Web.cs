@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -144,10 +145,10 @@ namespace GameServer
 			return "1|" + aAcc + "|" + (aTs.Substring(1, 7) + aAcc + aTs.Substring(5, 4) + "1").ToMD5().ToLower();
 		}
 
-		List<string> mOrderAy = new List<string>();     // the purchase orders already granted
+		List<string> mOrderAy = new List<string>();     // the purchase orders already granted ("ManID/order": the billing stand-in numbers each run's orders from 1)
 
 		// googleaddpoint.aspx (POST): uid, serverno, flow, signature ('+' as '_'), message (the purchase's JSON),
-		// hash = md5(uid + serverno + flow + signature + key) -> "0" granted (the product's jewels), "2" the order was
+		// hash = md5(uid + serverno + flow + signature + key) -> "0" granted (the product's jewels, counted to the VIP level), "2" the order was
 		// granted before, "1" bad data, "4" no paid order: only a purchase the billing stand-in completed (its test
 		// switch GoogleIAB.SucceedNextPurchase) has an order, signed with its order id.
 		string AddPoint(NameValueCollection iQuery)
@@ -160,13 +161,17 @@ namespace GameServer
 			string aOrder = (string)aPurchase?["orderId"], aProduct = (string)aPurchase?["productId"] ?? "";
 			if (aAccount == null || aOrder == null || aOrder != aSignature)
 				return "4";
-			if (mOrderAy.Contains(aOrder))
+			if (mOrderAy.Contains(aManID + "/" + aOrder))
 				return "2";
 			if (!uint.TryParse(aProduct.Substring(aProduct.LastIndexOf(".dm") + 3), out uint aJewels))
 				return "1";
-			mOrderAy.Add(aOrder);
+			mOrderAy.Add(aManID + "/" + aOrder);
 			aAccount.mPlayer.KeepData.Diamond += aJewels;
+			aAccount.mPlayer.KeepData.AddDia += aJewels;
+			aAccount.mPlayer.KeepData.VIP = (byte)cVIPAy.Count(v => aAccount.mPlayer.KeepData.AddDia >= v);
 			return "0";
 		}
+
+		static readonly uint[] cVIPAy = { 60, 500, 1000, 2000, 5000, 10000, 20000, 50000, 100000, 500000 };   // the jewels bought for each VIP level (GManData.SetVIP)
 	}
 }

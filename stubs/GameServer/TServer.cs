@@ -193,6 +193,7 @@ namespace GameServer
 				case 7 * 256 + 8: RecOfflineChat(iSession, iMsg); break;
 				case 8 * 256 + 1: RecGetBonus(iSession, iMsg); break;
 				case 8 * 256 + 2: RecGetGift(iSession, iMsg); break;
+				case 8 * 256 + 6: RecPVPBonus(iSession, iMsg); break;
 				case 8 * 256 + 7: RecActivityGift(iSession, iMsg); break;
 				case 11 * 256 + 1: RecAddFriend(iSession, iMsg); break;
 				case 11 * 256 + 2: RecDelFriend(iSession, iMsg); break;
@@ -225,9 +226,16 @@ namespace GameServer
 			return mSessionAy.Find(s => s.mAccount == iAccount);
 		}
 
+		// The server's clock: the machine's, moved by sClockShift (a test sets the time of day it needs)
+		public static TimeSpan sClockShift;
+		static DateTime Clock()
+		{
+			return DateTime.Now + sClockShift;
+		}
+
 		static TDateTime Now()
 		{
-			return new TDateTime { DotNETDateTime = DateTime.Now };
+			return new TDateTime { DotNETDateTime = Clock() };
 		}
 
 		static ByteArray Data(params byte[] iByteAy)

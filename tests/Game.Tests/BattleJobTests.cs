@@ -7,8 +7,9 @@ using Xunit;
 public class BattleJobTests
 {
 	// A player past the tutorial at level 23 (no level-up on the first stages), at the lobby with its buttons up
-	static GameRun Lobby(Action<TAccount> iSetup = null)
+	static GameRun Lobby(Action<TAccount> iSetup = null, double iHour = 10)
 	{
+		SetClock(iHour);
 		GameRun aRun = new GameRun();
 		aRun.ToLobby(a =>
 		{
@@ -18,6 +19,12 @@ public class BattleJobTests
 		});
 		aRun.Assert(aRun.WaitForObject("MainUi_Down/FightBtn"), "the lobby's buttons are not up");
 		return aRun;
+	}
+
+	// The server's clock, the run's state: a Thursday at iHour, so that no test depends on the machine's day or hour
+	static void SetClock(double iHour)
+	{
+		TServer.sClockShift = new DateTime(2026, 12, 10).AddHours(iHour) - DateTime.Now;
 	}
 
 	// Lobby -> chapter -> the first stage's helper list
@@ -161,6 +168,38 @@ public class BattleJobTests
 		}
 	}
 
+	// J22: the arena settles at midnight; a player ranked with an award finds it on the arena button and takes it once
+	[Fact]
+	public void ArenaAwardOfTheMidnightRankIsTakenFromTheLobby()
+	{
+		TAccount aAcc = null;
+		using (GameRun aRun = Lobby(a =>
+		{
+			aAcc = a;
+			GameRun.Server.mPvPAy[a] = new TServer.TPvPRecord();    // first in the arena
+			GameRun.Server.mPvPRankAy.Insert(0, a);
+		}))
+		{
+			aRun.Tap("MainUi_Up/UpBtn/PVPBtn");
+			aRun.Assert(aRun.WaitFor("My rank:1"), "the arena does not open");
+			SetClock(24.2);     // past midnight: the arena settles
+			aRun.Tap("MainUi_Title/BackBtn");
+			aRun.Assert(aRun.WaitUntil(() => (string)aRun.Get("TMainUIManger.Self.mUI.mPVPBtnPic.spriteName") == "GiftBtn"), "the arena button does not show the award");
+			aRun.Tap("MainUi_Up/UpBtn/PVPBtn");
+			aRun.Assert(aRun.WaitFor("You placed N\\no.1 in PvP!\\nYour reward:\\n10 Merit，\\n5000 Gold，\\n500 Silver，\\n100 Reputation"), "the award is not shown");
+			aRun.Assert(aRun.WaitFor("Word_Coin_Num: 5000"), "the lobby does not show the award's gold");
+			Assert.Equal(5000, aAcc.mPlayer.Money);
+			Assert.Equal(500, aAcc.mPlayer.SMoney);
+			Assert.Equal(10, aAcc.mPlayer.GBrand);
+			Assert.Equal(100u, aAcc.mPlayer.Reputation);
+			aRun.Do("wait 1", "click TeachPage", "wait 2");
+			aRun.Tap("MainUi_Up/UpBtn/PVPBtn");
+			aRun.Assert(aRun.WaitFor("My rank:1"), "the arena does not open after the award");
+			Assert.Equal(5000, aAcc.mPlayer.Money);
+		}
+		SetClock(10);
+	}
+
 	// J20, J21: in the castle the main team takes a floor's stages; the win gives its reputation and silver, opens the
 	// next floor and makes the floor's prize box ready, which gives its prize once and is then refused.
 	[Fact]
@@ -244,15 +283,145 @@ public class BattleJobTests
 		}
 	}
 
+	// J33: from noon the activity button gives its gift once a day; then it opens the limited-time stages
+	[Fact]
+	public void NoonActivityGiftIsGivenOnceAndThenOpensTheLimitedStages()
+	{
+		TAccount aAcc = null;
+		using (GameRun aRun = Lobby(a => aAcc = a, 12.1))
+		{
+			aRun.Tap("MainUi_Up/UpBtn/PVPBtn");     // the activity button, made after the arena's from its copy
+			aRun.Do("wait 2", "click TeachPage", "wait 2");
+			aRun.Assert(aRun.WaitFor("Word_Jewel_Num: 30"), "the activity gift is not given");
+			Assert.Equal(30u, aAcc.mPlayer.KeepData.Diamond);
+			Assert.Equal(2, aAcc.mPlayer.UGEAy[0]);
+			aRun.Do("wait 2");
+			aRun.Tap("MainUi_Up/UpBtn/PVPBtn");
+			aRun.Assert(aRun.WaitFor("MainWar/Frame/Frame/Word_WarName: <color=#ffff99>Treasure Raid"), "the taken gift's button does not open the limited-time stages");
+		}
+		SetClock(10);
+	}
+
+	// Lobby -> the limited-time chapters (the battle list's kind button) -> its first stage's team confirmation
+	static void ToLimitedStage(GameRun iRun)
+	{
+		iRun.Assert(iRun.WaitUntil(() => iRun.Get("MMapChanSys.Self.mScene").ToString() == "Lobby"), "no lobby");
+		iRun.Tap("MainUi_Down/FightBtn");
+		iRun.Assert(iRun.WaitFor("MainWar/Frame/Frame/Word_WarName"), "no chapter list");
+		iRun.Do("wait 1");
+		if (!iRun.Screen().Contains("Treasure Raid"))     // the list shows the kind last chosen
+			iRun.Tap("MainUi_Title/RightBtn");
+		iRun.Assert(iRun.WaitFor("Treasure Raid"), "no limited-time chapter");
+		iRun.Do("wait 1");
+		iRun.Tap("MainWar/Frame/Frame");
+		iRun.Assert(iRun.WaitFor("Bandit Hoard"), "no limited-time stage");
+		iRun.Do("wait 1");
+		iRun.Tap("SecondWar/Frame/Frame1");
+		iRun.Assert(iRun.WaitFor("FriendHelp/Frame/Frame/Word_PlayerName"), "no helper list");
+		iRun.Do("wait 1");
+		iRun.Tap("FriendHelp/Frame/Frame");
+		iRun.Tap("SoldierInfo/Page_2/OkBtn");
+		iRun.Assert(iRun.WaitFor("WarConfirm/Word_SecondWar: <color=#000000>Bandit Hoard"), "no team confirmation");
+		iRun.Do("wait 1");
+	}
+
+	// J17: a VIP sweeps a limited-time stage played once today: the reward comes without a battle; the next sweep waits
+	// for its cooldown or pays it in jewels; the stage's plays a day run out.
+	[Fact]
+	public void LimitedStageSweepPaysItsCooldownAndEndsWithThePlays()
+	{
+		TAccount aAcc = null;
+		using (GameRun aRun = Lobby(a =>
+		{
+			aAcc = a;
+			a.mPlayer.KeepData.AddDia = 60;
+			a.mPlayer.KeepData.VIP = 1;
+			a.mPlayer.KeepData.Diamond = 50;
+			a.mPlayer.BPSAy[0] = new TBonusPlaySaveData { WID = 20001, Count = 1 };
+		}))
+		{
+			ToLimitedStage(aRun);
+			aRun.Tap("WarConfirm/mClearStageBtn");
+			aRun.Assert(aRun.WaitFor("ClearReward/Word_SecondWar: <color=#000000>Bandit Hoard~", 300), "no sweep reward");
+			aRun.Assert(aRun.WaitFor("Word_Coins_Num: <color=#000000>" + FromGame<TMissonResultSave>(aRun.Get("GMsgWar.mBonusData")).MN + "<"), "the sweep reward shows no money");
+			Assert.Equal(2, aAcc.mPlayer.BPSAy[0].Count);
+			Assert.Equal(115, aAcc.mPlayer.Energy);
+			aRun.Do("wait 1");
+			aRun.Tap("ClearReward/WhiteBg");
+
+			ToLimitedStage(aRun);
+			aRun.Tap("WarConfirm/mClearStageBtn");
+			aRun.Assert(aRun.WaitFor("Sweep cooldown: 10 min.\\nPay 10 jewels"), "the cooldown does not stop the sweep");
+			aRun.Tap("InfoBox/SystemFrame/Button_2");
+			aRun.Assert(aRun.WaitFor("ClearReward/Word_SecondWar: <color=#000000>Bandit Hoard~", 300), "the paid sweep gives no reward");
+			Assert.Equal(40u, aAcc.mPlayer.KeepData.Diamond);
+			Assert.Equal(3, aAcc.mPlayer.BPSAy[0].Count);
+			aRun.Do("wait 1");
+			aRun.Tap("ClearReward/WhiteBg");
+
+			aRun.Assert(aRun.WaitUntil(() => aRun.Get("MMapChanSys.Self.mScene").ToString() == "Lobby"), "no lobby");
+			aRun.Tap("MainUi_Down/FightBtn");
+			aRun.Tap("MainWar/Frame/Frame");
+			aRun.Assert(aRun.WaitFor("Frame1/Reqution: <color=#FFFFFF> challenged: none left"), "the plays are not counted");
+			aRun.Do("wait 1");
+			aRun.Tap("SecondWar/Frame/Frame1");
+			aRun.Assert(aRun.WaitFor("No plays left today for\\nthis stage."), "a stage played out is not refused");
+		}
+	}
+
+	// J17: the battle list's kind button goes from the normal to the limited-time and the hero stages and back; a hero
+	// stage needs its reputation; one fought with a stage helper pays the helper's gold and gives the server's reward.
+	[Fact]
+	public void HeroStageIsFoughtWithAStageHelperFromTheThirdKindOfList()
+	{
+		TAccount aAcc = null;
+		using (GameRun aRun = Lobby(a => { aAcc = a; a.mPlayer.Reputation = 1500; a.mPlayer.Money = 1000; }))
+		{
+			aRun.Tap("MainUi_Down/FightBtn");
+			foreach (string aChapter in new[] { "Yellow Turban Rebellion", "Treasure Raid", "Heroes of Jing", "Yellow Turban Rebellion", "Treasure Raid", "Heroes of Jing" })
+			{
+				if (aChapter != "Yellow Turban Rebellion" || aRun.Screen().Contains("Heroes"))
+					aRun.Tap("MainUi_Title/RightBtn");
+				aRun.Assert(aRun.WaitFor("MainWar/Frame/Frame/Word_WarName: <color=#ffff99>" + aChapter), "the kind button does not lead to " + aChapter);
+				aRun.Do("wait 1");
+			}
+			aRun.Tap("MainWar/Frame/Frame");
+			aRun.Assert(aRun.WaitFor("SecondWar/Frame/Frame/Word_WarName: <color=#ffff99>Zhang Fei's Trial"), "no hero stages");
+			aRun.Do("wait 1");
+			aRun.Tap("SecondWar/Frame/Frame");
+			aRun.Assert(aRun.WaitFor("Not enough reputation."), "a hero stage above the reputation is not refused");
+			aRun.Do("wait 1", "click InfoBox/SystemFrame/Button_2", "wait 1");
+			aRun.Tap("SecondWar/Frame/Frame1");
+			aRun.Assert(aRun.WaitFor("FriendHelp/Frame/Frame/Word_PlayerName"), "no stage helpers");
+			aRun.Do("wait 1");
+			aRun.Tap("FriendHelp/Frame/Frame");
+			aRun.Tap("SoldierInfo/Page_2/OkBtn");
+			aRun.Assert(aRun.WaitFor("WarConfirm/Word_SecondWar: <color=#000000>Guan Yu's Trial"), "no team confirmation");
+			aRun.Do("wait 1");
+			aRun.Tap("WarConfirm/OkBtn");
+			aRun.Tap("Speed(Clone)/Speed");        // the hero stage plays itself; its speed button (J18) runs it faster
+			Assert.Equal(1, (int)(byte)aRun.Get("Puzzle.Self.mAllFightSpeed.PvEFightSpeedIdx"));
+			aRun.Assert(aRun.WaitFor("ClearReward/Word_SecondWar: <color=#000000>Guan Yu's Trial~", 300), "no clear reward");
+			TMissonResultSave aBonus = FromGame<TMissonResultSave>(aRun.Get("GMsgWar.mBonusData"));
+			aRun.Assert(aRun.WaitFor("Word_Coins_Num: <color=#000000>" + aBonus.MN + "<"), "the reward screen does not show the money");
+			Assert.Equal(500 + aBonus.MN, aAcc.mPlayer.Money);
+			Assert.Equal(110, aAcc.mPlayer.Energy);
+		}
+	}
+
 	// J38, J18: a new player's tutorial leads to its first battle; its guided drags clear lines on the fixed board of
 	// the teaching table (the line search, the fall and the refill of UpdatePvEState's Determine and Down states), the
-	// battle is won, the tutorial's reward shows and the lobby goes on with the tutorial.
+	// battle is won and the tutorial's reward shows. The tutorial goes on on the client's own data: the first award
+	// (the lord's weapon) is equipped, a second battle teaches the enemies' count and the lord's skill, two more awards,
+	// a power mix with the lord's copy; picking a recruit machine ends it, and the server gives the beginner's data.
 	[Fact]
-	public void TutorialFirstBattleClearsTheGuidedLinesAndGivesItsReward()
+	public void TutorialRunsFromItsBattlesAndAwardsToTheFirstRecruit()
 	{
+		SetClock(10);
+		TAccount aAcc = null;
 		using (GameRun aRun = new GameRun())
 		{
-			aRun.ToLobby();
+			aRun.ToLobby(a => aAcc = a);
 			aRun.Assert(aRun.WaitFor("Tap Fight to go to"), "no tutorial in the lobby");
 			aRun.Tap("MainUi_Down/FightBtn");
 			foreach (string[] aStep in new[] { new[] { "Training Grounds", "MainWar/Frame/Frame" }, new[] { "Drill 1", "SecondWar/Frame/Frame" },
@@ -284,7 +453,58 @@ public class BattleJobTests
 			aRun.Assert(aRun.WaitFor("ClearReward/Word_SecondWar: <color=#000000>Drill 1~"), "no tutorial reward");
 			aRun.Assert(aRun.WaitFor("Word_EXP_Num: <color=#000000>16<"), "the tutorial reward shows no experience");
 			aRun.Assert(aRun.WaitUntil(() => aRun.Get("MNewUserGuide.Self.mStep").ToString() == "Lobby_Step_Run2_1"), "the tutorial does not go on in the lobby");
+
+			aRun.Tap("MainUi_Up/UpBtn/GiftBtn");
+			TakeFirstAward(aRun, "Equip your lord's new\\nweapon. Tap Soldiers.");
+			foreach (string aTap in new[] { "MainUi_Down/SoldierBtn", "Soldier/Frame/3_ToolBtn", "Grid/0001_0001_0000000000_Soldier", "SoldierInfo/Page_1/ToolBtn", "SoldierToolInfo/Tool0", "SoldierList/Frame/Tool0" })
+				aRun.Do("wait 2", "click " + aTap);
+			aRun.Assert(aRun.WaitFor("Let's fight again.\\nTap Fight.") && aRun.WaitFor("Word_Water_Num: 224"), "the weapon is not equipped");
+
+			aRun.Tap("MainUi_Down/FightBtn");
+			foreach (string aTap in new[] { "MainWar/Frame/Frame", "SecondWar/Frame/Frame", "FriendHelp/Frame/Frame", "SoldierInfo/Page_2/OkBtn", "WarConfirm/OkBtn" })
+				aRun.Do("wait 2", "click " + aTap);
+			aRun.Assert(aRun.WaitUntil(() => State(aRun) == "WaitSelectAuto"), "no second battle");
+			aRun.Tap("AutoFight(Clone)/FightBtn_2");
+			aRun.Assert(aRun.WaitFor("Enemies attack when"), "the teacher does not teach the enemies' count");
+			aRun.Do("wait 2", "click HowToPlay/Teacher", "wait 2", "drag ElementBtn23 ElementBtn22 ElementBtn21 ElementBtn15 ElementBtn9 ElementBtn3 ElementBtn2");
+			aRun.Assert(aRun.WaitFor("Use the element"), "the third guided drag does not end its turn");
+			aRun.Do("wait 2", "click HowToPlay/Teacher", "wait 2", "drag ElementBtn20 ElementBtn19");
+			aRun.Assert(aRun.WaitFor("Your lord's skill is"), "the teacher does not teach the skill");
+			aRun.Do("wait 2", "click PetBtn0/SoldierFrame");
+			aRun.Tap("InfoBox/SystemFrame/Button_2");
+			aRun.Assert(aRun.WaitFor("ClearReward/Word_SecondWar: <color=#000000>Drill 2~") && aRun.WaitFor("Word_EXP_Num: <color=#000000>30<"), "the skill does not win the second battle");
+
+			aRun.Assert(aRun.WaitUntil(() => aRun.Get("MNewUserGuide.Self.mStep").ToString() == "Lobby_Step_Run2_1"), "the tutorial does not go on after the second battle");
+			aRun.Tap("MainUi_Up/UpBtn/GiftBtn");
+			TakeFirstAward(aRun, "Newcomer gift");
+			TakeFirstAward(aRun, "Now make your\\nsoldiers stronger.");
+			foreach (string aTap in new[] { "MainUi_Down/SoldierBtn", "Soldier/Frame/3_ToolBtn", "Grid/0001_0001_0000000000_Soldier", "SoldierInfo/Page_1/MixBtn", "Grid/0002_0001_0000000000_Soldier", "SellSoldier/OkBtn" })
+				aRun.Do("wait 2", "click " + aTap);
+			aRun.Assert(aRun.WaitFor("Press Mix to power up"), "the lord's copy is not the mix's material");
+			aRun.Do("wait 1", "click HowToPlay/Teacher", "wait 2", "click PowerMix/MixBtn");
+			aRun.Assert(aRun.WaitFor("Your lord grew"), "no mix");
+			aRun.Do("wait 2", "click HowToPlay/Teacher", "wait 2", "click HowToPlay/Teacher");
+			aRun.Assert(aRun.WaitFor("recruit new heroes"), "no recruit lesson");
+			aRun.Tap("MainUi_Down/KachaBtn");
+			aRun.Assert(aRun.WaitForObject("Kacha_2/Frame/Frame_1") && aRun.WaitUntil(() => !aRun.Screen().Contains("LoadText")), "no recruit screen");
+			aRun.Do("click Kacha_2/Frame/Frame_1");
+			aRun.Assert(aRun.WaitUntil(() => GMark.Is(aAcc.mPlayer.GameMark, 1)), "the tutorial's end is not sent");
+			aRun.Assert(aRun.WaitUntil(() => (ushort)aRun.Get("GManData.mPlayer.LV") == 3), "the client does not take the beginner's data");
+			// the beginner's data: Lv 3, an edict, the role's soldiers in a team of five
+			Assert.Equal((3, 1, 238, 5), (aAcc.mPlayer.LV, (int)aAcc.mPlayer.Edicts, (int)aAcc.mPlayer.ItemAy[1].ID, (int)aAcc.mPlayer.TeamDataAy[0].DataAy[4]));
 		}
+	}
+
+	// The award list's first row taken, its message closed
+	static void TakeFirstAward(GameRun iRun, string iNext)
+	{
+		iRun.Assert(iRun.WaitFor("Award/Frame/Frame/Word_PlayerName"), "no award");
+		iRun.Do("wait 1");
+		// the rows are all "Award/Frame/Frame": the host's click reaches only the latest, so the first is pressed
+		// through its own button message
+		iRun.Call("TAwardManager.Self.mUI", "ItemEvent", GameRun.Member(((Array)iRun.Get("TAwardManager.Self.mUI.mItemAy")).GetValue(0), "gameObject"));
+		iRun.Tap("InfoBox/SystemFrame/Button_2");
+		iRun.Assert(iRun.WaitFor(iNext), "the award does not lead to " + iNext);
 	}
 
 	// The board's rows, top to bottom, one letter an orb: G wood, R fire, B water, D dark, L light, H heart

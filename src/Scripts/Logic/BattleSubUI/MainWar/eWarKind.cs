@@ -2,5 +2,5 @@
 public enum eWarKind : byte
 {
 	kWarKindNormal = 0,     // 一般戰役
-	kWarKindTimeLimit = 1,  // 限時戰役
+	kWarKindTimeLimit = 3,  // 限時戰役 (1 是精英關, MWarConfirmUI; 2 是新手教學關)
 }

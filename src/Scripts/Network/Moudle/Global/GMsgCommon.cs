@@ -122,7 +122,14 @@ public class GMsgCommon
 	// 連線檢查的回覆: 伺服器時間
 	public static void Rec_ConnectReturn_Msg(ref TNetMsg iMsg)
 	{
-		GManData.mSeverTime = iMsg.GetMsgToJsonType<TDateTime>();
+		SetSeverTime(iMsg.GetMsgToJsonType<TDateTime>());
+	}
+
+	// 伺服器時間; 活動禮物的時段以當天的時數計 (TActivityGiftTime.mActTime)
+	static void SetSeverTime(TDateTime iTime)
+	{
+		GManData.mSeverTime = iTime;
+		TActivityGiftTime.mActTime = (float)iTime.DotNETDateTime.TimeOfDay.TotalHours;
 	}
 
 	// 帳號綁定: S 帳號
@@ -220,13 +227,14 @@ public class GMsgCommon
 					GManData.SetNewbieTeachData();
 				}
 				break;
-			case GetPlayerData.Base:        // 玩家 (旗標由本機保留)
+			case GetPlayerData.Base:        // 玩家 (旗標由本機保留; 新手教學用本機的資料, 見 SetNewbieTeachData)
 				TBaseType aPlayer = iMsg.GetMsgToJsonType<TBaseType>(true);
 				aPlayer.GameMark = GManData.mPlayer.GameMark;
-				SetPlayer(aPlayer);
+				if (GMark.Is(aPlayer.GameMark, 1))
+					SetPlayer(aPlayer);
 				break;
 			case GetPlayerData.Energy:      // 伺服器時間, W 體力, B 上限, I 下一點的秒數
-				GManData.mSeverTime = iMsg.GetMsgToJsonType<TDateTime>();
+				SetSeverTime(iMsg.GetMsgToJsonType<TDateTime>());
 				GManData.mPlayer.Energy = iMsg.GetMsgToWord();
 				GManData.mPlayer.MaxEnergy = iMsg.GetMsgToByte();
 				MGameSys.Self.mEngeryTime.Init(iMsg.GetMsgToInt());

@@ -1,0 +1,143 @@
+using System;
+using GameServer;
+using Xunit;
+
+// J25 spar with a friend, J26 chat (group channel, linked soldier), J27 gacha draws, J29 jewels by in-app purchase.
+public class MoreJobTests
+{
+	// Logged in past the new-player teaching, the lobby loaded
+	static GameRun InLobby(string iName, Action<TAccount> iSetup = null)
+	{
+		GameRun aRun = new GameRun();
+		aRun.ToLobby(a => { GMark.Is(ref a.mPlayer.GameMark, 1, true); iSetup?.Invoke(a); }, iName);
+		aRun.Assert(aRun.WaitUntil(() => aRun.Get("MMapChanSys.Self.mScene").ToString() == "Lobby"), "the lobby did not finish loading");
+		return aRun;
+	}
+
+	static TAccount Account(GameRun iRun) { return GameRun.Server.mAccountAy.Find(a => a.mAccount == iRun.DeviceID); }
+
+	// A machine row of the recruit screen, then its machine in the 3D lobby (each once the loading screen is gone)
+	static void ToMachine(GameRun iRun, string iRow)
+	{
+		iRun.Assert(iRun.WaitForObject("Kacha_2/Frame/" + iRow) && iRun.WaitUntil(() => !iRun.Screen().Contains("LoadText")), "no recruit screen");
+		iRun.Do("click Kacha_2/Frame/" + iRow);
+		iRun.Assert(iRun.WaitFor("KachaLobby/Word_Title: ") && iRun.WaitUntil(() => !iRun.Screen().Contains("LoadText")), "no machine");
+		iRun.Tap("KachaLobby/KachaBtn");
+	}
+
+	// J27, J26: a rare draw for 150 jewels shows the soldier the server gave and counts a merit; back in the lobby
+	// the soldier is in the player's box. Another player's chat announces it in the system channel (the group
+	// channel lists no one), and the message opens the soldier's detail.
+	[Fact]
+	public void RareDrawRecruitsASoldierThatTheChatLinks()
+	{
+		using (GameRun aAnn = InLobby("Ann"))
+		using (GameRun aBob = InLobby("Bob", a => a.mPlayer.KeepData.Diamond = 500))
+		{
+			aBob.Tap("MainUi_Down/KachaBtn");
+			ToMachine(aBob, "Frame_1");
+			aBob.Assert(aBob.WaitFor("Spend 150 jewels for a\\nrare draw?"), "no draw offer");
+			aBob.Do("click InfoBox/SystemFrame/Button_2");
+			aBob.Assert(aBob.WaitFor("Word_Jewel_Num: 350"), "the jewels are not taken");
+			TSaveItem aGot = Account(aBob).mPlayer.ItemAy[1];
+			string aName = (string)aBob.Call("TUITextManager.Self", "GetUIText", GameRun.Member(aBob.Call("TFileMonster.Self.mMonster", "FindData", aGot.ID), "NameID"));
+			aBob.Assert(aGot.ID != 0 && aBob.WaitFor("KachaOpen/Word: " + aName), "the drawn soldier is not shown");
+			aBob.Do("click KachaTouchScreen");
+			aBob.Tap("KachaLobby/BackBtn");
+			aBob.Assert(aBob.WaitFor("Frame_1/Word_Num: 1/10"), "no merit for the draw");
+			aBob.Tap("MainUi_Title/BackBtn");
+			aBob.Assert(aBob.WaitUntil(() => (ushort)GameRun.Member(((Array)aBob.Get("GManData.mPlayer.ItemAy")).GetValue(1), "ID") == aGot.ID), "the soldier is not in the box");
+
+			aAnn.Tap("MainUi_System");
+			aAnn.Tap("ChatPage/Down/GroupBtn");
+			aAnn.Assert(aAnn.WaitFor("ChatPage/Up/Word_Title: Group"), "no group channel");
+			aAnn.Tap("ChatPage/Down/SystemBtn");
+			aAnn.Assert(aAnn.WaitFor("Word_Talk: Congratulations! Bob\\ngot " + aName + "."), "the draw is not announced");
+			aAnn.Do("click ChatPage/Frame/0");
+			aAnn.Assert(aAnn.WaitFor("MainUi_Title/Word_Title: " + aName), "the link does not open the soldier");
+		}
+	}
+
+	// J27: the machine refuses a draw without the jewels, ten draws below VIP 3, and a draw into a full soldier box
+	// (offering slots); the server takes nothing.
+	[Fact]
+	public void DrawRefusals()
+	{
+		using (GameRun aRun = InLobby("Bob", a => { a.mPlayer.KeepData.Diamond = 100; a.mPlayer.FShip = 100; a.mPlayer.MaxBoxNum = 1; }))
+		{
+			aRun.Tap("MainUi_Down/KachaBtn");
+			ToMachine(aRun, "Frame_1");
+			aRun.Assert(aRun.WaitFor("Not enough jewels."), "a draw without the jewels");
+			aRun.Do("click InfoBox/SystemFrame/Button_2", "click KachaLobby/BackBtn");
+			ToMachine(aRun, "Frame_2/OkBtn");
+			aRun.Assert(aRun.WaitFor("This needs VIP 3."), "ten draws below VIP 3");
+			aRun.Do("click InfoBox/SystemFrame/Button_2", "click KachaLobby/BackBtn");
+			ToMachine(aRun, "Frame_3");
+			aRun.Tap("InfoBox/SystemFrame/Button_2");
+			aRun.Assert(aRun.WaitFor("The soldier box is full."), "a draw into a full box");
+			TBaseType aPlayer = Account(aRun).mPlayer;
+			Assert.Equal((100u, 100u, (ushort)0), (aPlayer.KeepData.Diamond, aPlayer.FShip, aPlayer.ItemAy[1].ID));
+		}
+	}
+
+	// J29: the jewel store lists the Play products; an unpaid purchase is refused; a paid one (the billing stand-in's
+	// test switch) is verified by the server, which grants its jewels once: the same receipt again and a receipt whose
+	// signature does not match its order are refused.
+	[Fact]
+	public void BuyJewelsOnlyWithAPaidReceipt()
+	{
+		using (GameRun aRun = InLobby("Bob", a => { a.mStoredValue = true; a.mPlayer.KeepData.Diamond = 5; }))
+		{
+			TKeepData Keep() => Account(aRun).mPlayer.KeepData;
+			aRun.Tap("MainUi_Down/StoreBtn");
+			aRun.Tap("Store/Frame/Frame_2");
+			aRun.Assert(aRun.WaitFor("Word_Jewel: <color=#FFFF99>android.lorletix.puzzle.dm4000 </color>"), "no products");
+			aRun.Tap("JewelStore/Frame/Frame_Banner/OkBtn");     // the 64 jewels
+			aRun.Assert(aRun.WaitFor("The purchase could not be\\ncompleted."), "an unpaid purchase is not refused");
+			Assert.Equal(5u, Keep().Diamond);
+
+			aRun.Do("click InfoBox/SystemFrame/Button_2");
+			aRun.Call("GoogleIAB", "SucceedNextPurchase");
+			aRun.Tap("JewelStore/Frame/Frame_Banner/OkBtn");
+			aRun.Assert(aRun.WaitFor("Purchase complete!") && aRun.WaitFor("Word_Jewel_Num: 69"), "the paid purchase is not granted");
+			Assert.Equal((69u, 64u, (byte)1), (Keep().Diamond, Keep().AddDia, Keep().VIP));
+
+			aRun.Do("click InfoBox/SystemFrame/Button_2");
+			Type aPurchaseType = aRun.Get("TJewelStoreManager.Self.mUI").GetType().Assembly.GetType("GooglePurchase");
+			foreach (string aSignature in new[] { "order.1", "order.2" })
+			{
+				object aReceipt = Activator.CreateInstance(aPurchaseType);
+				aPurchaseType.GetProperty("productId").SetValue(aReceipt, "android.lorletix.puzzle.dm4000");
+				aPurchaseType.GetProperty("signature").SetValue(aReceipt, aSignature);
+				aPurchaseType.GetProperty("originalJson").SetValue(aReceipt, "{\"orderId\":\"order.1\",\"productId\":\"android.lorletix.puzzle.dm4000\"}");
+				aRun.Call("TJewelStoreManager.Self.mUI", "Resend_Android", aReceipt, true);
+				aRun.Assert(aRun.WaitFor(aSignature == "order.1" ? "This purchase was cancelled." : "The purchase could not be\\ncompleted."), "the receipt " + aSignature + " is not refused");
+				aRun.Do("click InfoBox/SystemFrame/Button_2");
+			}
+			Assert.Equal(69u, Keep().Diamond);
+		}
+	}
+
+	// J25: "Spar" in the friend list replays a practice fight with the friend's defence team and comes back to the
+	// friend list; nothing changes on the server.
+	[Fact]
+	public void SparWithAFriend()
+	{
+		string aDevice = Guid.NewGuid().ToString("N");
+		TAccount aPal = GameRun.Server.AddPlayer(aDevice, aDevice, "Pal", 9);
+		using (GameRun aRun = InLobby("Bob", a =>
+		{
+			a.mPlayer.FriendAy = new[] { new TBaseFriendDataType { ManID = aPal.mPlayer.ManID } };
+			aPal.mPlayer.FriendAy = new[] { new TBaseFriendDataType { ManID = a.mPlayer.ManID } };
+		}))
+		{
+			aRun.Tap("MainUi_Down/FriendBtn");
+			aRun.Tap("Friend/Frame/Frame3");
+			aRun.Tap("FriendList/Frame/Frame/SimulatePVPBtn");
+			aRun.Assert(aRun.WaitUntil(() => aRun.Get("Puzzle.Self") != null), "no fight");
+			aRun.Assert(aRun.WaitUntil(() => aRun.Get("Puzzle.Self") == null, 120) && aRun.WaitFor("FriendList/Frame/Frame/Word_PlayerName: Pal"), "not back to the friend list");
+			Assert.Equal("Lobby", aRun.Get("MMapChanSys.Self.mScene").ToString());
+			Assert.Equal((0u, 0u), (Account(aRun).mPlayer.Reputation, aPal.mPlayer.Reputation));
+		}
+	}
+}
