@@ -252,11 +252,6 @@ namespace UnityEngine
 		{
 			return new Vector3(m00 * v.x + m01 * v.y + m02 * v.z + m03, m10 * v.x + m11 * v.y + m12 * v.z + m13, m20 * v.x + m21 * v.y + m22 * v.z + m23);
 		}
-		public Vector3 MultiplyPoint(Vector3 v)
-		{
-			float w = m30 * v.x + m31 * v.y + m32 * v.z + m33;
-			return MultiplyPoint3x4(v) / w;
-		}
 
 		// Gauss-Jordan; a singular matrix gives the zero matrix
 		public Matrix4x4 inverse
@@ -344,7 +339,6 @@ namespace UnityEngine
 	{
 		public Vector3 origin, direction;
 		public Ray(Vector3 iOrigin, Vector3 iDirection) { origin = iOrigin; direction = iDirection.normalized; }
-		public Vector3 GetPoint(float iDistance) { return origin + direction * iDistance; }
 		public override string ToString() { return "Origin: " + origin + ", Dir: " + direction; }
 	}
 
