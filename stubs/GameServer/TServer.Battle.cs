@@ -76,24 +76,16 @@ namespace GameServer
 				: aBonus.MID != 0 && (Clock() < aBonus.StartT.DotNETDateTime || Clock() > aBonus.EndT.DotNETDateTime || Plays(aPlayer, aBonus) >= aBonus.MUseNum) ? 0
 				: aSweep && (aBonus.MID == 0 || aBonus.VipLv >= 99 || aPlayer.KeepData.VIP < aBonus.VipLv || Plays(aPlayer, aBonus) == 0 || aSweepCD > Clock()) ? 0
 				: WarEnergy(aWar) > aPlayer.Energy ? 2
-				: FreeSlots(Array.ConvertAll(aPlayer.ItemAy, i => i.ID), aPlayer.MaxBoxNum + aPlayer.KeepData.BuyBoxNum) <= 0 ? 3
+				: FreeSoldierSlots(aPlayer) <= 0 ? 3
 				: aFriendIdx > aPlayer.FriendAy.Length ? 5 : -1;
 			if (aReason >= 0)
 			{
 				iSession.Send(5, 1, Data(2, (byte)aReason));
 				return;
 			}
-			TMissonResultType aData = new TMissonResultType { ID = aWarID, DataAy = new TMRMonsterType2[10] };
-			for (int i = 0; i < aData.DataAy.Length; i++)
-			{
-				aData.DataAy[i].DataAy = new TMRMonsterType[5];
-				if (i >= aWar.WAN)
-					continue;
-				bool aBoss = i == aWar.WAN - 1;
-				aData.DataAy[i].MK = (byte)(aBoss ? 1 : 0);
-				aData.DataAy[i].DataAy[0].ID = aBoss ? aWarID : aWar.WAAy[i];
-				aData.DataAy[i].DataAy[0].MK = (byte)((aBoss ? 0 : mRandom.Next(3) == 0 ? 1 : 0) | (mRandom.Next(4) == 0 ? 2 : 0));
-			}
+			TMissonResultType aData = StageGroups(aWarID, aWar.WAN, aWar.WAAy);
+			for (int i = 0; i < aWar.WAN; i++)
+				aData.DataAy[i].DataAy[0].MK = (byte)((i == aWar.WAN - 1 ? 0 : mRandom.Next(3) == 0 ? 1 : 0) | (mRandom.Next(4) == 0 ? 2 : 0));
 			mWarRunAy[aAccount] = new TWarRun { mWarID = aWarID, mData = aData, mFriendIdx = aFriendIdx };
 			if (aSweep)
 			{
@@ -508,7 +500,7 @@ namespace GameServer
 			TBaseType aPlayer = aAccount.mPlayer;
 			TFilePushMapWarC aWar = Array.Find(Table<TFilePushMapWarC>("SangoGemPushMapWarC"), w => w.ID == aWarID);
 			int aReason = aWar.ID == 0 || aWarID != aPlayer.NPID ? 1
-				: FreeSlots(Array.ConvertAll(aPlayer.ItemAy, i => i.ID), aPlayer.MaxBoxNum + aPlayer.KeepData.BuyBoxNum) <= 0 ? 2
+				: FreeSoldierSlots(aPlayer) <= 0 ? 2
 				: aFriendIdx > aPlayer.FriendAy.Length ? 3 : -1;
 			if (aReason >= 0)
 			{
@@ -668,6 +660,22 @@ namespace GameServer
 			iPlayer = GManData.mPlayer;
 		}
 
+		// A stage's enemy groups as 5/1 and 5/6 send them: iWan groups, the last the boss group with the stage's id
+		static TMissonResultType StageGroups(int iWarID, int iWan, ushort[] iGroupAy)
+		{
+			TMissonResultType aData = new TMissonResultType { ID = iWarID, DataAy = new TMRMonsterType2[10] };
+			for (int i = 0; i < aData.DataAy.Length; i++)
+			{
+				aData.DataAy[i].DataAy = new TMRMonsterType[5];
+				if (i >= iWan)
+					continue;
+				bool aBoss = i == iWan - 1;
+				aData.DataAy[i].MK = (byte)(aBoss ? 1 : 0);
+				aData.DataAy[i].DataAy[0].ID = aBoss ? iWarID : iGroupAy[i];
+			}
+			return aData;
+		}
+
 		// 5/6: I hero stage (SangoGemYYWarC), B helper (its index in the stage's HMT: 0-3 for the stage's gold, 4 the elite
 		// helper for jewels), B sweep -> as 5/1 (the last stage is the boss group with the stage's id); or B 2, B reason (1 no
 		// such stage, 2 energy, 3 gold for the helper, 4 VIP, 5 no such helper, 6 reputation, 7 no elite helper left, 8 jewels
@@ -683,22 +691,13 @@ namespace GameServer
 			int aReason = aWar.MID == 0 ? 1 : aPlayer.KeepData.VIP < aWar.VLM ? 4 : aPlayer.Reputation < aWar.RLMS ? 6
 				: aWar.ENG > aPlayer.Energy ? 2 : aHelper >= aWar.HMT.Length || aWar.HMT[aHelper].MID == 0 ? 5 : aHelper < 4 && aPlayer.Money < aWar.NMN ? 3
 				: aHelper == 4 && EliteHelperPrice(aPlayer) == 0 ? 7 : aHelper == 4 && aPlayer.KeepData.Diamond < EliteHelperPrice(aPlayer) ? 8
-				: FreeSlots(Array.ConvertAll(aPlayer.ItemAy, i => i.ID), aPlayer.MaxBoxNum + aPlayer.KeepData.BuyBoxNum) <= 0 ? 9 : -1;
+				: FreeSoldierSlots(aPlayer) <= 0 ? 9 : -1;
 			if (aReason >= 0)
 			{
 				iSession.Send(5, 6, Data(2, (byte)aReason));
 				return;
 			}
-			TMissonResultType aData = new TMissonResultType { ID = aWarID, DataAy = new TMRMonsterType2[10] };
-			for (int i = 0; i < aData.DataAy.Length; i++)
-			{
-				aData.DataAy[i].DataAy = new TMRMonsterType[5];
-				if (i >= aWar.WAN)
-					continue;
-				bool aBoss = i == aWar.WAN - 1;
-				aData.DataAy[i].MK = (byte)(aBoss ? 1 : 0);
-				aData.DataAy[i].DataAy[0].ID = aBoss ? aWarID : aWar.WAAy[i];
-			}
+			TMissonResultType aData = StageGroups(aWarID, aWar.WAN, aWar.WAAy);
 			mWarRunAy[aAccount] = new TWarRun { mWarID = aWarID, mData = aData, mFriendIdx = aHelper };
 			ByteArray aReply = Data(1);
 			aReply.PushJson(aData, false);

@@ -52,17 +52,26 @@ namespace GameServer
 			Broadcast(iSession, 2, 4, aData);
 		}
 
+		// TSellDataType / TDecomposeDataType as PushType writes them: B count, W n + n x W slot, W n + n x D serial
+		static void ReadSlots(TNetMsg iMsg, out int oNum, out ushort[] oIdxAy, out uint[] oNoAy)
+		{
+			oNum = iMsg.GetMsgToByte();
+			oIdxAy = new ushort[iMsg.GetMsgToWord()];
+			for (int i = 0; i < oIdxAy.Length; i++)
+				oIdxAy[i] = iMsg.GetMsgToWord();
+			oNoAy = new uint[iMsg.GetMsgToWord()];
+			for (int i = 0; i < oNoAy.Length; i++)
+				oNoAy[i] = iMsg.GetMsgToDWord();
+		}
+
 		// 3/1: TSellDataType (B count, W 10 + 10 x W item index, W 10 + 10 x D serial) -> B 1 (money SEC x LV each)
 		// or B 2, B 1 (data error)
 		void RecSellSoldier(TSession iSession, TNetMsg iMsg)
 		{
-			int aNum = iMsg.GetMsgToByte();
-			ushort[] aIdxAy = new ushort[iMsg.GetMsgToWord()];
-			for (int i = 0; i < aIdxAy.Length; i++)
-				aIdxAy[i] = iMsg.GetMsgToWord();
-			uint[] aNoAy = new uint[iMsg.GetMsgToWord()];
-			for (int i = 0; i < aNoAy.Length; i++)
-				aNoAy[i] = iMsg.GetMsgToDWord();
+			int aNum;
+			ushort[] aIdxAy;
+			uint[] aNoAy;
+			ReadSlots(iMsg, out aNum, out aIdxAy, out aNoAy);
 			TSaveItem[] aItemAy = iSession.mAccount.mPlayer.ItemAy;
 			for (int i = 0; i < aNum; i++)
 				if (aIdxAy[i] >= aItemAy.Length || aItemAy[aIdxAy[i]].ID == 0 || aItemAy[aIdxAy[i]].NumStack != aNoAy[i])

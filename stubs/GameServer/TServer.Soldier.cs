@@ -219,13 +219,10 @@ namespace GameServer
 		void RecToolMassDecompose(TSession iSession, TNetMsg iMsg)
 		{
 			TBaseType aPlayer = iSession.mAccount.mPlayer;
-			int aNum = iMsg.GetMsgToByte();
-			ushort[] aIdxAy = new ushort[iMsg.GetMsgToWord()];
-			for (int i = 0; i < aIdxAy.Length; i++)
-				aIdxAy[i] = iMsg.GetMsgToWord();
-			uint[] aNoAy = new uint[iMsg.GetMsgToWord()];
-			for (int i = 0; i < aNoAy.Length; i++)
-				aNoAy[i] = iMsg.GetMsgToDWord();
+			int aNum;
+			ushort[] aIdxAy;
+			uint[] aNoAy;
+			ReadSlots(iMsg, out aNum, out aIdxAy, out aNoAy);
 			int aError = 0;
 			for (int i = 0; i < aNum && aError == 0; i++)
 				aError = ToolAt(aPlayer, aIdxAy[i], aNoAy[i]) < 0 ? 1 : GMark.Is(aPlayer.EItemAy[aIdxAy[i]].Mark, 0) ? 6 : 0;

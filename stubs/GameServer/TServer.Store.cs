@@ -84,8 +84,8 @@ namespace GameServer
 			uint aPrice = aEdict ? 1u : aKind == 4 ? 150u : aKind == 5 ? 1500u : aKind == 2 ? 100u : aKind == 6 ? 1000u : aKind == 3 ? 1000u : 10000u;
 			uint aHave = aEdict ? aPlayer.Edicts : aKind == 4 || aKind == 5 ? aPlayer.KeepData.Diamond : aKind == 2 || aKind == 6 ? aPlayer.FShip : (uint)Math.Max(aPlayer.SMoney, 0);
 			int aLack = aDraw == 0 || aDraw > 7 ? 1 : aKind == 5 && aPlayer.KeepData.VIP < 3 ? 6 : aHave < aPrice ? (aKind == 4 || aKind == 5 ? 1 : aKind == 2 || aKind == 6 ? 2 : 3)
-				: aSoldier && FreeSlots(aPlayer.ItemAy.Select(i => i.ID), aPlayer.MaxBoxNum + aPlayer.KeepData.BuyBoxNum) < aCount ? 4
-				: FreeSlots(aPlayer.EItemAy.Select(e => e.ID), aPlayer.MaxEBoxNum + aPlayer.KeepData.BuyEBoxNum) < aCount ? 5 : 0;
+				: aSoldier && FreeSoldierSlots(aPlayer) < aCount ? 4
+				: FreeToolSlots(aPlayer) < aCount ? 5 : 0;
 			if (aLack != 0)
 			{
 				iSession.Send(6, 2, Data((byte)eSRetMsg.eSRe_Lack, (byte)aLack));
@@ -144,9 +144,15 @@ namespace GameServer
 					aSession.Send(7, 1, aData);
 		}
 
-		static int FreeSlots(System.Collections.Generic.IEnumerable<ushort> iIDAy, int iMax)
+		// the free places in the soldier box and in the tool box
+		static int FreeSoldierSlots(TBaseType iPlayer)
 		{
-			return iMax - iIDAy.Count(i => i != 0);
+			return iPlayer.MaxBoxNum + iPlayer.KeepData.BuyBoxNum - iPlayer.ItemAy.Count(i => i.ID != 0);
+		}
+
+		static int FreeToolSlots(TBaseType iPlayer)
+		{
+			return iPlayer.MaxEBoxNum + iPlayer.KeepData.BuyEBoxNum - iPlayer.EItemAy.Count(e => e.ID != 0);
 		}
 	
 		// 6/8: S card number, S password, W card kind -> B eFail_NoSuchKind, B 1 (wrong number or password): a prepaid
@@ -197,8 +203,8 @@ namespace GameServer
 			TAccount aAccount = iSession.mAccount;
 			ref TBaseType aPlayer = ref aAccount.mPlayer;
 			byte aResult = aIdx >= aAccount.mGiftAy.Count ? (byte)2
-				: aAccount.mGiftAy[aIdx].Kind == 5 && FreeSlots(aPlayer.ItemAy.Select(i => i.ID), aPlayer.MaxBoxNum + aPlayer.KeepData.BuyBoxNum) < 1 ? (byte)10
-				: aAccount.mGiftAy[aIdx].Kind == 6 && FreeSlots(aPlayer.EItemAy.Select(e => e.ID), aPlayer.MaxEBoxNum + aPlayer.KeepData.BuyEBoxNum) < 1 ? (byte)6 : (byte)1;
+				: aAccount.mGiftAy[aIdx].Kind == 5 && FreeSoldierSlots(aPlayer) < 1 ? (byte)10
+				: aAccount.mGiftAy[aIdx].Kind == 6 && FreeToolSlots(aPlayer) < 1 ? (byte)6 : (byte)1;
 			if (aResult == 1)
 			{
 				Give(aAccount, aAccount.mGiftAy[aIdx].Kind, aAccount.mGiftAy[aIdx].Value1);

@@ -125,18 +125,7 @@ namespace GameServer
 			TSession aSession = (TSession)iSession;
 			try
 			{
-				NetworkStream aStream = aSession.mClient.GetStream();
-				ByteArray aRecBuf = new ByteArray();
-				byte[] aBuf = new byte[4096];
-				TNetMsg aMsg = null;
-				int aLen;
-				while ((aLen = aStream.Read(aBuf, 0, aBuf.Length)) > 0)
-				{
-					aRecBuf.Push(aBuf, 0, aLen);
-					while (TNetMsg.DecodePacket(ref aMsg, ref aRecBuf))
-						lock (this)
-							Handle(aSession, aMsg);
-				}
+				TNetMsg.ReadPackets(aSession.mClient.GetStream(), aMsg => { lock (this) Handle(aSession, aMsg); });
 			}
 			catch (Exception aEx)
 			{

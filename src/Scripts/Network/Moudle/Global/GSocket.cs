@@ -215,17 +215,7 @@ public static class GSocket
 		int aKind = cDisconnect;
 		try
 		{
-			NetworkStream aStream = aClient.GetStream();
-			ByteArray aRecBuf = new ByteArray();
-			byte[] aBuf = new byte[4096];
-			TNetMsg aMsg = null;
-			int aLen;
-			while ((aLen = aStream.Read(aBuf, 0, aBuf.Length)) > 0)
-			{
-				aRecBuf.Push(aBuf, 0, aLen);
-				while (TNetMsg.DecodePacket(ref aMsg, ref aRecBuf))
-					Post(aClient, cMsg, aMsg);
-			}
+			TNetMsg.ReadPackets(aClient.GetStream(), aMsg => Post(aClient, cMsg, aMsg));
 		}
 		catch (InvalidDataException)
 		{

@@ -43,4 +43,19 @@ public class TNetMsg
 		iRecBuf.Remove(aLen);
 		return true;
 	}
+
+	// 讀取串流到結束, 每個完整封包交給 iOnMsg (客戶端與伺服器共用)
+	public static void ReadPackets(Stream iStream, Action<TNetMsg> iOnMsg)
+	{
+		ByteArray aRecBuf = new ByteArray();
+		byte[] aBuf = new byte[4096];
+		TNetMsg aMsg = null;
+		int aLen;
+		while ((aLen = iStream.Read(aBuf, 0, aBuf.Length)) > 0)
+		{
+			aRecBuf.Push(aBuf, 0, aLen);
+			while (DecodePacket(ref aMsg, ref aRecBuf))
+				iOnMsg(aMsg);
+		}
+	}
 }
