@@ -107,6 +107,19 @@ namespace GameServer
 			}
 		}
 
+		// True when no client message waits to be read or answered (a test host steps the game's frames in lockstep with it)
+		public bool Idle()
+		{
+			lock (this)
+				return mSessionAy.TrueForAll(s => Unread(s.mClient) == 0);
+		}
+
+		public static int Unread(TcpClient iClient)
+		{
+			try { return iClient.Available; }
+			catch (Exception) { return 0; }
+		}
+
 		void Accept()
 		{
 			while (true)

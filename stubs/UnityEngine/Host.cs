@@ -16,6 +16,8 @@ namespace UnityEngine
 			?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "PuzzleRPG");
 		public static string GameHost = Environment.GetEnvironmentVariable("GAME_HOST") ?? "127.0.0.1:15801";
 		public static int RealMsPerFrame = 2;
+		// A host's wait for the world outside the frame loop (a test host: its in-process server), after every frame
+		public static Action BetweenFrames;
 		public static bool QuitRequested;
 		static readonly object sLock = new object();
 		static float sFixedTime;
@@ -172,6 +174,7 @@ namespace UnityEngine
 			Object.FlushDestroys();
 			Time.sTime += Time.deltaTime;
 			if (RealMsPerFrame > 0) Thread.Sleep(RealMsPerFrame);
+			BetweenFrames?.Invoke();
 		}
 		static void Each(MonoBehaviour[] iMbs, string iMethod)
 		{

@@ -366,7 +366,8 @@ namespace UnityEngine
 
 	public static class Random
 	{
-		static readonly System.Random sRand = new System.Random();
+		// one fixed seed, so that a run's random draws are the same on every machine
+		static readonly System.Random sRand = new System.Random(1);
 		// max exclusive
 		public static int Range(int iMin, int iMax) { return iMax > iMin ? sRand.Next(iMin, iMax) : iMin; }
 		// max inclusive

@@ -50,7 +50,7 @@ public class BattleJobTests
 		TAccount aAlly = GameRun.Server.AddPlayer(aAllyDevice, aAllyDevice, "Ally", 9);
 		aAlly.mPlayer.LV = 27;
 		TAccount aAcc = null;
-		using (GameRun aRun = Lobby(a => { aAcc = a; a.mPlayer.LV = 27; }))
+		using (GameRun aRun = Lobby(a => { aAcc = a; a.mPlayer.LV = 27; a.mPlayer.ItemAy[0].Lv = 40; }))
 		{
 			ToFriendHelp(aRun);
 			aRun.Tap("MainUi_Title/RightBtn");      // refresh: strangers near the player's level
@@ -375,7 +375,7 @@ public class BattleJobTests
 	public void HeroStageIsFoughtWithAStageHelperFromTheThirdKindOfList()
 	{
 		TAccount aAcc = null;
-		using (GameRun aRun = Lobby(a => { aAcc = a; a.mPlayer.Reputation = 1500; a.mPlayer.Money = 1000; }))
+		using (GameRun aRun = Lobby(a => { aAcc = a; a.mPlayer.Reputation = 1500; a.mPlayer.Money = 1000; a.mPlayer.ItemAy[0].Lv = 40; }))
 		{
 			aRun.Tap("MainUi_Down/FightBtn");
 			foreach (string aChapter in new[] { "Yellow Turban Rebellion", "Treasure Raid", "Heroes of Jing", "Yellow Turban Rebellion", "Treasure Raid", "Heroes of Jing" })

@@ -58,7 +58,26 @@ public sealed class GameRun : IDisposable
 		SetHost("DataPath", iDataPath ?? ShippedData);
 		SetHost("GameHost", iGameHost ?? "127.0.0.1:" + Server.mWebPort);
 		Host("Reset");
+		SetHost("BetweenFrames", (Action)Settle);
 		mGame.GetType("Program").GetMethod("Start").Invoke(null, null);
+	}
+
+	// After each frame, waits (a real 10 s at most) until the server has read and answered every message and the game's
+	// socket has read every answer or finished connecting: the game gets each answer in the frame after its request,
+	// however busy the machine.
+	void Settle()
+	{
+		Type aSocket = mGame.GetType("GSocket");
+		var aEvents = (System.Collections.ICollection)aSocket.GetField("mEventAy", cAll).GetValue(null);
+		for (var aClock = System.Diagnostics.Stopwatch.StartNew(); aClock.ElapsedMilliseconds < 10000; System.Threading.Thread.Sleep(1))
+		{
+			var aClient = (System.Net.Sockets.TcpClient)aSocket.GetField("mClient", cAll).GetValue(null);
+			bool aLinking;
+			lock (aEvents)
+				aLinking = aClient != null && !aClient.Connected && aEvents.Count == 0;
+			if (!aLinking && (aClient == null || TServer.Unread(aClient) == 0) && Server.Idle())
+				return;
+		}
 	}
 
 	void SetHost(string iField, object iValue) { mHost.GetField(iField).SetValue(null, iValue); }
