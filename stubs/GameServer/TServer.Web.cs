@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.IO;
+using System.IO.Compression;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
@@ -24,6 +25,7 @@ namespace GameServer
 				aProbe.Stop();
 			}
 			mWebPort = iPort;
+			BuildFtp();
 			mWeb = new HttpListener();
 			mWeb.Prefixes.Add("http://127.0.0.1:" + iPort + "/");
 			mWeb.Start();
@@ -57,10 +59,7 @@ namespace GameServer
 		{
 			string aName = iPath.Substring(iPath.LastIndexOf('/') + 1);
 			if (iPath.StartsWith("/Ftp/"))
-			{
-				string aFile = Path.Combine(mFtpPath, aName);
-				return File.Exists(aFile) ? File.ReadAllBytes(aFile) : null;
-			}
+				return mFtpAy.Find(f => f.mName + ".zip" == aName).mZip;
 			if (aName.EndsWith("addpoint.aspx"))
 				return Text(AddPoint(iQuery));
 			switch (aName)
@@ -87,23 +86,42 @@ namespace GameServer
 			return Encoding.UTF8.GetBytes(iText);
 		}
 
-		// The asset list: "ver|ver|ver", then FileName|FileSize|FileSize2|SecondName|DLoadPath for each file in mFtpPath,
-		// unless the client already has this version
+		// The asset update, built at start from each bundle folder NAME.unity3d in mFtpPath (the same for both install
+		// sizes): NAME.zip holds one entry, the bundle file NAME.unity3d, which is the folder zipped (the engine stand-in
+		// reads such a file as the folder); its version is the time of the newest file in the folders.
+		List<(string mName, long mSize, byte[] mZip)> mFtpAy = new List<(string, long, byte[])>();
+		ulong mFtpVer;
+
+		void BuildFtp()
+		{
+			foreach (string aDir in Directory.Exists(mFtpPath) ? Directory.GetDirectories(mFtpPath) : new string[0])
+			{
+				byte[] aBundle = Zip(Directory.GetFiles(aDir).ToDictionary(Path.GetFileName, File.ReadAllBytes));
+				mFtpAy.Add((Path.GetFileNameWithoutExtension(aDir), aBundle.Length, Zip(new Dictionary<string, byte[]> { { Path.GetFileName(aDir), aBundle } })));
+				foreach (string aFile in Directory.GetFiles(aDir))
+					mFtpVer = Math.Max(mFtpVer, ulong.Parse(File.GetLastWriteTime(aFile).ToString("yyyyMMddHHmmss")));
+			}
+		}
+
+		static byte[] Zip(Dictionary<string, byte[]> iFileAy)
+		{
+			MemoryStream aStream = new MemoryStream();
+			using (ZipArchive aZip = new ZipArchive(aStream, ZipArchiveMode.Create))
+				foreach (KeyValuePair<string, byte[]> aFile in iFileAy)
+					using (Stream aEntry = aZip.CreateEntry(aFile.Key).Open())
+						aEntry.Write(aFile.Value, 0, aFile.Value.Length);
+			return aStream.ToArray();
+		}
+
+		// The asset list: "ver|ver|ver", then FileName|FileSize|FileSize2|SecondName|DLoadPath (FileSize2: the zip's
+		// size) for each bundle of the update, unless the client already has this version
 		string FtpList(NameValueCollection iQuery)
 		{
-			string[] aFileAy = Directory.Exists(mFtpPath) ? Directory.GetFiles(mFtpPath) : new string[0];
-			ulong aVer = 0;
-			foreach (string aFile in aFileAy)
-				aVer = Math.Max(aVer, ulong.Parse(File.GetLastWriteTime(aFile).ToString("yyyyMMddHHmmss")));
-			StringBuilder aList = new StringBuilder(aVer + "|" + aVer + "|" + aVer + "\n");
-			if (iQuery["spv"] == aVer.ToString() && iQuery["fpv"] == aVer.ToString() && iQuery["gpv"] == aVer.ToString())
+			StringBuilder aList = new StringBuilder(mFtpVer + "|" + mFtpVer + "|" + mFtpVer + "\n");
+			if (iQuery["spv"] == mFtpVer.ToString() && iQuery["fpv"] == mFtpVer.ToString() && iQuery["gpv"] == mFtpVer.ToString())
 				return aList.ToString();
-			foreach (string aFile in aFileAy)
-			{
-				long aSize = new FileInfo(aFile).Length;
-				string aName = Path.GetFileName(aFile);
-				aList.Append(Path.GetFileNameWithoutExtension(aFile) + "|" + aSize + "|" + aSize + "||http://127.0.0.1:" + mWebPort + "/Ftp/" + aName + "\n");
-			}
+			foreach ((string mName, long mSize, byte[] mZip) aFile in mFtpAy)
+				aList.Append(aFile.mName + "|" + aFile.mSize + "|" + aFile.mZip.Length + "|.unity3d|http://127.0.0.1:" + mWebPort + "/Ftp/" + aFile.mName + ".zip\n");
 			return aList.ToString();
 		}
 

@@ -1,8 +1,10 @@
 // Stand-ins for UnityEngine.Resources, AssetBundle, TextAsset and WWW. A bundle is a folder named as the game asks for
-// it (NAME.unity3d); its data files are TextAssets, its empty NAME.prefab files placeholder GameObjects, its art files
+// it (NAME.unity3d), or a file that is such a folder zipped (what the asset update downloads); its data files are TextAssets, its empty NAME.prefab files placeholder GameObjects, its art files
 // blank objects of their type. Missing art is a blank placeholder. WWW reads file:// from disk and sends http(s):// to Host.GameHost.
 using System;
 using System.IO;
+using System.IO.Compression;
+using System.Linq;
 using System.Net.Http;
 using System.Text;
 
@@ -57,7 +59,8 @@ namespace UnityEngine
 			return aObj;
 		}
 
-		public static Object FromFile(string iFile)
+		public static Object FromFile(string iFile) { return FromFile(iFile, () => File.ReadAllBytes(iFile)); }
+		public static Object FromFile(string iFile, Func<byte[]> iRead)
 		{
 			string aName = Path.GetFileNameWithoutExtension(iFile);
 			switch (Path.GetExtension(iFile).ToLowerInvariant())
@@ -68,7 +71,7 @@ namespace UnityEngine
 				case ".anim": return Blank(aName, typeof(AnimationClip));
 				case ".wav": case ".ogg": case ".mp3": return Blank(aName, typeof(AudioClip));
 				case ".ttf": case ".otf": return Blank(aName, typeof(Font));
-				default: return new TextAsset(aName, File.ReadAllBytes(iFile));
+				default: return new TextAsset(aName, iRead());
 			}
 		}
 	}
@@ -76,23 +79,29 @@ namespace UnityEngine
 	public class AssetBundle : Object
 	{
 		string mDir;
+		byte[] mZip;    // a bundle file: the folder zipped
 		internal AssetBundle(string iDir) { mDir = iDir; name = Path.GetFileName(iDir); }
+		internal AssetBundle(string iFile, byte[] iZip) : this(iFile) { mZip = iZip; }
 
-		string[] Files()
+		// The bundle's files in name order, each with the reader of its bytes
+		(string, Func<byte[]>)[] Files()
 		{
+			if (mZip != null)
+				return new ZipArchive(new MemoryStream(mZip)).Entries.OrderBy(e => e.FullName, StringComparer.Ordinal)
+					.Select(e => (e.FullName, (Func<byte[]>)(() => { MemoryStream aBytes = new MemoryStream(); using (Stream aEntry = e.Open()) aEntry.CopyTo(aBytes); return aBytes.ToArray(); }))).ToArray();
 			string[] aFiles = Directory.GetFiles(mDir);
 			Array.Sort(aFiles, StringComparer.Ordinal);
-			return aFiles;
+			return aFiles.Select(f => (f, (Func<byte[]>)(() => File.ReadAllBytes(f)))).ToArray();
 		}
 
-		public Object[] LoadAll() { return Array.ConvertAll(Files(), CoreAsset.FromFile); }
+		public Object[] LoadAll() { return Files().Select(f => CoreAsset.FromFile(f.Item1, f.Item2)).ToArray(); }
 		public Object Load(string iName) { return Load(iName, typeof(Object)); }
 		public Object Load(string iName, Type iType)
 		{
-			foreach (string aFile in Files())
+			foreach ((string aFile, Func<byte[]> aRead) in Files())
 				if (Path.GetFileNameWithoutExtension(aFile) == iName)
 				{
-					Object aObj = CoreAsset.FromFile(aFile);
+					Object aObj = CoreAsset.FromFile(aFile, aRead);
 					if (iType.IsInstanceOfType(aObj)) return aObj;
 				}
 			return null;
@@ -133,7 +142,11 @@ namespace UnityEngine
 		{
 			iPath = Uri.UnescapeDataString(iPath);
 			if (Directory.Exists(iPath)) assetBundle = new AssetBundle(iPath);
-			else if (File.Exists(iPath)) bytes = File.ReadAllBytes(iPath);
+			else if (File.Exists(iPath))
+			{
+				bytes = File.ReadAllBytes(iPath);
+				if (bytes.Take(4).SequenceEqual(new byte[] { 0x50, 0x4B, 3, 4 })) assetBundle = new AssetBundle(iPath, bytes);  // a zip
+			}
 			else error = "Couldn't open file " + iPath;
 		}
 

@@ -112,7 +112,7 @@ public class LoginTests
 	}
 
 	// A new device's account has no player: from the title to the name screen, built and ready.
-	static void ToPlayerName(GameRun iRun)
+	internal static void ToPlayerName(GameRun iRun)
 	{
 		iRun.ToTitle();
 		iRun.Tap("StartBtn");

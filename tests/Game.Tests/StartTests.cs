@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Net;
 using System.Net.Http;
 using System.Net.Sockets;
@@ -36,6 +37,32 @@ public class StartTests
 			Assert.False(aRun.WaitFor("InstallMode/", 20f), "a later run asked for the install size again");
 			aRun.Assert(aRun.WaitFor("LoginMenu/Ver"), "no title on a later run");
 			Assert.Equal("s", aRun.Get("GAssetDLoad.sSetData.SizeKind"));
+		}
+	}
+
+	// J01: a first start, of either install size, downloads the server's update (one bundle, a table in it changed)
+	// and unzips it into the user's cache; the game then loads that bundle from there; a later start is up to date.
+	[Fact]
+	public void AFirstStartDownloadsTheUpdateAndALaterStartFindsItUpToDate()
+	{
+		using (GameRun aRun = new GameRun())
+		{
+			aRun.Tap("InstallMode/Button_2");
+			aRun.Assert(aRun.WaitForLog("end update Pad_SangoGemRandomNameTW"), "no update for the full install size");
+		}
+		string aUserPath;
+		using (GameRun aRun = new GameRun())
+		{
+			aUserPath = aRun.UserPath;
+			LoginTests.ToPlayerName(aRun);
+			Assert.True(File.Exists(Path.Combine(aUserPath, "cache/LorleTix/PuzzleData/Pad_SangoGemRandomNameTW.unity3d")), "the update was not unzipped");
+			Assert.Equal("Zhou", GameRun.Member(((Array)aRun.Get("TPlayerRandomName.Self.mDataAy")).GetValue(0), "FirstStr"));
+		}
+		using (GameRun aRun = new GameRun(aUserPath))
+		{
+			aRun.ToTitle();
+			Assert.DoesNotContain("start update", aRun.Log.ToString());
+			Assert.DoesNotContain("Exception", aRun.Log.ToString());
 		}
 	}
 
