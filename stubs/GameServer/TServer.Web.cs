@@ -163,12 +163,12 @@ namespace GameServer
 			return "1|" + aAcc + "|" + (aTs.Substring(1, 7) + aAcc + aTs.Substring(5, 4) + "1").ToMD5().ToLower();
 		}
 
-		List<string> mOrderAy = new List<string>();     // the purchase orders already granted ("ManID/order": the billing stand-in numbers each run's orders from 1)
+		List<string> mOrderAy = new List<string>();     // the purchase orders already granted ("ManID/order")
+		public List<string> mPaidOrderAy = new List<string>();  // the orders Google Play has been paid for: only tests add one (lock the server)
 
 		// googleaddpoint.aspx (POST): uid, serverno, flow, signature ('+' as '_'), message (the purchase's JSON),
 		// hash = md5(uid + serverno + flow + signature + key) -> "0" granted (the product's jewels, counted to the VIP level), "2" the order was
-		// granted before, "1" bad data, "4" no paid order: only a purchase the billing stand-in completed (its test
-		// switch GoogleIAB.SucceedNextPurchase) has an order, signed with its order id.
+		// granted before, "1" bad data, "4" no paid order: only an order in mPaidOrderAy is paid.
 		string AddPoint(NameValueCollection iQuery)
 		{
 			string aUid = iQuery["uid"], aSignature = (iQuery["signature"] ?? "").Replace('_', '+'), aMessage = iQuery["message"] ?? "";
@@ -177,7 +177,7 @@ namespace GameServer
 			TAccount aAccount = uint.TryParse(aUid, out uint aManID) ? mAccountAy.Find(a => a.mHavePlayer && a.mPlayer.ManID == aManID) : null;
 			Newtonsoft.Json.Linq.JObject aPurchase = aMessage.StartsWith("{") ? Newtonsoft.Json.Linq.JObject.Parse(aMessage) : null;
 			string aOrder = (string)aPurchase?["orderId"], aProduct = (string)aPurchase?["productId"] ?? "";
-			if (aAccount == null || aOrder == null || aOrder != aSignature)
+			if (aAccount == null || !mPaidOrderAy.Contains(aOrder))
 				return "4";
 			if (mOrderAy.Contains(aManID + "/" + aOrder))
 				return "2";

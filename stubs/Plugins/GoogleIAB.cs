@@ -1,10 +1,9 @@
 // Stand-in for the Google Play in-app billing plug-in for Android (GoogleIAB, GoogleIABManager, GooglePurchase,
 // GoogleSkuInfo). Every answer arrives on a later frame through GoogleIABManager's events, as the plug-in's do.
 // No money is ever taken: init answers billing supported; queryInventory answers one GoogleSkuInfo per id asked
-// (title = the id and, as Google Play gives it, the app's name in brackets; price "0") and the purchases not yet
-// consumed (none, unless a test made one); purchaseProduct answers purchaseFailedEvent (unpaid); consumeProduct
-// answers consumePurchaseFailedEvent unless that product was bought.
-// Only tests call GoogleIAB.SucceedNextPurchase(), which makes the next purchase succeed.
+// (title = the id and, as Google Play gives it, the app's name in brackets; price "0") and no purchases;
+// purchaseProduct answers purchaseFailedEvent (unpaid); consumeProduct answers consumePurchaseFailedEvent (nothing
+// was bought). Only test code replaces the purchase answer (sPurchase), to make a purchase paid.
 using System;
 using System.Collections.Generic;
 
@@ -24,13 +23,8 @@ public class GoogleSkuInfo
 
 public static class GoogleIAB
 {
-	// Bought and not yet consumed.
-	static List<GooglePurchase> sOwned = new List<GooglePurchase>();
-	static int sOrderCount;
-	static bool sSucceedNext;
-
-	// For tests only: the next purchaseProduct succeeds.
-	public static void SucceedNextPurchase() { sSucceedNext = true; }
+	// Google Play's answer to a purchase of a product: unpaid.
+	static Action<string> sPurchase = iSku => PluginCallback.Later(() => GoogleIABManager.PurchaseFailed("unpaid: " + iSku));
 
 	public static void init(string iPublicKey) { PluginCallback.Later(GoogleIABManager.BillingSupported); }
 
@@ -38,32 +32,12 @@ public static class GoogleIAB
 	{
 		List<GoogleSkuInfo> aSkus = new List<GoogleSkuInfo>();
 		foreach (string aId in iSkus) aSkus.Add(new GoogleSkuInfo { productId = aId, title = aId + " (Puzzle RPG)", price = "0" });
-		List<GooglePurchase> aOwned = new List<GooglePurchase>(sOwned);
-		PluginCallback.Later(() => GoogleIABManager.QueryInventorySucceeded(aOwned, aSkus));
+		PluginCallback.Later(() => GoogleIABManager.QueryInventorySucceeded(new List<GooglePurchase>(), aSkus));
 	}
 
-	public static void purchaseProduct(string iSku)
-	{
-		if (!sSucceedNext)
-		{
-			PluginCallback.Later(() => GoogleIABManager.PurchaseFailed("unpaid: " + iSku));
-			return;
-		}
-		sSucceedNext = false;
-		string aOrder = "order." + ++sOrderCount;
-		GooglePurchase aPurchase = new GooglePurchase { productId = iSku, signature = aOrder,
-			originalJson = "{\"orderId\":\"" + aOrder + "\",\"productId\":\"" + iSku + "\"}" };
-		sOwned.Add(aPurchase);
-		PluginCallback.Later(() => GoogleIABManager.PurchaseSucceeded(aPurchase));
-	}
+	public static void purchaseProduct(string iSku) { sPurchase(iSku); }
 
-	public static void consumeProduct(string iSku)
-	{
-		GooglePurchase aPurchase = sOwned.Find(iP => iP.productId == iSku);
-		if (aPurchase == null) { PluginCallback.Later(() => GoogleIABManager.ConsumePurchaseFailed("not owned: " + iSku)); return; }
-		sOwned.Remove(aPurchase);
-		PluginCallback.Later(() => GoogleIABManager.ConsumePurchaseSucceeded(aPurchase));
-	}
+	public static void consumeProduct(string iSku) { PluginCallback.Later(() => GoogleIABManager.ConsumePurchaseFailed("not owned: " + iSku)); }
 }
 
 public static class GoogleIABManager

@@ -1,4 +1,7 @@
 using System;
+using System.Collections.Generic;
+using System.Net.Http;
+using System.Reflection;
 using GameServer;
 using Xunit;
 
@@ -80,9 +83,8 @@ public class MoreJobTests
 		}
 	}
 
-	// J29: the jewel store lists the Play products; an unpaid purchase is refused; a paid one (the billing stand-in's
-	// test switch) is verified by the server, which grants its jewels once: the same receipt again and a receipt whose
-	// signature does not match its order are refused.
+	// J29: the jewel store lists the Play products; an unpaid purchase is refused; a paid one (PayEachPurchase) is
+	// verified by the server, which grants its jewels once: the same order again and a hand-made receipt are refused.
 	[Fact]
 	public void BuyJewelsOnlyWithAPaidReceipt()
 	{
@@ -97,25 +99,45 @@ public class MoreJobTests
 			Assert.Equal(5u, Keep().Diamond);
 
 			aRun.Do("click InfoBox/SystemFrame/Button_2");
-			aRun.Call("GoogleIAB", "SucceedNextPurchase");
+			PayEachPurchase(aRun);
 			aRun.Tap("JewelStore/Frame/Frame_Banner/OkBtn");
 			aRun.Assert(aRun.WaitFor("Purchase complete!") && aRun.WaitFor("Word_Jewel_Num: 69"), "the paid purchase is not granted");
 			Assert.Equal((69u, 64u, (byte)1), (Keep().Diamond, Keep().AddDia, Keep().VIP));
 
 			aRun.Do("click InfoBox/SystemFrame/Button_2");
-			Type aPurchaseType = aRun.Get("TJewelStoreManager.Self.mUI").GetType().Assembly.GetType("GooglePurchase");
-			foreach (string aSignature in new[] { "order.1", "order.2" })
-			{
-				object aReceipt = Activator.CreateInstance(aPurchaseType);
-				aPurchaseType.GetProperty("productId").SetValue(aReceipt, "android.lorletix.puzzle.dm4000");
-				aPurchaseType.GetProperty("signature").SetValue(aReceipt, aSignature);
-				aPurchaseType.GetProperty("originalJson").SetValue(aReceipt, "{\"orderId\":\"order.1\",\"productId\":\"android.lorletix.puzzle.dm4000\"}");
-				aRun.Call("TJewelStoreManager.Self.mUI", "Resend_Android", aReceipt, true);
-				aRun.Assert(aRun.WaitFor(aSignature == "order.1" ? "This purchase was cancelled." : "The purchase could not be\\ncompleted."), "the receipt " + aSignature + " is not refused");
-				aRun.Do("click InfoBox/SystemFrame/Button_2");
-			}
+			aRun.Tap("JewelStore/Frame/Frame_Banner/OkBtn");
+			aRun.Assert(aRun.WaitFor("This purchase was cancelled."), "the same order is granted again");
+
+			string aUid = Account(aRun).mPlayer.ManID.ToString(), aOrder = "order.1";
+			Dictionary<string, string> aForm = new Dictionary<string, string> { { "uid", aUid }, { "serverno", "1" }, { "flow", "1" },
+				{ "signature", aOrder }, { "message", "{\"orderId\":\"" + aOrder + "\",\"productId\":\"android.lorletix.puzzle.dm4000\"}" },
+				{ "hash", (aUid + "11" + aOrder + "YOUR_PURCHASE_HASH_KEY").ToMD5().ToLower() } };
+			using (HttpClient aHttp = new HttpClient())
+				Assert.Equal("4", aHttp.PostAsync("http://127.0.0.1:" + GameRun.Server.mWebPort + "/googleaddpoint.aspx", new FormUrlEncodedContent(aForm)).Result.Content.ReadAsStringAsync().Result);
 			Assert.Equal(69u, Keep().Diamond);
 		}
+	}
+
+	// Google Play as a test has it: every purchase of this run is paid, with one order that the server has
+	// registered as paid (the billing stand-in answers unpaid).
+	static void PayEachPurchase(GameRun iRun)
+	{
+		string aOrder = "GPA." + Guid.NewGuid().ToString("N");
+		lock (GameRun.Server)
+			GameRun.Server.mPaidOrderAy.Add(aOrder);
+		Assembly aGame = iRun.Get("TJewelStoreManager.Self.mUI").GetType().Assembly;
+		Type aPurchaseType = aGame.GetType("GooglePurchase");
+		MethodInfo aLater = aGame.GetType("PluginCallback").GetMethod("Later");
+		MethodInfo aSucceeded = aGame.GetType("GoogleIABManager").GetMethod("PurchaseSucceeded", BindingFlags.NonPublic | BindingFlags.Static);
+		Action<string> aPaid = iSku =>
+		{
+			object aPurchase = Activator.CreateInstance(aPurchaseType);
+			aPurchaseType.GetProperty("productId").SetValue(aPurchase, iSku);
+			aPurchaseType.GetProperty("signature").SetValue(aPurchase, "signed." + aOrder);
+			aPurchaseType.GetProperty("originalJson").SetValue(aPurchase, "{\"orderId\":\"" + aOrder + "\",\"productId\":\"" + iSku + "\"}");
+			aLater.Invoke(null, new object[] { (Action)(() => aSucceeded.Invoke(null, new[] { aPurchase })) });
+		};
+		aGame.GetType("GoogleIAB").GetField("sPurchase", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, aPaid);
 	}
 
 	// J25: "Spar" in the friend list replays a practice fight with the friend's defence team and comes back to the
