@@ -1,6 +1,7 @@
 // Stand-ins for UnityEngine.Resources, AssetBundle, TextAsset and WWW. A bundle is a folder named as the game asks for
 // it (NAME.unity3d), or a file that is such a folder zipped (what the asset update downloads); its data files are
-// TextAssets, its empty NAME.prefab files placeholder GameObjects, its art files blank objects of their type. Missing art is a blank placeholder. WWW reads file:// from disk and sends http(s):// to Host.GameHost.
+// TextAssets, its empty NAME.prefab files placeholder GameObjects, its art files blank objects of their type.
+// Missing art is a blank placeholder. WWW reads file:// from disk and sends http(s):// to Host.GameHost.
 using System;
 using System.IO;
 using System.IO.Compression;
