@@ -49,14 +49,32 @@ namespace UnityEngine
 
 	public class ScriptableObject : Object { }
 
-	// the Java side is not here: a call is only written to the log (so a Java billing call is never paid)
+	// the Java side is not here: a call is only written to the log (so a Java billing call is never paid); StartBilling
+	// (MyCard East's billing page) covers the game and is closed unpaid: a BillingPage below
 	public class AndroidJavaObject : IDisposable
 	{
 		protected string mName;
 		public AndroidJavaObject(string iName) { mName = iName; }
 		public ReturnType GetStatic<ReturnType>(string iField) { return (ReturnType)(object)new AndroidJavaObject(mName + "." + iField); }
-		public void Call(string iMethod, params object[] iArgs) { Debug.Log("AndroidJava " + mName + "." + iMethod + "(" + string.Join(", ", iArgs) + ")"); }
+		public void Call(string iMethod, params object[] iArgs)
+		{
+			Debug.Log("AndroidJava " + mName + "." + iMethod + "(" + string.Join(", ", iArgs) + ")");
+			if (iMethod == "StartBilling") new GameObject("BillingPage").AddComponent<BillingPage>();
+		}
 		public void Dispose() { }
+	}
+
+	// A Java billing page over the game for a frame, closed with nothing paid: as Unity does when an activity covers
+	// the game and goes, every active object is told the game lost and regained its focus (OnApplicationFocus).
+	class BillingPage : MonoBehaviour
+	{
+		void Update()
+		{
+			foreach (bool aFocus in new[] { false, true })
+				foreach (GameObject aGo in GameObject.sAll.ToArray())
+					if (aGo.activeInHierarchy) aGo.Send("OnApplicationFocus", aFocus, true, SendMessageOptions.DontRequireReceiver);
+			Destroy(gameObject);
+		}
 	}
 
 	public class AndroidJavaClass : AndroidJavaObject

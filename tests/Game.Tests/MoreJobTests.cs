@@ -2,7 +2,8 @@ using System;
 using GameServer;
 using Xunit;
 
-// J25 spar with a friend, J26 chat (group channel, linked soldier), J27 gacha draws, J29 jewels by in-app purchase.
+// J25 spar with a friend, J26 chat (group channel, linked soldier), J27 gacha draws, J29 jewels by in-app purchase
+// (Google Play, MyCard East), J30 prepaid card pages.
 public class MoreJobTests
 {
 	// Logged in past the new-player teaching, the lobby loaded
@@ -116,6 +117,55 @@ public class MoreJobTests
 			}
 			Assert.Equal(69u, Keep().Diamond);
 		}
+	}
+
+	// A run of the build for the channel iChannel (GAME_CHANNEL, an eDefineKind member)
+	static void OnChannel(string iChannel, Action iRun)
+	{
+		Environment.SetEnvironmentVariable("GAME_CHANNEL", iChannel);
+		try { iRun(); }
+		finally { Environment.SetEnvironmentVariable("GAME_CHANNEL", null); }
+	}
+
+	// J30: a card channel's store lists its card entries (TWMyCard: MyCard; Debug: MyCard, Dragon card, 98X); the last
+	// one opens its card page, which lists the card values of its table and takes the card number and password.
+	// (Its Confirm button shares the path MyCardList/Btn with Next, which the host's click picks.)
+	[Fact]
+	public void PointCardPages()
+	{
+		foreach ((string aChannel, string aEntry, string aValue) in new[] {
+			("Puzle_Android_TWMyCard", "MyCardConfirm", "MyCard  150  points，Buy  60   Jewels"),
+			("Puzle_Android_Debug", "98X CardConfirm", "98X Card  150  points，Buy  60   Jewels") })
+			OnChannel(aChannel, () =>
+			{
+				using (GameRun aRun = InLobby("Bob", a => a.mPlayer.KeepData.Diamond = 5))
+				{
+					aRun.Tap("MainUi_Down/StoreBtn");
+					aRun.Assert(aRun.WaitFor("Store/Frame/Frame_2/Word_TitleName: <color=#FFFF99>" + aEntry), "no card entry on " + aChannel);
+					aRun.Tap("Store/Frame/Frame_2");
+					aRun.Assert(aRun.WaitFor(aValue), "no card values on " + aChannel);
+					aRun.Do("type MyCardList/InputCardID 1234", "type MyCardList/InputPassword 99");
+					aRun.Assert(aRun.WaitFor("Word_CardNum: <color=#000000>1234</color>") && aRun.WaitFor("Word_Password: <color=#000000>99|</color>"), "the card fields do not take the typing");
+				}
+			});
+	}
+
+	// J29 on MyCard East: the jewel entry calls the Java billing, whose page closes unpaid; back in focus the store
+	// asks the server for its jewels, which are unchanged.
+	[Fact]
+	public void MyCardEastJewelsEndUnpaid()
+	{
+		OnChannel("Puzle_Android_TWMyCardEast", () =>
+		{
+			using (GameRun aRun = InLobby("Bob", a => { a.mStoredValue = true; a.mPlayer.KeepData.Diamond = 5; }))
+			{
+				aRun.Tap("MainUi_Down/StoreBtn");
+				aRun.Tap("Store/Frame/Frame_2");
+				aRun.Assert(aRun.WaitForLog("currentActivity.StartBilling(YOUR_BILLING_APP_ID, " + Account(aRun).mPlayer.ManID), "no Java billing");
+				aRun.Assert(aRun.WaitForLog("Rec001_120 Kind=Gem Value=2"), "the jewels are not asked for after the billing");
+				Assert.Equal(5u, Account(aRun).mPlayer.KeepData.Diamond);
+			}
+		});
 	}
 
 	// J25: "Spar" in the friend list replays a practice fight with the friend's defence team and comes back to the

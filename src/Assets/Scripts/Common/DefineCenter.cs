@@ -3,7 +3,7 @@
 /// </summary>
 public static class DefineCenter
 {
-	public static eDefineKind sDefineKind = eDefineKind.Puzzle_Android_TWGooglePlay;  // 渠道版本
+	public static eDefineKind sDefineKind = System.Enum.Parse<eDefineKind>(System.Environment.GetEnvironmentVariable("GAME_CHANNEL") ?? "Puzzle_Android_TWGooglePlay");  // 渠道版本 (環境變數 GAME_CHANNEL)
 	public static bool sDebugMode = false;              // 除錯模式
 	public static bool sIsPvPTest = false;              // PvP測試
 	public static bool sOpenFlurry = true;              // 開啟Flurry統計
