@@ -141,7 +141,7 @@ public class MoreJobTests
 				using (GameRun aRun = InLobby("Bob", a => a.mPlayer.KeepData.Diamond = 5))
 				{
 					aRun.Tap("MainUi_Down/StoreBtn");
-					aRun.Assert(aRun.WaitFor("Store/Frame/Frame_2/Word_TitleName: <color=#FFFF99>" + aEntry), "no card entry on " + aChannel);
+					aRun.Assert(aRun.WaitFor("Word_TitleName: <color=#FFFF99>" + aEntry), "no card entry on " + aChannel);
 					aRun.Tap("Store/Frame/Frame_2");
 					aRun.Assert(aRun.WaitFor(aValue), "no card values on " + aChannel);
 					aRun.Do("type MyCardList/InputCardID 1234", "type MyCardList/InputPassword 99");
