@@ -140,6 +140,7 @@ namespace GameServer
 			aPlayer.DBattleTeam[0] = 1;
 			iAccount.mPlayer = aPlayer;
 			iAccount.mHavePlayer = true;
+			Collect(iAccount, iFirstSoldierID);
 		}
 
 		// 1/77, 1/79: B 1 (1/79 also ends the new-player teaching: the player gets the beginner's data)
@@ -251,7 +252,7 @@ namespace GameServer
 					iData.PushByte((byte)aPlayer.FriendAy.Length);
 					for (int i = 0; i < aPlayer.FriendAy.Length; i++)
 					{
-						iData.PushByte((byte)(i + 1));
+						iData.PushByte((byte)i);
 						iData.PushJson(FriendInfo(PlayerOf(aPlayer.FriendAy[i].ManID)), false);
 					}
 					break;

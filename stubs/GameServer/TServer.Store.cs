@@ -55,6 +55,7 @@ namespace GameServer
 					break;
 				case eBuyType.btPVPChanllege:
 					aAccount.mPlayer.BPVPCHNum++;
+					PvP(aAccount).mCDEnd = Clock();
 					break;
 				default:
 					BattleBuy(aAccount, (eBuyType)aKind);

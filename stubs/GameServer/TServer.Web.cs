@@ -119,6 +119,8 @@ namespace GameServer
 			{
 				if (iQuery["CheckSum"] != (aTs.Substring(5, 3) + aAv + aTs.Substring(8, 4) + aAs + aAp + aTs.Substring(0, 6)).ToMD5().ToLower())
 					return "3||";
+				if (aAs == "" || GSecurity.Decrypt(aAp) == "".ToMD5().ToLower())
+					return "6||";
 				string aName = aAs + aAv.Substring(aAv.LastIndexOf('@'));
 				if (mAccountAy.Exists(a => a.mSignUpName == aName))
 					return "0||";

@@ -83,6 +83,33 @@ public class BattleJobTests
 		}
 	}
 
+	// J17, J19: a friend helps on the first stage (the server finds it by its friend list index) and the win gives the
+	// friend points of a friend not helped today
+	[Fact]
+	public void StageWithAFriendHelperGivesItsFriendPoints()
+	{
+		string aPalDevice = Guid.NewGuid().ToString("N");
+		TAccount aPal = GameRun.Server.AddPlayer(aPalDevice, aPalDevice, "Pal", 9);
+		TAccount aAcc = null;
+		using (GameRun aRun = Lobby(a => { aAcc = a; a.mPlayer.FriendAy = new[] { new TBaseFriendDataType { ManID = aPal.mPlayer.ManID } }; }))
+		{
+			ToFriendHelp(aRun);
+			aRun.Assert(aRun.WaitFor("Pal"), "the friend is not offered");
+			string aRow = aRun.Screen().Split('\n').First(l => l.Contains("/Word_PlayerName: ") && l.Contains("Pal"));
+			aRun.Tap(aRow.Substring(aRow.IndexOf("FriendHelp/"), aRow.IndexOf("/Word_PlayerName") - aRow.IndexOf("FriendHelp/")));
+			aRun.Tap("SoldierInfo/Page_2/OkBtn");
+			aRun.Assert(aRun.WaitFor("Team 1"), "no team confirmation");
+			aRun.Do("wait 1");
+			aRun.Tap("WarConfirm/OkBtn");
+			aRun.Assert(aRun.WaitFor("Rebels are"), "no story");
+			aRun.Tap("PuzzleUI(Clone)/Skip");
+			aRun.Assert(aRun.WaitUntil(() => State(aRun) == "WaitSelectAuto"), "the story is not skipped");
+			aRun.Tap("AutoFight(Clone)/FightBtn_1");
+			aRun.Assert(aRun.WaitFor("ClearReward/Word_SecondWar", 300), "no clear reward " + State(aRun));
+			Assert.Equal(20u, aAcc.mPlayer.FShip);
+		}
+	}
+
 	static string State(GameRun iRun)
 	{
 		return iRun.Get("Puzzle.Self") == null ? null : iRun.Get("Puzzle.Self.mState").ToString();
@@ -165,6 +192,39 @@ public class BattleJobTests
 			aRun.Tap("PVP_3/History");
 			aRun.Assert(aRun.WaitUntil(() => State(aRun) != null) && aRun.WaitUntil(() => State(aRun) == null, 120) && aRun.WaitFor("PVP_3/History/Word_You"), "the fight is not replayed");
 			Assert.Equal(2, aRun.Log.ToString().Split("Rec_IntoSiegePVP_Msg").Length - 1);
+		}
+	}
+
+	// J22: a player out of challenges buys five more and can challenge at once (the purchase ends the cooldown)
+	[Fact]
+	public void ArenaChallengesBoughtCanBeFought()
+	{
+		foreach (string aName in new[] { "Rival", "Rival2" })
+		{
+			string aDevice = Guid.NewGuid().ToString("N");
+			GameRun.Server.AddPlayer(aDevice, aDevice, aName, 9);
+		}
+		TAccount aAcc = null;
+		using (GameRun aRun = Lobby(a => { aAcc = a; a.mPlayer.KeepData.Diamond = 100; a.mPlayer.ItemAy[0].Lv = 10; }))
+		{
+			aRun.Tap("MainUi_Up/UpBtn/PVPBtn");
+			aRun.Assert(aRun.WaitFor("Challenges left: <color=#FFFF99>15<"), "no arena");
+			GameRun.Server.mPvPAy[aAcc].mChallengeNum = 14;
+			aRun.Tap("MainUi_Title/BackBtn");
+			aRun.Do("wait 1");
+			aRun.Tap("MainUi_Up/UpBtn/PVPBtn");
+			aRun.Assert(aRun.WaitFor("Challenges left: <color=#FFFF99>1<"), "the arena does not show the last challenge");
+			aRun.Do("wait 1");
+			aRun.Tap("PlayerChoose/Frame/PVPBtn");
+			aRun.Assert(aRun.WaitUntil(() => State(aRun) != null) && aRun.WaitFor("History/Word_You: YouJust now challenged", 120) && aRun.WaitFor("Challenges +5"), "no fight, or challenges left");
+			aRun.Do("wait 1");
+			aRun.Tap("PlayerChoose/Frame/PVPBtn");
+			aRun.Assert(aRun.WaitFor("Buy 5 more challenges for"), "no offer of challenges");
+			aRun.Tap("InfoBox/SystemFrame/Button_2");
+			aRun.Assert(aRun.WaitFor("Challenges left: <color=#FFFF99>5<"), "the challenges are not bought");
+			aRun.Do("wait 1", "click InfoBox/SystemFrame/Button_2", "wait 1");
+			aRun.Tap("PlayerChoose/Frame/PVPBtn");
+			aRun.Assert(aRun.WaitUntil(() => aRun.Log.ToString().Split("Rec_IntoSiegePVP_Msg").Length == 3, 30), "the bought challenge is not fought");
 		}
 	}
 

@@ -6,7 +6,8 @@ using Xunit;
 public class LoginTests
 {
 	// J03: on a later run the title offers "Log In": register an ID over the web face and log in with its game
-	// account; on the next run log in with that ID and password (a wrong password gets the web face's refusal).
+	// account (an empty ID or password gets the web face's format refusal); on the next run log in with that ID and
+	// password (a wrong password gets the web face's refusal).
 	[Fact]
 	public void RegisterAnIDThenLogInWithIt()
 	{
@@ -24,7 +25,11 @@ public class LoginTests
 			aRun.Tap("Welcome/LoginBtn");
 			aRun.Tap("IDSelect/MainFrame");
 			aRun.Assert(aRun.WaitForObject("IDSet/InputWordID"), "no register screen");
-			aRun.Do("type IDSet/InputWordID " + aName, "type IDSet/InputWordPW secret1", "type IDSet/InputWordPW2 secret1", "click IDSet/SetBtn");
+			aRun.Do("click IDSet/SetBtn");
+			aRun.Assert(aRun.WaitFor("6規格不符"), "an empty ID was taken");
+			aRun.Do("click InfoBox/SystemFrame/Button_2", "type IDSet/InputWordID " + aName, "click IDSet/SetBtn");
+			aRun.Assert(aRun.WaitFor("6規格不符"), "an empty password was taken");
+			aRun.Do("click InfoBox/SystemFrame/Button_2", "type IDSet/InputWordPW secret1", "type IDSet/InputWordPW2 secret1", "click IDSet/SetBtn");
 			aRun.Tap("ServerSelect/Frame_2");
 			aRun.Assert(aRun.WaitFor("tell me your"), "the new account was not asked for a player");
 			aAccount = (string)aRun.Get("GMsgLogin.sAccount");

@@ -119,12 +119,12 @@ public class MoreJobTests
 	}
 
 	// J25: "Spar" in the friend list replays a practice fight with the friend's defence team and comes back to the
-	// friend list; nothing changes on the server.
+	// friend list; nothing changes on the server. Both teams are led by Sun Quan, whose formation deals his element.
 	[Fact]
 	public void SparWithAFriend()
 	{
 		string aDevice = Guid.NewGuid().ToString("N");
-		TAccount aPal = GameRun.Server.AddPlayer(aDevice, aDevice, "Pal", 9);
+		TAccount aPal = GameRun.Server.AddPlayer(aDevice, aDevice, "Pal", 1);
 		using (GameRun aRun = InLobby("Bob", a =>
 		{
 			a.mPlayer.FriendAy = new[] { new TBaseFriendDataType { ManID = aPal.mPlayer.ManID } };

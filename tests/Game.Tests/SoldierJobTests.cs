@@ -155,7 +155,8 @@ public class SoldierJobTests
 		}
 	}
 
-	// J12: Shu Recruit (232) evolves into 233 with its two materials (41, 42) for STAR x 100 x MLLV = 2000
+	// J12: Shu Recruit (232) evolves into 233 with its two materials (41, 42) for STAR x 100 x MLLV = 2000; the
+	// animation shows the soldier before (233's EID) and after
 	[Fact]
 	public void EvolveASoldier()
 	{
@@ -172,6 +173,8 @@ public class SoldierJobTests
 			Assert.Equal(233, (int)ClientItem(aRun, 4).ID);
 			Assert.Equal(8000, aAcc.mPlayer.Money);
 			Assert.Equal(8000, aRun.Get("GManData.mPlayer.Money"));
+			Assert.Equal((232, 233), ((int)aRun.Get("TSoldierPowerMixManager.Self.mAnimationUI.mSoldierAvatar.mNPCID"), (int)aRun.Get("TSoldierPowerMixManager.Self.mAnimationUI.mSoldierAvatar2.mNPCID")));
+			Assert.DoesNotContain("Exception", aRun.Log.ToString());
 		}
 	}
 
@@ -296,7 +299,8 @@ public class SoldierJobTests
 		}
 	}
 
-	// J35: the book numbers soldiers by MCN; a soldier the player has opens its detail page
+	// J35: the book numbers soldiers by MCN and shows the lord chosen at creation (NO.1) as had; a soldier the player
+	// has opens its detail page, whose fight power is labelled so
 	[Fact]
 	public void SoldierBook()
 	{
@@ -305,8 +309,9 @@ public class SoldierJobTests
 			aRun.Tap("Other/OtherBtn");
 			aRun.Tap("ShowCode/Frame/Frame_2");
 			aRun.Assert(aRun.WaitFor("Grid/SoldierFrame2/SoldierFrame/LV: NO.3"), "no soldier book");
+			Assert.Equal(1, GameRun.Member(((Array)aRun.Get("TSoldierBookManager.Self.mUI.m_Soldier")).GetValue(0), "mIdx"));
 			aRun.Tap("Grid/SoldierFrame2");
-			aRun.Assert(aRun.WaitFor("Word_Array: NO.3") && aRun.WaitFor("Word_Title: Lu Meng"), "no detail from the book");
+			aRun.Assert(aRun.WaitFor("Word_Array: NO.3") && aRun.WaitFor("Word_Title: Lu Meng") && aRun.WaitFor("InfoList/Word_MaxLV: Power:"), "no detail from the book");
 		}
 	}
 
