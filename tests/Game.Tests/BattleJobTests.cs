@@ -228,6 +228,32 @@ public class BattleJobTests
 		}
 	}
 
+	// J20, J21: a friend helps in the castle: the server takes the friend's index and the floor's battle starts
+	[Fact]
+	public void CastleFloorWithAFriendHelperStarts()
+	{
+		string aPalDevice = Guid.NewGuid().ToString("N");
+		TAccount aPal = GameRun.Server.AddPlayer(aPalDevice, aPalDevice, "Pal", 9);
+		GameRun.Server.mAccountAy.Remove(aPal);
+		GameRun.Server.mAccountAy.Insert(0, aPal);      // the first of the players the castle offers as helpers
+		TAccount aAcc = null;
+		using (GameRun aRun = Lobby(a => { aAcc = a; a.mPlayer.FriendAy = new[] { new TBaseFriendDataType { ManID = aPal.mPlayer.ManID } }; }))
+		{
+			aRun.Tap("MainUi_Up/UpBtn/GoFightBtn");
+			aRun.Do("wait 3");
+			aRun.Tap("MainUi_Up/UpBtn/AttackBtn");
+			aRun.Assert(aRun.WaitFor("Main Team"), "no castle team choice");
+			aRun.Do("wait 1");
+			aRun.Tap("MainUi_Title/RightBtn");     // refresh: the players offered as helpers
+			aRun.Tap("FriendSelect/Frame/Frame2");
+			aRun.Assert(aRun.WaitFor("Enemy power"), "no castle team");
+			aRun.Do("wait 1");
+			aRun.Tap("PVPTeamBuild/OkBtn");
+			aRun.Assert(aRun.WaitUntil(() => aRun.Get("Puzzle.Self") != null && aRun.Get("Puzzle.Self.mSiegePvEState").ToString() == "Prepare", 120), "the battle with the friend does not start");
+			Assert.Equal(1, GameRun.Server.mWarRunAy[aAcc].mFriendIdx);
+		}
+	}
+
 	// J22: the arena settles at midnight; a player ranked with an award finds it on the arena button and takes it once
 	[Fact]
 	public void ArenaAwardOfTheMidnightRankIsTakenFromTheLobby()
