@@ -91,7 +91,7 @@ public class BattleJobTests
 		string aPalDevice = Guid.NewGuid().ToString("N");
 		TAccount aPal = GameRun.Server.AddPlayer(aPalDevice, aPalDevice, "Pal", 9);
 		TAccount aAcc = null;
-		using (GameRun aRun = Lobby(a => { aAcc = a; a.mPlayer.FriendAy = new[] { new TBaseFriendDataType { ManID = aPal.mPlayer.ManID } }; }))
+		using (GameRun aRun = Lobby(a => { aAcc = a; a.mPlayer.ItemAy[0].Lv = 40; a.mPlayer.FriendAy = new[] { new TBaseFriendDataType { ManID = aPal.mPlayer.ManID } }; }))
 		{
 			ToFriendHelp(aRun);
 			aRun.Assert(aRun.WaitFor("Pal"), "the friend is not offered");
