@@ -70,7 +70,8 @@ namespace UnityEngine
 			}
 		}
 
-		// The active object whose path is PATH or ends with "/PATH"; the most recently created if several.
+		// The active object whose path is PATH or ends with "/PATH"; the most recently created if several. A name in PATH
+		// may carry "#N" as `screen` shows it: the Nth of the active objects of that name under its parent.
 		static GameObject Target(string iPath)
 		{
 			GameObject aGo = Active(iPath);
@@ -80,23 +81,74 @@ namespace UnityEngine
 
 		public static GameObject Active(string iPath)
 		{
+			string[] aNames = iPath.Split('/');
 			for (int i = GameObject.sAll.Count - 1; i >= 0; i--)
 			{
 				GameObject aGo = GameObject.sAll[i];
-				if (!aGo.activeInHierarchy) continue;
-				string aPath = aGo.Path;
-				if (aPath == iPath || aPath.EndsWith("/" + iPath)) return aGo;
+				if (aGo.activeInHierarchy && Ends(aGo, aNames)) return aGo;
 			}
 			return null;
 		}
 
-		static void Click(string iPath)
+		static bool Ends(GameObject iGo, string[] iNames)
 		{
-			GameObject aGo = Target(iPath);
+			for (int i = iNames.Length - 1; i >= 0; i--, iGo = iGo.transform.mParent?.gameObject)
+			{
+				if (iGo == null) return false;
+				string aName = iNames[i];
+				int aCut = aName.LastIndexOf('#');
+				if (aCut > 0 && int.TryParse(aName.Substring(aCut + 1), out int aAt))
+				{
+					if (iGo.name != aName.Substring(0, aCut) || Place(iGo, Siblings(iGo), true) != aAt) return false;
+				}
+				else if (iGo.name != aName) return false;
+			}
+			return true;
+		}
+
+		static List<GameObject> Siblings(GameObject iGo)
+		{
+			Transform aParent = iGo.transform.mParent;
+			return aParent == null ? GameObject.sAll.FindAll(g => g.transform.mParent == null) : aParent.mChildren.ConvertAll(t => t.gameObject);
+		}
+
+		// The place (from 1) of an object among the active siblings of its name, in `screen` order; 0 if it is the only
+		// one, unless iAlways.
+		static int Place(GameObject iGo, List<GameObject> iSiblings, bool iAlways)
+		{
+			int aCount = 0, aAt = 0;
+			foreach (GameObject aGo in iSiblings)
+			{
+				if (aGo.name != iGo.name || !aGo.activeInHierarchy) continue;
+				aCount++;
+				if (aGo == iGo) aAt = aCount;
+			}
+			return aCount > 1 || iAlways ? aAt : 0;
+		}
+
+		// The name with its place ("NAME#N") if active siblings share it
+		static string Shown(GameObject iGo, List<GameObject> iSiblings)
+		{
+			int aAt = Place(iGo, iSiblings, false);
+			return aAt > 0 ? iGo.name + "#" + aAt : iGo.name;
+		}
+
+		// `click PATH [X Y Z]`: a tap on the object at PATH; 3D raycasts hit it at the world point X Y Z if given.
+		static void Click(string iArg)
+		{
+			string[] aWords = iArg.Split(' ');
+			Vector3? aPoint = null;
+			int n = aWords.Length;
+			if (n > 3 && float.TryParse(aWords[n - 3], NumberStyles.Float, CultureInfo.InvariantCulture, out float aX)
+				&& float.TryParse(aWords[n - 2], NumberStyles.Float, CultureInfo.InvariantCulture, out float aY)
+				&& float.TryParse(aWords[n - 1], NumberStyles.Float, CultureInfo.InvariantCulture, out float aZ))
+				aPoint = new Vector3(aX, aY, aZ);
+			string aPath = aPoint == null ? iArg : string.Join(" ", aWords, 0, n - 3);
+			GameObject aGo = Target(aPath);
 			if (aGo == null) return;
 			var aCol = (Collider)aGo.FindComp(typeof(Collider));
-			if (aCol != null && !aCol.enabled) { Print("host: " + iPath + " has a disabled collider: the tap does not reach it"); return; }
-			Input.Click(aGo);
+			if (aCol != null && !aCol.enabled) { Print("host: " + aPath + " has a disabled collider: the tap does not reach it"); return; }
+			Input.Click(aGo, aPoint);
 			aGo.Send("OnPress", true, true, SendMessageOptions.DontRequireReceiver);
 			aGo.Send("OnPress", false, true, SendMessageOptions.DontRequireReceiver);
 			aGo.Send("OnClick", null, false, SendMessageOptions.DontRequireReceiver);
@@ -126,21 +178,25 @@ namespace UnityEngine
 			aGos[0].Send("OnPress", false, true, aDont);
 		}
 
-		// "path: text" of every shown TextMesh or UILabel, in hierarchy order.
+		// "path: text" of every shown TextMesh or UILabel, in hierarchy order; a path names a row that shares it as NAME#N.
 		public static List<string> Screen()
 		{
 			var aLines = new List<string>();
-			foreach (GameObject aRoot in GameObject.sAll.ToArray())
-			{
-				if (aRoot.transform.mParent != null || !aRoot.activeInHierarchy) continue;
-				foreach (GameObject aGo in aRoot.Tree(false))
-					foreach (Component aComp in aGo.mComps)
-					{
-						string aText = ShownText(aComp);
-						if (!string.IsNullOrEmpty(aText)) aLines.Add(aGo.Path + ": " + aText.Replace("\r", "").Replace("\n", "\\n"));
-					}
-			}
+			List<GameObject> aRoots = GameObject.sAll.FindAll(g => g.transform.mParent == null && g.activeInHierarchy);
+			foreach (GameObject aRoot in aRoots) Screen(aRoot, Shown(aRoot, aRoots), aLines);
 			return aLines;
+		}
+
+		static void Screen(GameObject iGo, string iPath, List<string> oLines)
+		{
+			foreach (Component aComp in iGo.mComps)
+			{
+				string aText = ShownText(aComp);
+				if (!string.IsNullOrEmpty(aText)) oLines.Add(iPath + ": " + aText.Replace("\r", "").Replace("\n", "\\n"));
+			}
+			List<GameObject> aChildren = iGo.transform.mChildren.ConvertAll(t => t.gameObject);
+			foreach (GameObject aChild in aChildren)
+				if (aChild.ActiveInTree) Screen(aChild, iPath + "/" + Shown(aChild, aChildren), oLines);
 		}
 
 		static string ShownText(Component iComp)

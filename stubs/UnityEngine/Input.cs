@@ -16,10 +16,11 @@ namespace UnityEngine
 	public static class Input
 	{
 		internal static GameObject sTouched;  // the clicked object, hit by raycasts while its touch lasts
+		internal static Vector3? sPoint;      // where raycasts hit it, if the click gave a point
 		static bool sPending;
 		static int sStep;                     // 1: the touch began this frame, 2: it ended this frame
 
-		internal static void Click(GameObject iGo) { sTouched = iGo; sPending = true; sStep = 0; }
+		internal static void Click(GameObject iGo, Vector3? iPoint) { sTouched = iGo; sPoint = iPoint; sPending = true; sStep = 0; }
 		internal static void NextFrame()
 		{
 			if (sPending) { sPending = false; sStep = 1; }

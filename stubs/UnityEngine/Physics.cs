@@ -1,5 +1,6 @@
 // Stand-ins for UnityEngine.Physics, Collider, BoxCollider and RaycastHit: there is no scene geometry, so a ray hits
-// the collider of the object that the host's `click` touched, while that touch lasts.
+// the collider of the object that the host's `click` touched, while that touch lasts, at the click's point (else at
+// the object's position).
 namespace UnityEngine
 {
 	public struct RaycastHit
@@ -18,7 +19,7 @@ namespace UnityEngine
 		{
 			oHit = new RaycastHit();
 			if (Physics.Touched() != this) return false;
-			oHit = new RaycastHit { collider = this, point = transform.position };
+			oHit = new RaycastHit { collider = this, point = Input.sPoint ?? transform.position };
 			return true;
 		}
 	}

@@ -244,9 +244,7 @@ public class BattleJobTests
 			aRun.Tap("MainUi_Down/KachaBtn");
 			aRun.Assert(aRun.WaitFor("Castle Prizes"), "no prize list");
 			aRun.Do("wait 1");
-			// the castle and hero prize rows are both "Frame/Frame": the host's click reaches only the latest, so the
-			// castle row is pressed through its own button message
-			aRun.Call("TWarPrizeManager.Self.mUI", "WarPrizeDetailBtnEvent", GameRun.Member(((Array)aRun.Get("TWarPrizeManager.Self.mUI.mWarPrizeBtnEventAy")).GetValue(0), "gameObject"));
+			aRun.Tap("Frame/Frame#1");     // the castle row; the hero row is Frame#2
 			aRun.Tap("WarPrizeDetail/BoxBtn_1");
 			aRun.Assert(aRun.WaitFor("WarPrizeEnd/Word_Gold_Num: 100") && aRun.WaitFor("WarPrizeEnd/Word_Silver_Num: 50"), "the box gives no prize");
 			aRun.Tap("WarPrizeEnd/OkBtn");

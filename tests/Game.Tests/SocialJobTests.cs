@@ -55,10 +55,7 @@ public class SocialJobTests
 			using (GameRun aAnn = InLobby("Ann"))
 			{
 				aBob.Assert(aBob.WaitFor("Name: <color=#ffff00>Ann</color>"), "Ann does not show in Bob's lobby");
-				object aPlane = aAnn.Get("MGameSys.Self.mCamera3D.gameObject").GetType().GetMethod("Find").Invoke(null, new object[] { "TouchPlane" });
-				object aTransform = aPlane.GetType().GetProperty("transform").GetValue(aPlane);
-				aTransform.GetType().GetProperty("position").SetValue(aTransform, Activator.CreateInstance(aTransform.GetType().Assembly.GetType("UnityEngine.Vector3"), 2f, -22.38f, 13f));
-				aAnn.Do("click TouchPlane");     // the touch stand-in hits the floor at the touch point's position
+				aAnn.Do("click Plane/TouchPlane 2 -22.38 13");
 				uint aAnnID = ManID(aAnn);
 				aBob.Assert(aBob.WaitUntil(() => EndPoint(aBob, aAnnID) == "(2.0, -22.4, 13.0)"), "Bob does not see Ann walk");
 			}
