@@ -496,11 +496,8 @@ public class BattleJobTests
 	// The award list's first row taken, its message closed
 	static void TakeFirstAward(GameRun iRun, string iNext)
 	{
-		iRun.Assert(iRun.WaitFor("Award/Frame/Frame/Word_PlayerName"), "no award");
-		iRun.Do("wait 1");
-		// the rows are all "Award/Frame/Frame": the host's click reaches only the latest, so the first is pressed
-		// through its own button message
-		iRun.Call("TAwardManager.Self.mUI", "ItemEvent", GameRun.Member(((Array)iRun.Get("TAwardManager.Self.mUI.mItemAy")).GetValue(0), "gameObject"));
+		iRun.Assert(iRun.WaitForObject("Award/Frame/Frame#1/Word_PlayerName"), "no award");
+		iRun.Do("wait 1", "click Award/Frame/Frame#1");
 		iRun.Tap("InfoBox/SystemFrame/Button_2");
 		iRun.Assert(iRun.WaitFor(iNext), "the award does not lead to " + iNext);
 	}

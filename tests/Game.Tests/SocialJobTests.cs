@@ -149,7 +149,7 @@ public class SocialJobTests
 		try
 		{
 			Say(aBob, "Hi");
-			aAnn.Assert(aAnn.WaitFor("MainUi_System/Word: [World] " + aBobName + "：Hi"), "Ann's marquee does not show Bob's words");
+			aAnn.Assert(aAnn.WaitFor("MainUi_System/Word#1: [World] " + aBobName + "：Hi"), "Ann's marquee does not show Bob's words");
 			Say(aAnn, "Hello all");
 			aAnn.Assert(aAnn.WaitFor("ChatPage/Frame/0/Word_Talk: <color=#000000>Hi</color>"), "Bob's words are not in Ann's chat");
 			aBob.Assert(aBob.WaitFor("Frame/1/Word_Talk: <color=#000000>Hello all</color>"), "Ann's words are not in Bob's chat");

@@ -304,9 +304,9 @@ public class SoldierJobTests
 		{
 			aRun.Tap("Other/OtherBtn");
 			aRun.Tap("ShowCode/Frame/Frame_2");
-			aRun.Assert(aRun.WaitFor("Grid/SoldierFrame2/SoldierFrame/LV: NO.3"), "no soldier book");
+			aRun.Assert(aRun.WaitFor("Grid/SoldierFrame2/SoldierFrame/LV: NO.3") && aRun.WaitFor("Word_Title#1: Soldier Book"), "no soldier book");
 			aRun.Tap("Grid/SoldierFrame2");
-			aRun.Assert(aRun.WaitFor("Word_Array: NO.3") && aRun.WaitFor("Word_Title: Lu Meng"), "no detail from the book");
+			aRun.Assert(aRun.WaitFor("Word_Array: NO.3") && aRun.WaitFor("Word_Title#1: Lu Meng"), "no detail from the book");
 		}
 	}
 
