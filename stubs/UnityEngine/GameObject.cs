@@ -66,8 +66,6 @@ namespace UnityEngine
 				foreach (GameObject aGo in aChild.gameObject.Tree(iInactive)) yield return aGo;
 		}
 
-		internal string Path { get { return mTransform.mParent == null ? name : mTransform.mParent.gameObject.Path + "/" + name; } }
-
 		internal void Attach(Component iComp)
 		{
 			iComp.mGameObject = this;
