@@ -330,9 +330,7 @@ public class BattleJobTests
 			aRun.Tap("MainUi_Down/KachaBtn");
 			aRun.Assert(aRun.WaitFor("Castle Prizes"), "no prize list");
 			aRun.Do("wait 1");
-			// the castle and hero prize rows are both "Frame/Frame": the host's click reaches only the latest, so the
-			// castle row is pressed through its own button message
-			aRun.Call("TWarPrizeManager.Self.mUI", "WarPrizeDetailBtnEvent", GameRun.Member(((Array)aRun.Get("TWarPrizeManager.Self.mUI.mWarPrizeBtnEventAy")).GetValue(0), "gameObject"));
+			aRun.Tap("Frame/Frame#1");     // the castle row; the hero row is Frame#2
 			aRun.Tap("WarPrizeDetail/BoxBtn_1");
 			aRun.Assert(aRun.WaitFor("WarPrizeEnd/Word_Gold_Num: 100") && aRun.WaitFor("WarPrizeEnd/Word_Silver_Num: 50"), "the box gives no prize");
 			aRun.Tap("WarPrizeEnd/OkBtn");
@@ -584,11 +582,8 @@ public class BattleJobTests
 	// The award list's first row taken, its message closed
 	static void TakeFirstAward(GameRun iRun, string iNext)
 	{
-		iRun.Assert(iRun.WaitFor("Award/Frame/Frame/Word_PlayerName"), "no award");
-		iRun.Do("wait 1");
-		// the rows are all "Award/Frame/Frame": the host's click reaches only the latest, so the first is pressed
-		// through its own button message
-		iRun.Call("TAwardManager.Self.mUI", "ItemEvent", GameRun.Member(((Array)iRun.Get("TAwardManager.Self.mUI.mItemAy")).GetValue(0), "gameObject"));
+		iRun.Assert(iRun.WaitForObject("Award/Frame/Frame#1/Word_PlayerName"), "no award");
+		iRun.Do("wait 1", "click Award/Frame/Frame#1");
 		iRun.Tap("InfoBox/SystemFrame/Button_2");
 		iRun.Assert(iRun.WaitFor(iNext), "the award does not lead to " + iNext);
 	}

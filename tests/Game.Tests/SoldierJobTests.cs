@@ -308,10 +308,10 @@ public class SoldierJobTests
 		{
 			aRun.Tap("Other/OtherBtn");
 			aRun.Tap("ShowCode/Frame/Frame_2");
-			aRun.Assert(aRun.WaitFor("Grid/SoldierFrame2/SoldierFrame/LV: NO.3"), "no soldier book");
+			aRun.Assert(aRun.WaitFor("Grid/SoldierFrame2/SoldierFrame/LV: NO.3") && aRun.WaitFor("Word_Title#1: Soldier Book"), "no soldier book");
 			Assert.Equal(1, GameRun.Member(((Array)aRun.Get("TSoldierBookManager.Self.mUI.m_Soldier")).GetValue(0), "mIdx"));
 			aRun.Tap("Grid/SoldierFrame2");
-			aRun.Assert(aRun.WaitFor("Word_Array: NO.3") && aRun.WaitFor("Word_Title: Lu Meng") && aRun.WaitFor("InfoList/Word_MaxLV: Power:"), "no detail from the book");
+			aRun.Assert(aRun.WaitFor("Word_Array: NO.3") && aRun.WaitFor("Word_Title#1: Lu Meng") && aRun.WaitFor("InfoList/Word_MaxLV: Power:"), "no detail from the book");
 		}
 	}
 
