@@ -149,25 +149,31 @@ public class MoreJobTests
 		finally { Environment.SetEnvironmentVariable("GAME_CHANNEL", null); }
 	}
 
-	// J30: a card channel's store lists its card entries (TWMyCard: MyCard; Debug: MyCard, Dragon card, 98X); the last
-	// one opens its card page, which lists the card values of its table and takes the card number and password.
-	// (Its Confirm button shares the path MyCardList/Btn with Next, which the host's click picks.)
+	// J30: a card channel's store lists its card entries (TWMyCard: MyCard; Debug: MyCard, Dragon card, 98X); each
+	// opens its card page with the card values of its table; Confirm sends nothing while a field is empty, and with
+	// both the card company refuses the card: nothing is granted.
 	[Fact]
-	public void PointCardPages()
+	public void PointCardsAreRefused()
 	{
-		foreach ((string aChannel, string aEntry, string aValue) in new[] {
-			("Puzle_Android_TWMyCard", "MyCardConfirm", "MyCard  150  points，Buy  60   Jewels"),
-			("Puzle_Android_Debug", "98X CardConfirm", "98X Card  150  points，Buy  60   Jewels") })
+		foreach ((string aChannel, string[] aCards) in new[] { ("Puzle_Android_TWMyCard", new[] { "MyCard" }),
+			("Puzle_Android_Debug", new[] { "MyCard", "Dragon Card", "98X Card" }) })
 			OnChannel(aChannel, () =>
 			{
 				using (GameRun aRun = InLobby("Bob", a => a.mPlayer.KeepData.Diamond = 5))
 				{
 					aRun.Tap("MainUi_Down/StoreBtn");
-					aRun.Assert(aRun.WaitFor("Word_TitleName: <color=#FFFF99>" + aEntry), "no card entry on " + aChannel);
-					aRun.Tap("Store/Frame/Frame_2");
-					aRun.Assert(aRun.WaitFor(aValue), "no card values on " + aChannel);
-					aRun.Do("type MyCardList/InputCardID 1234", "type MyCardList/InputPassword 99");
-					aRun.Assert(aRun.WaitFor("Word_CardNum: <color=#000000>1234</color>") && aRun.WaitFor("Word_Password: <color=#000000>99|</color>"), "the card fields do not take the typing");
+					for (int i = 0; i < aCards.Length; i++)
+					{
+						aRun.Assert(aRun.WaitFor("Word_TitleName: <color=#FFFF99>" + aCards[i] + "Confirm"), "no " + aCards[i] + " entry on " + aChannel);
+						aRun.Tap("Store/Frame/Frame_2#" + (i + 1));
+						aRun.Assert(aRun.WaitFor(aCards[i] + "  150  points，Buy  60   Jewels"), "no " + aCards[i] + " values");
+						aRun.Do("type MyCardList/InputCardID 1234", "click MyCardList/Btn#1");
+						aRun.Assert(!aRun.WaitFor("Wrong card number", 1), "a card was sent without its password");
+						aRun.Do("type MyCardList/InputPassword 99", "click MyCardList/Btn#1");
+						aRun.Assert(aRun.WaitFor("Wrong card number or\\npassword."), "the " + aCards[i] + " is not refused");
+						aRun.Do("click InfoBox/SystemFrame/Button_2", "click MainUi_Title/BackBtn");
+					}
+					Assert.Equal(5u, Account(aRun).mPlayer.KeepData.Diamond);
 				}
 			});
 	}
