@@ -96,18 +96,24 @@ public class BattleJobTests
 			ToFriendHelp(aRun);
 			aRun.Assert(aRun.WaitFor("Pal"), "the friend is not offered");
 			string aRow = aRun.Screen().Split('\n').First(l => l.Contains("/Word_PlayerName: ") && l.Contains("Pal"));
-			aRun.Tap(aRow.Substring(aRow.IndexOf("FriendHelp/"), aRow.IndexOf("/Word_PlayerName") - aRow.IndexOf("FriendHelp/")));
-			aRun.Tap("SoldierInfo/Page_2/OkBtn");
-			aRun.Assert(aRun.WaitFor("Team 1"), "no team confirmation");
-			aRun.Do("wait 1");
-			aRun.Tap("WarConfirm/OkBtn");
-			aRun.Assert(aRun.WaitFor("Rebels are"), "no story");
-			aRun.Tap("PuzzleUI(Clone)/Skip");
-			aRun.Assert(aRun.WaitUntil(() => State(aRun) == "WaitSelectAuto"), "the story is not skipped");
+			IntoStage(aRun, aRow.Substring(aRow.IndexOf("FriendHelp/"), aRow.IndexOf("/Word_PlayerName") - aRow.IndexOf("FriendHelp/")));
 			aRun.Tap("AutoFight(Clone)/FightBtn_1");
 			aRun.Assert(aRun.WaitFor("ClearReward/Word_SecondWar", 300), "no clear reward " + State(aRun));
 			Assert.Equal(20u, aAcc.mPlayer.FShip);
 		}
+	}
+
+	// The helper row iRow taken, the team confirmed, the story skipped: the battle asks for auto or manual play
+	static void IntoStage(GameRun iRun, string iRow)
+	{
+		iRun.Tap(iRow);
+		iRun.Tap("SoldierInfo/Page_2/OkBtn");
+		iRun.Assert(iRun.WaitFor("Team 1"), "no team confirmation");
+		iRun.Do("wait 1");
+		iRun.Tap("WarConfirm/OkBtn");
+		iRun.Assert(iRun.WaitFor("Rebels are"), "no story");
+		iRun.Tap("PuzzleUI(Clone)/Skip");
+		iRun.Assert(iRun.WaitUntil(() => State(iRun) == "WaitSelectAuto"), "the story is not skipped");
 	}
 
 	static string State(GameRun iRun)
@@ -124,14 +130,7 @@ public class BattleJobTests
 		using (GameRun aRun = Lobby(a => aAcc = a))
 		{
 			ToFriendHelp(aRun);
-			aRun.Tap("FriendHelp/Frame/Frame");
-			aRun.Tap("SoldierInfo/Page_2/OkBtn");
-			aRun.Assert(aRun.WaitFor("Team 1"), "no team confirmation");
-			aRun.Do("wait 1");
-			aRun.Tap("WarConfirm/OkBtn");
-			aRun.Assert(aRun.WaitFor("Rebels are"), "no story");
-			aRun.Tap("PuzzleUI(Clone)/Skip");
-			aRun.Assert(aRun.WaitUntil(() => State(aRun) == "WaitSelectAuto"), "the story is not skipped");
+			IntoStage(aRun, "FriendHelp/Frame/Frame");
 			aRun.Tap("AutoFight(Clone)/FightBtn_2");
 			aRun.Assert(aRun.WaitUntil(() => State(aRun) == "WaitDrag"), "no turn");
 			aRun.Tap("PuzzleUI(Clone)/Menu");
@@ -493,7 +492,8 @@ public class BattleJobTests
 		}
 	}
 
-	// J38, J18: a new player's tutorial leads to its first battle; its guided drags clear lines on the fixed board of
+	// J38, J18: a new player's tutorial (lord Liu Bei, whose wood team gets no orb of its element from the guided drags)
+	// leads to its first battle; its guided drags clear lines on the fixed board of
 	// the teaching table (the line search, the fall and the refill of UpdatePvEState's Determine and Down states), the
 	// battle is won and the tutorial's reward shows. The tutorial goes on on the client's own data: the first award
 	// (the lord's weapon) is equipped, a second battle teaches the enemies' count and the lord's skill, two more awards,
@@ -505,7 +505,7 @@ public class BattleJobTests
 		TAccount aAcc = null;
 		using (GameRun aRun = new GameRun())
 		{
-			aRun.ToLobby(a => aAcc = a);
+			aRun.ToLobby(a => aAcc = a, "Tester", 9);
 			aRun.Assert(aRun.WaitFor("Tap Fight to go to"), "no tutorial in the lobby");
 			aRun.Tap("MainUi_Down/FightBtn");
 			foreach (string[] aStep in new[] { new[] { "Training Grounds", "MainWar/Frame/Frame" }, new[] { "Drill 1", "SecondWar/Frame/Frame" },
@@ -540,9 +540,9 @@ public class BattleJobTests
 
 			aRun.Tap("MainUi_Up/UpBtn/GiftBtn");
 			TakeFirstAward(aRun, "Equip your lord's new\\nweapon. Tap Soldiers.");
-			foreach (string aTap in new[] { "MainUi_Down/SoldierBtn", "Soldier/Frame/3_ToolBtn", "Grid/0001_0001_0000000000_Soldier", "SoldierInfo/Page_1/ToolBtn", "SoldierToolInfo/Tool0", "SoldierList/Frame/Tool0" })
+			foreach (string aTap in new[] { "MainUi_Down/SoldierBtn", "Soldier/Frame/3_ToolBtn", "Grid/0001_0009_0000000000_Soldier", "SoldierInfo/Page_1/ToolBtn", "SoldierToolInfo/Tool0", "SoldierList/Frame/Tool0" })
 				aRun.Do("wait 2", "click " + aTap);
-			aRun.Assert(aRun.WaitFor("Let's fight again.\\nTap Fight.") && aRun.WaitFor("Word_Water_Num: 224"), "the weapon is not equipped");
+			aRun.Assert(aRun.WaitFor("Let's fight again.\\nTap Fight.") && aRun.WaitFor("Word_Water_Num: 44"), "the weapon is not equipped");
 
 			aRun.Tap("MainUi_Down/FightBtn");
 			foreach (string aTap in new[] { "MainWar/Frame/Frame", "SecondWar/Frame/Frame", "FriendHelp/Frame/Frame", "SoldierInfo/Page_2/OkBtn", "WarConfirm/OkBtn" })
@@ -562,7 +562,7 @@ public class BattleJobTests
 			aRun.Tap("MainUi_Up/UpBtn/GiftBtn");
 			TakeFirstAward(aRun, "Newcomer gift");
 			TakeFirstAward(aRun, "Now make your\\nsoldiers stronger.");
-			foreach (string aTap in new[] { "MainUi_Down/SoldierBtn", "Soldier/Frame/3_ToolBtn", "Grid/0001_0001_0000000000_Soldier", "SoldierInfo/Page_1/MixBtn", "Grid/0002_0001_0000000000_Soldier", "SellSoldier/OkBtn" })
+			foreach (string aTap in new[] { "MainUi_Down/SoldierBtn", "Soldier/Frame/3_ToolBtn", "Grid/0001_0009_0000000000_Soldier", "SoldierInfo/Page_1/MixBtn", "Grid/0002_0009_0000000000_Soldier", "SellSoldier/OkBtn" })
 				aRun.Do("wait 2", "click " + aTap);
 			aRun.Assert(aRun.WaitFor("Press Mix to power up"), "the lord's copy is not the mix's material");
 			aRun.Do("wait 1", "click HowToPlay/Teacher", "wait 2", "click PowerMix/MixBtn");
@@ -575,7 +575,7 @@ public class BattleJobTests
 			aRun.Assert(aRun.WaitUntil(() => GMark.Is(aAcc.mPlayer.GameMark, 1)), "the tutorial's end is not sent");
 			aRun.Assert(aRun.WaitUntil(() => (ushort)aRun.Get("GManData.mPlayer.LV") == 3), "the client does not take the beginner's data");
 			// the beginner's data: Lv 3, an edict, the role's soldiers in a team of five
-			Assert.Equal((3, 1, 238, 5), (aAcc.mPlayer.LV, (int)aAcc.mPlayer.Edicts, (int)aAcc.mPlayer.ItemAy[1].ID, (int)aAcc.mPlayer.TeamDataAy[0].DataAy[4]));
+			Assert.Equal((3, 1, 232, 5), (aAcc.mPlayer.LV, (int)aAcc.mPlayer.Edicts, (int)aAcc.mPlayer.ItemAy[1].ID, (int)aAcc.mPlayer.TeamDataAy[0].DataAy[4]));
 		}
 	}
 

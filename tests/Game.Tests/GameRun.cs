@@ -107,10 +107,11 @@ public sealed class GameRun : IDisposable
 	// Logs in with this device's default account, which already has a player named iName, up to the lobby.
 	public void ToLobby(string iName = "Tester") { ToLobby(null, iName); }
 
-	// As ToLobby; iSetup first changes the player on the server (soldiers, tools, money, marks).
-	public void ToLobby(Action<TAccount> iSetup, string iName = "Tester")
+	// As ToLobby; iSetup first changes the player on the server (soldiers, tools, money, marks); iLord: the lord chosen
+	// at creation.
+	public void ToLobby(Action<TAccount> iSetup, string iName = "Tester", ushort iLord = 1)
 	{
-		TAccount aAccount = Server.AddPlayer(DeviceID, new string(DeviceID.ToCharArray().Reverse().ToArray()), iName, 1);
+		TAccount aAccount = Server.AddPlayer(DeviceID, new string(DeviceID.ToCharArray().Reverse().ToArray()), iName, iLord);
 		iSetup?.Invoke(aAccount);
 		ToTitle();
 		Tap("StartBtn");
