@@ -73,8 +73,9 @@ public class LoginTests
 		}
 	}
 
-	// J05: a new account names its player (random name, a friend's invite code), touches Liu Bei, confirms, and
-	// enters the lobby as that player; the server made the player with Liu Bei's soldier and counted the invitation.
+	// J05: a new account names its player (the random name deleted, a name typed, a friend's invite code), touches Liu
+	// Bei, confirms, and enters the lobby as that player; the server made the player with Liu Bei's soldier and counted
+	// the invitation.
 	[Fact]
 	public void CreateAPlayerWithAnInviteCode()
 	{
@@ -82,8 +83,8 @@ public class LoginTests
 		using (GameRun aRun = new GameRun())
 		{
 			ToPlayerName(aRun);
-			aRun.Do("click PlayerName/Random", "type PlayerName/Input " + aRun.Call("GManData", "IDtoEntertainCode", aFriend.mPlayer.ManID), "click PlayerName/OkBtn");
-			string aName = (string)aRun.Get("TCreatPlayerManager.Self.mPlayerNameUI.mInPutName.text");
+			string aName = "Zhang";
+			aRun.Do("type PlayerName/Input#1 " + new string('\b', 8) + aName, "type PlayerName/Input#2 " + aRun.Call("GManData", "IDtoEntertainCode", aFriend.mPlayer.ManID), "click PlayerName/OkBtn");
 			aRun.Assert(aRun.WaitFor("A fine name!"), "the name and code were not taken");
 			for (int i = 0; i < 3; i++)
 				aRun.Do("click Teacher", "wait 0.5");
@@ -98,13 +99,17 @@ public class LoginTests
 		}
 	}
 
-	// J05: the server refuses an invite code nobody has and a name that is taken; the name screen stays.
+	// J05: the client refuses a name too short; the server refuses an invite code nobody has and a name that is taken;
+	// the name screen stays.
 	[Fact]
 	public void CreateAPlayerRefusesABadCodeAndATakenName()
 	{
 		using (GameRun aRun = new GameRun())
 		{
 			ToPlayerName(aRun);
+			aRun.Do("type PlayerName/Input#1 " + new string('\b', 8) + "Z", "click PlayerName/OkBtn");
+			aRun.Assert(aRun.WaitFor("The name is too short."), "a one-letter name was taken");
+			aRun.Do("click InfoBox/SystemFrame/Button_2", "click PlayerName/Random");
 			aRun.Do("type PlayerName/Input ffff", "click PlayerName/OkBtn");
 			aRun.Assert(aRun.WaitFor("That invite code is not"), "a code nobody has was taken");
 			aRun.Do("click InfoBox/SystemFrame/Button_2");
