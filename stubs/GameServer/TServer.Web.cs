@@ -96,9 +96,10 @@ namespace GameServer
 		{
 			foreach (string aDir in Directory.Exists(mFtpPath) ? Directory.GetDirectories(mFtpPath) : new string[0])
 			{
-				byte[] aBundle = Zip(Directory.GetFiles(aDir).ToDictionary(Path.GetFileName, File.ReadAllBytes));
+				string[] aFileAy = Directory.GetFiles(aDir);
+				byte[] aBundle = Zip(aFileAy.ToDictionary(Path.GetFileName, File.ReadAllBytes));
 				mFtpAy.Add((Path.GetFileNameWithoutExtension(aDir), aBundle.Length, Zip(new Dictionary<string, byte[]> { { Path.GetFileName(aDir), aBundle } })));
-				foreach (string aFile in Directory.GetFiles(aDir))
+				foreach (string aFile in aFileAy)
 					mFtpVer = Math.Max(mFtpVer, ulong.Parse(File.GetLastWriteTime(aFile).ToString("yyyyMMddHHmmss")));
 			}
 		}
