@@ -576,6 +576,10 @@ public class BattleJobTests
 			aRun.Assert(aRun.WaitUntil(() => (ushort)aRun.Get("GManData.mPlayer.LV") == 3), "the client does not take the beginner's data");
 			// the beginner's data: Lv 3, an edict, the role's soldiers in a team of five
 			Assert.Equal((3, 1, 232, 5), (aAcc.mPlayer.LV, (int)aAcc.mPlayer.Edicts, (int)aAcc.mPlayer.ItemAy[1].ID, (int)aAcc.mPlayer.TeamDataAy[0].DataAy[4]));
+			// that team fits the beginner's leadership: the first stage after the tutorial starts
+			aRun.Tap("KachaLobby/BackBtn");
+			ToFriendHelp(aRun);
+			IntoStage(aRun, "FriendHelp/Frame/Frame");
 		}
 	}
 
