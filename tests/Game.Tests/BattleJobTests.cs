@@ -84,14 +84,14 @@ public class BattleJobTests
 	}
 
 	// J17, J19: a friend helps on the first stage (the server finds it by its friend list index) and the win gives the
-	// friend points of a friend not helped today
+	// friend points of a friend not helped today; its level-up (Lv 24 -> 25) adds that level's row (leadership +2, friend slots +1)
 	[Fact]
 	public void StageWithAFriendHelperGivesItsFriendPoints()
 	{
 		string aPalDevice = Guid.NewGuid().ToString("N");
 		TAccount aPal = GameRun.Server.AddPlayer(aPalDevice, aPalDevice, "Pal", 9);
 		TAccount aAcc = null;
-		using (GameRun aRun = Lobby(a => { aAcc = a; a.mPlayer.ItemAy[0].Lv = 40; a.mPlayer.FriendAy = new[] { new TBaseFriendDataType { ManID = aPal.mPlayer.ManID } }; }))
+		using (GameRun aRun = Lobby(a => { aAcc = a; a.mPlayer.LV = 24; a.mPlayer.EXP = 57599; a.mPlayer.ItemAy[0].Lv = 40; a.mPlayer.FriendAy = new[] { new TBaseFriendDataType { ManID = aPal.mPlayer.ManID } }; }))
 		{
 			ToFriendHelp(aRun);
 			aRun.Assert(aRun.WaitFor("Pal"), "the friend is not offered");
@@ -100,6 +100,8 @@ public class BattleJobTests
 			aRun.Tap("AutoFight(Clone)/FightBtn_1");
 			aRun.Assert(aRun.WaitFor("ClearReward/Word_SecondWar", 300), "no clear reward " + State(aRun));
 			Assert.Equal(20u, aAcc.mPlayer.FShip);
+			aRun.Assert(aRun.WaitUntil(() => (ushort)aRun.Get("GManData.mPlayer.LV") == 25), "the client does not level up");
+			Assert.Equal((23, 21, 23, 21), ((int)aAcc.mPlayer.LeadPower, (int)aAcc.mPlayer.MaxFNum, (int)(ushort)aRun.Get("GManData.mPlayer.LeadPower"), (int)(byte)aRun.Get("GManData.mPlayer.MaxFNum")));
 		}
 	}
 
