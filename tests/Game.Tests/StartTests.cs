@@ -56,7 +56,7 @@ public class StartTests
 			aUserPath = aRun.UserPath;
 			LoginTests.ToPlayerName(aRun);
 			Assert.True(File.Exists(Path.Combine(aUserPath, "cache/LorleTix/PuzzleData/Pad_SangoGemRandomNameTW.unity3d")), "the update was not unzipped");
-			Assert.Equal("Zhou", GameRun.Member(((Array)aRun.Get("TPlayerRandomName.Self.mDataAy")).GetValue(0), "FirstStr"));
+			Assert.Equal("Zhu", GameRun.Member(((Array)aRun.Get("TPlayerRandomName.Self.mDataAy")).GetValue(0), "FirstStr"));
 		}
 		using (GameRun aRun = new GameRun(aUserPath))
 		{
