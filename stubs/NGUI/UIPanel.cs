@@ -1,6 +1,7 @@
 // Stand-in for NGUI 2's panels and layout (UIPanel, UIDrawCall's clipping kinds, UIRoot, UICamera, UIGrid,
-// UIDraggablePanel, UIDragPanelContents, UISlider): they hold their settings; UIGrid lays its children out.
-// The touches that NGUI's UICamera turns into OnPress/OnClick/OnDrop messages come from the host's lines.
+// UIDraggablePanel, UIDragPanelContents, UISlider): they hold their settings; UIGrid lays its children out; a drag
+// over a panel's contents moves the panel. The touches that NGUI's UICamera turns into OnPress/OnClick/OnDrag/OnDrop
+// messages come from the host's lines.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -25,8 +26,9 @@ public class UIRoot : MonoBehaviour
 {
 	public int manualHeight = 720;
 
-	// The UI's pixels to world units: the screen's height (manualHeight pixels) is 2 units high.
-	void Update() { transform.localScale = Vector3.one * (2f / manualHeight); }
+	// The UI's pixels to world units: the screen's height (Screen.height pixels, NGUI 2's pixel-perfect root; a
+	// fixed-size root takes manualHeight instead) is 2 units high.
+	void Update() { transform.localScale = Vector3.one * (2f / Screen.height); }
 }
 
 public class UICamera : MonoBehaviour
@@ -83,13 +85,38 @@ public class UIDraggablePanel : MonoBehaviour
 	public DragEffect dragEffect = DragEffect.MomentumAndSpring;
 	public bool disableDragIfFits;
 
-	// Scrolls back to the start; the host has no scroll gesture, so the contents never leave it.
+	// Scrolls back to the start: the contents' bounds are not known here, so the panel stays where it is.
 	public void ResetPosition() { }
+
+	// The contents follow a touch that moved by iDelta pixels (the screen's height is 2 world units); the clipping
+	// moves back by as much, so that it stays where it is on the screen.
+	public void Drag(Vector2 iDelta)
+	{
+		if (!enabled) return;
+		Matrix4x4 aToLocal = transform.worldToLocalMatrix;
+		Vector3 aBy = aToLocal.MultiplyPoint3x4((Vector3)iDelta * (2f / Screen.height)) - aToLocal.MultiplyPoint3x4(Vector3.zero);
+		transform.localPosition += aBy;
+		UIPanel aPanel = GetComponent<UIPanel>();
+		aPanel.clipRange = new Vector4(aPanel.clipRange.x - aBy.x, aPanel.clipRange.y - aBy.y, aPanel.clipRange.z, aPanel.clipRange.w);
+	}
 }
 
 public class UIDragPanelContents : MonoBehaviour
 {
 	public UIDraggablePanel draggablePanel;
+
+	// As NGUI: with none set, the panel is the nearest one above.
+	void Start()
+	{
+		for (Transform aT = transform.parent; aT != null && draggablePanel == null; aT = aT.parent)
+		{
+			UIDraggablePanel[] aPanels = aT.gameObject.GetComponents<UIDraggablePanel>();
+			if (aPanels.Length > 0) draggablePanel = aPanels[0];
+		}
+	}
+
+	// The touch that pressed these contents moved: their panel follows it.
+	void OnDrag(Vector2 iDelta) { if (enabled && draggablePanel != null) draggablePanel.Drag(iDelta); }
 }
 
 public class UISlider : MonoBehaviour

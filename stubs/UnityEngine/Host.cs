@@ -166,6 +166,8 @@ namespace UnityEngine
 				aGos.Add(aGo);
 			}
 			if (aGos.Count == 0) return;
+			// the touch goes to where each object is as it begins (a list that it drags moves them)
+			List<Vector3> aAt = aGos.ConvertAll(g => g.transform.position);
 			const SendMessageOptions aDont = SendMessageOptions.DontRequireReceiver;
 			aGos[0].Send("OnPress", true, true, aDont);
 			for (int i = 1; i < aGos.Count; i++)
@@ -173,6 +175,8 @@ namespace UnityEngine
 				Frame();
 				aGos[i - 1].Send("OnTouchHover", false, true, aDont);
 				aGos[i].Send("OnTouchHover", true, true, aDont);
+				// NGUI's OnDrag(delta): the move in screen pixels, the screen's height being 2 world units (the UI's camera)
+				aGos[0].Send("OnDrag", (Vector2)((aAt[i] - aAt[i - 1]) * (UnityEngine.Screen.height / 2f)), true, aDont);
 			}
 			Frame();
 			aGos[aGos.Count - 1].Send("OnDrop", aGos[0], true, aDont);

@@ -103,6 +103,29 @@ public class BattleJobTests
 		}
 	}
 
+	// J17: the helper list shows its first five rows; a drag scrolls it up a row, and the third friend, the last row,
+	// helps on the stage (the server takes its index)
+	[Fact]
+	public void StageWithTheLastFriendOfAScrolledHelperListStarts()
+	{
+		TBaseFriendDataType[] aPals = new TBaseFriendDataType[3];
+		for (int i = 0; i < aPals.Length; i++)
+		{
+			string aDevice = Guid.NewGuid().ToString("N");
+			aPals[i].ManID = GameRun.Server.AddPlayer(aDevice, aDevice, "Pal" + (i + 1), 9).mPlayer.ManID;
+		}
+		TAccount aAcc = null;
+		using (GameRun aRun = Lobby(a => { aAcc = a; a.mPlayer.ItemAy[0].Lv = 40; a.mPlayer.FriendAy = aPals; }))
+		{
+			ToFriendHelp(aRun);
+			aRun.Assert(!aRun.Screen().Contains("Pal3"), "the last friend shows before the list scrolls");
+			aRun.Do("drag FriendHelp/Frame/Frame1 FriendHelp/Frame/Frame");
+			aRun.Assert(aRun.WaitFor("FriendHelp/Frame/Frame5/Word_PlayerName: <color=#ffffffff>Pal3"), "the drag does not bring the last friend");
+			IntoStage(aRun, "FriendHelp/Frame/Frame5");
+			Assert.Equal(3, GameRun.Server.mWarRunAy[aAcc].mFriendIdx);
+		}
+	}
+
 	// The helper row iRow taken, the team confirmed, the story skipped: the battle asks for auto or manual play
 	static void IntoStage(GameRun iRun, string iRow)
 	{
