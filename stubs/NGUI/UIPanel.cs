@@ -24,11 +24,11 @@ public class UIPanel : MonoBehaviour
 
 public class UIRoot : MonoBehaviour
 {
-	public int manualHeight = 720;
+	public int manualHeight = 960;
 
-	// The UI's pixels to world units: the screen's height (Screen.height pixels, NGUI 2's pixel-perfect root; a
-	// fixed-size root takes manualHeight instead) is 2 units high.
-	void Update() { transform.localScale = Vector3.one * (2f / Screen.height); }
+	// The UI's pixels to world units: the screen's height (manualHeight pixels: the 640 x 960 screen's, as UISizeAdj
+	// works it out) is 2 units high.
+	void Update() { transform.localScale = Vector3.one * (2f / manualHeight); }
 }
 
 public class UICamera : MonoBehaviour
