@@ -1,4 +1,5 @@
-// The game server's stand-in: log-in, player creation, player data (1/120), heartbeat, reset and the lobby (main 2).
+// The game server's stand-in: log-in, player creation, player data (1/120), the player's time (stamina, the day's
+// counts), heartbeat, reset and the lobby (main 2).
 using System;
 using System.Collections.Generic;
 
@@ -108,6 +109,7 @@ namespace GameServer
 			aPlayer.CheckEnergyTime = Now();
 			aPlayer.BronTime = Now();
 			aPlayer.LoginGiftTime = Now();
+			aPlayer.KeepData.LoginGiftMark = 255;   // the first day's login gift series
 			aPlayer.LeadPower = 21;
 			aPlayer.MaxFNum = 20;
 			aPlayer.DFNum = 3;
@@ -140,6 +142,7 @@ namespace GameServer
 			aPlayer.DBattleTeam[0] = 1;
 			iAccount.mPlayer = aPlayer;
 			iAccount.mHavePlayer = true;
+			iAccount.mDayTime = Clock();
 			Collect(iAccount, iFirstSoldierID);
 		}
 
@@ -172,6 +175,46 @@ namespace GameServer
 			iSession.Send(1, 122, Data(aKind, (byte)(aKind == 4 ? 1 : 0)));
 		}
 
+		// What the server's clock keeps for the player, brought up to date before each of the player's messages: a stamina
+		// point back each 5 minutes since CheckEnergyTime up to MaxEnergy (TEngeryTime; what items put above it stays), and
+		// the day's counts reset as the client resets them at 4:00 (GManData.Reset4ClockData; with the arena's challenges
+		// and the day's marks) and at 0:00 (Reset12ClockData)
+		const int cEnergySec = 300;
+		void KeepTime(TAccount iAccount)
+		{
+			ref TBaseType aPlayer = ref iAccount.mPlayer;
+			DateTime aNow = Clock();
+			int aPoints = (int)((aNow - aPlayer.CheckEnergyTime.DotNETDateTime).TotalSeconds / cEnergySec);
+			if (aPlayer.Energy + Math.Max(aPoints, 0) >= aPlayer.MaxEnergy)
+			{
+				aPlayer.Energy = Math.Max(aPlayer.Energy, aPlayer.MaxEnergy);
+				aPlayer.CheckEnergyTime = Now();
+			}
+			else if (aPoints > 0)
+			{
+				aPlayer.Energy += (ushort)aPoints;
+				aPlayer.CheckEnergyTime.AddSeconds(aPoints * cEnergySec);
+			}
+			if (aNow.AddHours(-4).Date > iAccount.mDayTime.AddHours(-4).Date)
+			{
+				aPlayer.BEC = 0;
+				aPlayer.NPNum = 0;
+				aPlayer.SPNum = 0;
+				aPlayer.HPNum = 0;
+				aPlayer.YHSPNum = 0;
+				aPlayer.RFCTN = 0;
+				aPlayer.PushMapTBoxMark[0] = 255;
+				aPlayer.PushMapTBoxMark[1] = 255;
+				aPlayer.BPVPCHNum = 0;
+				Array.Clear(aPlayer.DayMark, 0, aPlayer.DayMark.Length);
+				if (mPvPAy.ContainsKey(iAccount))
+					mPvPAy[iAccount].mChallengeNum = 0;
+			}
+			if (aNow.Date > iAccount.mDayTime.Date)
+				aPlayer.DFNum = 0;
+			iAccount.mDayTime = aNow;
+		}
+
 		// 1/5: the account's player is deleted -> B 1
 		void RecReset(TSession iSession, TNetMsg iMsg)
 		{
@@ -190,6 +233,12 @@ namespace GameServer
 			switch (aKind)
 			{
 				case GMsgCommon.GetPlayerData.Login:
+					ref TBaseType aPlayer = ref iSession.mAccount.mPlayer;
+					if (aPlayer.LoginGiftTime.DotNETDateTime.Date < Clock().Date)     // the day's first log-in: a fresh login gift series
+					{
+						aPlayer.KeepData.LoginGiftMark = 255;
+						aPlayer.LoginGiftTime = Now();
+					}
 					aPartAy.AddRange(new[] { GMsgCommon.GetPlayerData.Login, GMsgCommon.GetPlayerData.Energy, GMsgCommon.GetPlayerData.FriendList, GMsgCommon.GetPlayerData.FriendAsk, GMsgCommon.GetPlayerData.GiftData });
 					break;
 				case GMsgCommon.GetPlayerData.FriendHelp:
@@ -246,7 +295,7 @@ namespace GameServer
 					iData.PushJson(Now(), false);
 					iData.PushWord(aPlayer.Energy);
 					iData.PushByte(aPlayer.MaxEnergy);
-					iData.PushInt(300);
+					iData.PushInt(aPlayer.Energy >= aPlayer.MaxEnergy ? cEnergySec : (int)Math.Ceiling(cEnergySec - (Clock() - aPlayer.CheckEnergyTime.DotNETDateTime).TotalSeconds));
 					break;
 				case GMsgCommon.GetPlayerData.FriendList:
 					iData.PushByte((byte)aPlayer.FriendAy.Length);

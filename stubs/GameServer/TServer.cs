@@ -27,6 +27,7 @@ namespace GameServer
 		public bool mStoredValue;
 		public byte[] mSeeCollectAy = new byte[305];
 		public byte[] mHaveCollectAy = new byte[305];
+		public DateTime mDayTime;       // when the server last brought the player's day up to date (KeepTime)
 	}
 
 	// One client connection
@@ -156,6 +157,8 @@ namespace GameServer
 		// One client message: its (main, sub) pair picks the answer
 		void Handle(TSession iSession, TNetMsg iMsg)
 		{
+			if (iSession.mAccount != null && iSession.mAccount.mHavePlayer)
+				KeepTime(iSession.mAccount);
 			switch (iMsg.MsgNo * 256 + iMsg.SubNo)
 			{
 				case 1 * 256 + 5: RecReset(iSession, iMsg); break;

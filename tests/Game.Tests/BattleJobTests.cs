@@ -166,7 +166,8 @@ public class BattleJobTests
 		string aRivalDevice = Guid.NewGuid().ToString("N");
 		TAccount aRival = GameRun.Server.AddPlayer(aRivalDevice, aRivalDevice, "Rival", 9);
 		TAccount aAcc = null;
-		using (GameRun aRun = Lobby(a => { aAcc = a; a.mPlayer.KeepData.Diamond = 100; a.mPlayer.ItemAy[0].Lv = 10; }))
+		// the day's login gifts taken: the activity button (made after the arena's from its copy) stays away
+		using (GameRun aRun = Lobby(a => { aAcc = a; a.mPlayer.KeepData.Diamond = 100; a.mPlayer.ItemAy[0].Lv = 10; a.mPlayer.KeepData.LoginGiftMark = 0; }))
 		{
 			aRun.Tap("MainUi_Up/UpBtn/PVPBtn");
 			aRun.Assert(aRun.WaitFor("Word_Name: Rival") && aRun.WaitFor("Challenges left: <color=#FFFF99>15<"), "the arena does not list the rival");
@@ -204,7 +205,7 @@ public class BattleJobTests
 			GameRun.Server.AddPlayer(aDevice, aDevice, aName, 9);
 		}
 		TAccount aAcc = null;
-		using (GameRun aRun = Lobby(a => { aAcc = a; a.mPlayer.KeepData.Diamond = 100; a.mPlayer.ItemAy[0].Lv = 10; }))
+		using (GameRun aRun = Lobby(a => { aAcc = a; a.mPlayer.KeepData.Diamond = 100; a.mPlayer.ItemAy[0].Lv = 10; a.mPlayer.KeepData.LoginGiftMark = 0; }))
 		{
 			aRun.Tap("MainUi_Up/UpBtn/PVPBtn");
 			aRun.Assert(aRun.WaitFor("Challenges left: <color=#FFFF99>15<"), "no arena");
@@ -261,6 +262,7 @@ public class BattleJobTests
 		using (GameRun aRun = Lobby(a =>
 		{
 			aAcc = a;
+			a.mPlayer.KeepData.LoginGiftMark = 0;
 			GameRun.Server.mPvPAy[a] = new TServer.TPvPRecord();    // first in the arena
 			GameRun.Server.mPvPRankAy.Insert(0, a);
 		}))
@@ -340,13 +342,13 @@ public class BattleJobTests
 		}
 	}
 
-	// J33: the teacher of the activity button hands out the login gift; the next one needs its minutes of play on the
-	// server's clock, and asked for earlier it is refused with the time left.
+	// J33: a new player's day starts a login gift series: the teacher of the activity button hands out its first gift;
+	// the next one needs its minutes of play on the server's clock, and asked for earlier it is refused with the time left.
 	[Fact]
 	public void LoginGiftIsGivenOnceAndTheNextWaitsForItsTime()
 	{
 		TAccount aAcc = null;
-		using (GameRun aRun = Lobby(a => { aAcc = a; a.mPlayer.KeepData.LoginGiftMark = 255; }))
+		using (GameRun aRun = Lobby(a => aAcc = a))
 		{
 			aRun.Tap("MainUi_Up/UpBtn/PVPBtn");     // the activity button, made after the arena's from its copy
 			aRun.Assert(aRun.WaitFor("TeachPage/Text(Clone): <color=#000000>You already got"), "no teacher");
@@ -366,12 +368,55 @@ public class BattleJobTests
 		}
 	}
 
+	// J17: stamina comes back a point each 5 minutes of the server's clock: a player who spent it logs in 7.5 minutes
+	// later with a point back and the time left to the next, and enters the first stage with it
+	[Fact]
+	public void StaminaComesBackEachFiveMinutesAndEntersAStage()
+	{
+		TAccount aAcc = null;
+		using (GameRun aRun = Lobby(a => { aAcc = a; a.mPlayer.Energy = 2; SetClock(10.125); }))
+		{
+			aRun.Assert(aRun.WaitFor("Word_STA_Num: 3/120") && aRun.WaitFor("Word_Time_Num: 02:"), "no point back, or not the time to the next");
+			ToFriendHelp(aRun);
+			IntoStage(aRun, "FriendHelp/Frame/Frame");
+			Assert.Equal(3, aAcc.mPlayer.Energy);
+		}
+		SetClock(10);
+	}
+
+	// J21, J22, J31, J33: the day's counts turn on the server's clock: a player who used them before midnight finds
+	// them reset (as the client resets them at 4:00 and 0:00) and a fresh login gift series at its log-in after 4:00
+	[Fact]
+	public void DayCountsAreResetAtTheNextLogInAfterFour()
+	{
+		TAccount aAcc = null;
+		GameRun aRun = Lobby(a =>
+		{
+			aAcc = a;
+			a.mPlayer.BEC = a.mPlayer.NPNum = a.mPlayer.SPNum = a.mPlayer.HPNum = a.mPlayer.YHSPNum = a.mPlayer.RFCTN = a.mPlayer.BPVPCHNum = 2;
+			a.mPlayer.PushMapTBoxMark[0] = a.mPlayer.DayMark[0] = 3;
+			a.mPlayer.KeepData.LoginGiftMark = 0;
+		}, 23.9);
+		aRun.Dispose();
+		SetClock(28.1);
+		using (aRun = SocialJobTests.Again(aRun))
+		{
+			TBaseType aPlayer = FromGame<TBaseType>(aRun.Get("GManData.mPlayer"));
+			foreach (TBaseType aSeen in new[] { aAcc.mPlayer, aPlayer })
+			{
+				Assert.Equal(new[] { 0, 0, 0, 0, 0, 0, 0, 0 }, new int[] { aSeen.BEC, aSeen.NPNum, aSeen.SPNum, aSeen.HPNum, aSeen.YHSPNum, aSeen.RFCTN, aSeen.BPVPCHNum, aSeen.DFNum });
+				Assert.Equal((255, 255, 0, 255), (aSeen.PushMapTBoxMark[0], aSeen.PushMapTBoxMark[1], aSeen.DayMark[0], aSeen.KeepData.LoginGiftMark));
+			}
+		}
+		SetClock(10);
+	}
+
 	// J33: from noon the activity button gives its gift once a day; then it opens the limited-time stages
 	[Fact]
 	public void NoonActivityGiftIsGivenOnceAndThenOpensTheLimitedStages()
 	{
 		TAccount aAcc = null;
-		using (GameRun aRun = Lobby(a => aAcc = a, 12.1))
+		using (GameRun aRun = Lobby(a => { aAcc = a; a.mPlayer.KeepData.LoginGiftMark = 0; }, 12.1))
 		{
 			aRun.Tap("MainUi_Up/UpBtn/PVPBtn");     // the activity button, made after the arena's from its copy
 			aRun.Do("wait 2", "click TeachPage", "wait 2");

@@ -23,7 +23,7 @@ public class SocialJobTests
 	}
 
 	// The same device and user folder (of a run that was quit) started again and logged in with its player
-	static GameRun Again(GameRun iRun)
+	internal static GameRun Again(GameRun iRun)
 	{
 		GameRun aRun = new GameRun(iRun.UserPath, iRun.DeviceID);
 		aRun.ToTitle();
