@@ -376,7 +376,7 @@ public class BattleJobTests
 		using (GameRun aRun = Lobby(a => aAcc = a))
 		{
 			aRun.Tap("MainUi_Up/UpBtn/PVPBtn");     // the activity button, made after the arena's from its copy
-			aRun.Assert(aRun.WaitFor("TeachPage/Text(Clone): <color=#000000>You already got"), "no teacher");
+			aRun.Assert(aRun.WaitFor("TeachPage/Text(Clone): <color=#000000>Today's login gift"), "no teacher");
 			aRun.Do("wait 1", "click TeachPage");
 			aRun.Assert(aRun.WaitFor("10000 Gold、\\n30 Jewels"), "the teacher does not show the gift");
 			aRun.Do("wait 1", "click TeachPage");
