@@ -73,6 +73,7 @@ namespace GameServer
 		// 4 jewels, 5 rare x11, 2 / 6 friend, 3 / 7 silver), W price, n x (W soldier, W weapon, B bonus marks,
 		// B card mark); or B eSRe_Lack, B reason (1 jewels, 2 friend points, 3 silver, 4 soldier box, 5 tool box,
 		// 6 VIP). A soldier comes with a weapon; silver draws give weapons only; the soldiers of a rare draw are announced.
+		// Only the book's soldiers (MCN) are drawn: the other rows are stages' formations (9001, 9002) and portraits.
 		void RecCapsuleToy(TSession iSession, TNetMsg iMsg)
 		{
 			byte aDraw = iMsg.GetMsgToByte();
@@ -109,7 +110,7 @@ namespace GameServer
 				aPlayer.SMoney -= (int)aPrice;
 			ByteArray aData = Data((byte)eSRetMsg.eSRe_Sus, aKind);
 			aData.PushWord((ushort)aPrice);
-			TFileMonsterDataC[] aMonsterAy = Table<TFileMonsterDataC>("SangoGemMonsterC").Where(m => aKind == 2 || aKind == 6 ? m.STAR <= 2 : m.STAR >= 3).ToArray();
+			TFileMonsterDataC[] aMonsterAy = Table<TFileMonsterDataC>("SangoGemMonsterC").Where(m => m.MCN > 0 && (aKind == 2 || aKind == 6 ? m.STAR <= 2 : m.STAR >= 3)).ToArray();
 			TFileEquipDataC[] aEquipAy = Table<TFileEquipDataC>("SangoGemEquipItemC");
 			for (int i = 0; i < aCount; i++)
 			{

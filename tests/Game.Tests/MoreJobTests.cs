@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Net.Http;
 using System.Reflection;
 using GameServer;
@@ -59,6 +60,34 @@ public class MoreJobTests
 			aAnn.Assert(aAnn.WaitFor("Word_Talk: Congratulations! Bob\\ngot " + aName + "."), "the draw is not announced");
 			aAnn.Do("click ChatPage/Frame/0");
 			aAnn.Assert(aAnn.WaitFor("MainUi_Title/Word_Title: " + aName), "the link does not open the soldier");
+		}
+	}
+
+	// J27: three friend-point ten-draws (1,000 points each) and three rare ten-draws (1,500 jewels, VIP 3, 11 soldiers)
+	// give only the book's soldiers, each shown with its level and picture, into the player's box (the soldier table
+	// also holds stages' formations and the level-up screen's portraits, never drawn).
+	[Fact]
+	public void TenDrawsGiveTheBooksSoldiers()
+	{
+		using (GameRun aRun = InLobby("Bob", a => { a.mPlayer.FShip = 3000; a.mPlayer.KeepData.Diamond = 4500; a.mPlayer.KeepData.AddDia = 1000;
+			a.mPlayer.KeepData.VIP = 3; a.mPlayer.MaxBoxNum = 70; a.mPlayer.MaxEBoxNum = 70; }))
+		{
+			aRun.Tap("MainUi_Down/KachaBtn");
+			foreach (string aMachine in new[] { "Frame_3", "Frame_3", "Frame_3", "Frame_2/OkBtn", "Frame_2/OkBtn", "Frame_2/OkBtn" })
+			{
+				ToMachine(aRun, aMachine);
+				aRun.Assert(aRun.WaitFor(aMachine == "Frame_3" ? "Spend 1,000 friend points\\nfor 10 draws?" : "Spend 1,500 jewels for 10"), "no ten-draw offer");
+				aRun.Do("click InfoBox/SystemFrame/Button_2");
+				aRun.Assert(aRun.WaitFor("Icon_0/SoldierFrame/LV"), "no draw shown");
+				aRun.Do("wait 3");     // the icons fly in, then a touch closes them
+				Assert.Equal(aMachine == "Frame_3" ? 10 : 11, aRun.Screen().Split('\n').Count(l => l.EndsWith("/SoldierFrame/LV: LV:1")));
+				aRun.Do("click KachaTouchScreen");
+				aRun.Tap("KachaLobby/BackBtn");
+			}
+			TSaveItem[] aBox = Array.FindAll(Account(aRun).mPlayer.ItemAy, s => s.ID != 0);
+			Assert.Equal(64, aBox.Length);
+			foreach (TSaveItem aSoldier in aBox)
+				Assert.True((int)GameRun.Member(aRun.Call("TFileMonster.Self.mMonster", "FindData", aSoldier.ID), "MCN") > 0, "drew " + aSoldier.ID);
 		}
 	}
 

@@ -214,20 +214,21 @@ public class SocialJobTests
 	public void TakeAwardsAndGifts()
 	{
 		GameRun.Server.mGiftTitleAy.Add(new TGiftWebData { ID = 501, Tilte = "Launch gift" });
-		using (GameRun aRun = InLobby("Bob", a => { a.mPlayer.LV = 10; a.mPlayer.ADay = 3; a.mGiftAy.Add(new TGiftType { Kind = 1, TextID = 501, Value1 = 1000 }); }))
+		using (GameRun aRun = InLobby("Bob", a => { a.mPlayer.LV = 10; a.mPlayer.ADay = 3; a.mGiftAy.Add(new TGiftType { Kind = 1, TextID = 501, Value1 = 1000 }); a.mGiftAy.Add(new TGiftType { Kind = 17, TextID = 501, Value1 = 2 }); }))
 		{
 			aRun.Tap("MainUi_Down/StoreBtn");
 			aRun.Tap("Store/Frame/Frame_1");
 			aRun.Assert(aRun.WaitFor("Word_PlayerName: <color=#ffff99>Launch gift</color>"), "no gift");
-			foreach (string aReward in new[] { "KachaBtn/Word_1: 1", "Word_Jewel_Num: 50", "Word_Coin_Num: 5000", "Word_Coin_Num: 6000" })
+			aRun.Assert(aRun.WaitFor("Word_Info:  FeastsX2"), "gift kind 17 does not name the Feasts it grants");
+			foreach (string aReward in new[] { "KachaBtn/Word_1: 1", "Word_Jewel_Num: 50", "Word_Coin_Num: 5000", "Word_Coin_Num: 5000", "Word_Coin_Num: 6000" })
 			{
-				aRun.Do("click Award/Frame/Frame");     // the newest row: log in 3 days, Lv 5, Lv 10, then the gift
+				aRun.Do("click Award/Frame/Frame");     // the newest row: log in 3 days, Lv 5, Lv 10, then the gifts (Feasts, gold)
 				aRun.Assert(aRun.WaitFor("Reward received!"), "no reward for " + aReward);
 				aRun.Assert(aRun.WaitFor(aReward), "the reward did not show: " + aReward);
 				aRun.Do("click InfoBox/SystemFrame/Button_2");
 			}
 			TBaseType aPlayer = GameRun.Server.mAccountAy.Find(a => a.mAccount == aRun.DeviceID).mPlayer;
-			Assert.Equal((1u, 50u, 6000), ((uint)aPlayer.Edicts, aPlayer.KeepData.Diamond, aPlayer.Money));
+			Assert.Equal((1u, 50u, 6000, (byte)2), ((uint)aPlayer.Edicts, aPlayer.KeepData.Diamond, aPlayer.Money, aPlayer.UGEAy[2]));
 			Assert.Empty(GameRun.Server.mAccountAy.Find(a => a.mAccount == aRun.DeviceID).mGiftAy);
 			Assert.DoesNotContain("Launch gift", aRun.Screen());
 		}
