@@ -94,7 +94,7 @@ public static class GManData
             return new TSaveItem(true);
         }
 
-        if (GManData.mPlayer.TeamDataAy[iTeamCnt].DataAy[iIdx] < 0 || GManData.mPlayer.TeamDataAy[iTeamCnt].DataAy[iIdx] - 1 >= GManData.mPlayer.ItemAy.Length)
+        if (GManData.mPlayer.TeamDataAy[iTeamCnt].DataAy[iIdx] <= 0 || GManData.mPlayer.TeamDataAy[iTeamCnt].DataAy[iIdx] - 1 >= GManData.mPlayer.ItemAy.Length)
         {
             return new TSaveItem(true);
         }
@@ -726,7 +726,7 @@ public static class GManData
                 TFMonsterInfoData friendData = GManData.mFriendData[i];
                 if (friendData.Friend.ManID == iData.Friend.ManID)
                 {
-                    GManData.mFriendData.Remove(iData);
+                    GManData.mFriendData.RemoveAt(i);
                     GManData.mPlayer.NowFNum -= 1;
                     for (int j = 0; j < GManData.mFriendIndex.Count; j++)
                     {
@@ -780,7 +780,7 @@ public static class GManData
         {
             if (GManData.mFriendAskData[j].ManID == iData.ManID)
             {
-                GManData.mFriendAskData.Remove(iData);
+                GManData.mFriendAskData.RemoveAt(j);
                 if (TMainUIManger.Self != null)
                 {
                     TMainUIManger.Self.mUI.SetFriendNum(GManData.mFriendAskData.Count);
