@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using UnityEngine;
 
 /// <summary>
@@ -10,7 +11,7 @@ public static class GLoad
 	public static void LoadSound(ref AudioClip[] iClipAy, string iPath)
 	{
 		string aFolder = Application.dataPath + "/Resources/" + iPath;
-		string[] aFileAy = Directory.Exists(aFolder) ? Directory.GetFiles(aFolder) : new string[0];
+		string[] aFileAy = Directory.Exists(aFolder) ? Directory.GetFiles(aFolder).Where(f => !f.EndsWith(".meta")).ToArray() : new string[0];
 		iClipAy = new AudioClip[aFileAy.Length];
 		for (int i = 0; i < aFileAy.Length; i++)
 		{
