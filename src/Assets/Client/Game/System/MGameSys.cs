@@ -364,7 +364,7 @@ public class MGameSys : MonoBehaviour
 	{
 		if(DefineCenter.sIsFallDownload)
 		{
-			GAssetDLoad.sSetData.SizeKind = "full";
+			GAssetDLoad.sSetData.SizeKind = "f";
 			yield break;
 		}
 		IsDownloadCheck = false;
