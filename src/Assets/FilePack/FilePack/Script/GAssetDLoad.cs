@@ -176,6 +176,10 @@ public static class GAssetDLoad
                 while (mIsConnectError) yield return true;
                 yield return sMono.StartCoroutine(UploadVer(iData, iOnError));
             }
+            else
+            {
+                if (iOnError != null) iOnError(2, aError);
+            }
         }
         else
         {
@@ -356,6 +360,7 @@ public static class GAssetDLoad
         catch
         {
             Debug.Log("DownLoadUpdateAsset Error : " + aUpdateFileName);
+            mIsUpdateSucess = false;
         }
         try { aWWW.Dispose(); }
         catch { }
@@ -393,6 +398,7 @@ public static class GAssetDLoad
         sMaxSize = 0;
         string[] aAy = iText.Replace("\r", string.Empty).Replace("\t", string.Empty).Split('\n');
         string[] aStrAy = aAy[0].Split('|');
+        if (aStrAy.Length < 3) return iUpdataList;
         TUpdataVer aVer = new TUpdataVer();
         if (aStrAy[0] != null && aStrAy[0] != string.Empty)
         {
