@@ -24,7 +24,7 @@ public class TToolDecomposeManager
 
         Self.mUI.RemoveParent();
         GAltasManger.FreeAltasBundle(Self.mUI.gameObject);
-        GAssetDLoad.FreeBundle(CBundle.PowerMix);
+        GAssetDLoad.FreeBundle(CBundle.PowerMixPro);
         Self.mUI.Free();
         Self = null;
     }
