@@ -25,7 +25,7 @@ public class TToolPowerMixManager
         
         Self.mUI.RemoveParent();
         GAltasManger.FreeAltasBundle(Self.mUI.gameObject);
-        GAssetDLoad.FreeBundle(CBundle.PowerMix);
+        GAssetDLoad.FreeBundle(CBundle.PowerMixPro);
         Self.mUI.Free();
         Self = null;
     }
