@@ -499,7 +499,7 @@ public class SangoAvatar : MonoBehaviour
 	
 	public IEnumerator SetNPCID(TFileMonsterDataC iDate)
 	{
-		yield return StartCoroutine(SetNPCID(iDate.ID));
+		yield return MGameSys.DoStartCoroutine(SetNPCID(iDate.ID));
 		yield return StartCoroutine(SetWeapon(iDate.WID));
 	}
 	
@@ -584,7 +584,8 @@ public class SangoAvatar : MonoBehaviour
 				}
 				yield return null;
 			}
-			mWeaponAy[iWeapMeshStr].mReferCnt++;
+			if (mWeaponAy.ContainsKey(iWeapMeshStr))
+				mWeaponAy[iWeapMeshStr].mReferCnt++;
 			yield break;
 		}
 		
@@ -943,7 +944,7 @@ public class SangoAvatar : MonoBehaviour
 		float aTime = 0;
 		if (mAnims.ContainsKey(aAnimStr))
 		{
-			while (mAnims[aAnimStr] == null)
+			while (mAnims.ContainsKey(aAnimStr) && mAnims[aAnimStr] == null)
 			{
 				yield return null;
 				aTime+=Time.deltaTime;
