@@ -107,7 +107,7 @@ public class MIDSelectUI : MBaseUI
 	
 	private void ToBind()
 	{
-		TLoginManager.Self.mUI.mNowUI = TIDInputManager.Self.mUI;
+		TLoginManager.Self.mUI.mNowUI = TIDBindMgr.Self.mUI;
 		TIDBindMgr.Self.mUI.SetKind(1);
 		TIDBindMgr.Self.mUI.Show();
 		
