@@ -158,13 +158,13 @@ public class MIDSetUI : MBaseUI
 			mInPutPass.text = mInPutPass.text.LimitStrLength(20);
 			if(mCursorBlinkTime >= 0f)
 			{
-				mWordPass.text = "<color=#000000ff>" + mInPutPass.text  + "|</color>";
+				mWordPass.text = "<color=#000000ff>" + new string('*', mInPutPass.text.Length) + "|</color>";
 			}
 			else
-				mWordPass.text = "<color=#000000ff>" + mInPutPass.text  + "</color>";
+				mWordPass.text = "<color=#000000ff>" + new string('*', mInPutPass.text.Length) + "</color>";
 		}
 		else
-			mWordPass.text = "<color=#000000ff>" + mInPutPass.text  + "</color>";
+			mWordPass.text = "<color=#000000ff>" + new string('*', mInPutPass.text.Length) + "</color>";
 		
 		
 		if(mInPutPassCheck.selected )
@@ -172,16 +172,16 @@ public class MIDSetUI : MBaseUI
 			mInPutPassCheck.text = mInPutPassCheck.text.LimitStrLength(20);
 			if(mCursorBlinkTime >= 0f)
 			{
-				mWordPassCheck.text = "<color=#000000ff>" + mInPutPassCheck.text  + "|</color>";
+				mWordPassCheck.text = "<color=#000000ff>" + new string('*', mInPutPassCheck.text.Length) + "|</color>";
 			}
 			else
 			{
-				mWordPassCheck.text = "<color=#000000ff>" + mInPutPassCheck.text  + "</color>";
+				mWordPassCheck.text = "<color=#000000ff>" + new string('*', mInPutPassCheck.text.Length) + "</color>";
 			}
 		}
 		else
 		{
-			mWordPassCheck.text = "<color=#000000ff>" + mInPutPassCheck.text  + "</color>";
+			mWordPassCheck.text = "<color=#000000ff>" + new string('*', mInPutPassCheck.text.Length) + "</color>";
 		}
 	}
 	
@@ -209,6 +209,8 @@ public class MIDSetUI : MBaseUI
 	private	void			OkBtnEvent()
 	{
 		
+		if(mInPutPass.text != mInPutPassCheck.text)
+			return;
 		StartCoroutine(GIDMgr.GetSendBlindAcount(mInPutAcount.text,mInPutPass.text,"SN"));
 
 	}
