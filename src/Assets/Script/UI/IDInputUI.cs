@@ -138,12 +138,12 @@ public class MIDInputUI : MBaseUI
 		{
 			mInPutPass.text = mInPutPass.text.LimitStrLength(20);
 			if ( mCursorBlinkTime >= 0.0f )
-				mWordPass.text = "<color=#000000ff>" + mInPutPass.text + "|" + "</color>";
+				mWordPass.text = "<color=#000000ff>" + new string( '*', mInPutPass.text.Length ) + "|" + "</color>";
 			else
-				mWordPass.text = "<color=#000000ff>" + mInPutPass.text + "</color>";
+				mWordPass.text = "<color=#000000ff>" + new string( '*', mInPutPass.text.Length ) + "</color>";
 		}
         else
-            mWordPass.text = "<color=#000000ff>" + mInPutPass.text + "</color>";	
+            mWordPass.text = "<color=#000000ff>" + new string( '*', mInPutPass.text.Length ) + "</color>";	
 	}
 	
 	public void Free()
