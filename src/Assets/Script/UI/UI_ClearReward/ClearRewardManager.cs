@@ -23,6 +23,12 @@ public class TClearRewardManager
             {
                 if (PuzzleConst.PvEAutoClearStage != 0)
                 {
+                    TMainUIManger.Self.mUI.FinishWar();
+                    TMainUIManger.Self.mUI.FinishWar2();
+                    yield return MGameSys.DoStartCoroutine(MLoadUI.Self.ChangeLoadPic());
+                    MGameSys.Self.LoadingIsOpen(false, eLoadAnimState.None);
+                    TMainUIManger.Self.mUI.mBlackFrame.SetActive(false);
+                    GMsgWar.mIsGetBonus = false;
                     yield break;
                 }
 
