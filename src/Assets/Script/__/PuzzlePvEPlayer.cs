@@ -33,7 +33,7 @@ public class PuzzlePvEPlayer : PuzzleHum
 
         if (MMapChanSys.Self.mMode == ePuzzleMode.SiegePvE)
         {
-            DestroyObject(mBlood);
+            mBlood.enabled = false;
         }
     }
 
