@@ -221,7 +221,7 @@ public class GMsgChat
             byte lResult = iMsg.GetMsgToByte();
             if (lTalkedChannel == (byte)eChatChannel.Private && lResult == 1)
             {
-                if (TChatMgr.Self != null)
+                if (TChatMgr.Self != null && TChatMgr.Self.mChatUI != null)
                 {
                     TChatData lTmpCD = TChatMgr.Self.mChatUI.GetTmpChatData();
                     MChatUI.AddPrivateMsgData(lTmpCD);
@@ -289,7 +289,7 @@ public class GMsgChat
             if (((WideChar16)lSendName) != GManData.mPlayer.Name)
             {
                 //收到密語若非MainUI開啟則顯示密語圖示
-                if (TMainUIManger.Self != null)
+                if (TMainUIManger.Self != null && TMainUIManger.Self.mUI != null)
                 {
                     TMainUIManger.Self.mUI.CheckNewSecretMsg();
                 }
