@@ -37,18 +37,18 @@ public class SkinCombine : MonoBehaviour
 			}
 			CombineInstance ci = new CombineInstance();
 			ci.mesh = smr.sharedMesh;
-			ci.transform = smr.transform.localToWorldMatrix;
+			ci.transform = transform.worldToLocalMatrix * smr.transform.localToWorldMatrix;
 			combineInstances.Add(ci);
 			Destroy(smr.gameObject);
 		}
 		List<Matrix4x4> bindposes = new List<Matrix4x4>();
 		for(int i = 0;i < bones.Count; i ++)
 		{
-			bindposes.Add(bones[i].worldToLocalMatrix * transform.worldToLocalMatrix);
+			bindposes.Add(bones[i].worldToLocalMatrix * transform.localToWorldMatrix);
 		}
 		SkinnedMeshRenderer skinMergeRender = gameObject.AddComponent<SkinnedMeshRenderer>();
 		skinMergeRender.sharedMesh = new Mesh();
-		skinMergeRender.sharedMesh.CombineMeshes(combineInstances.ToArray(), true, true );
+		skinMergeRender.sharedMesh.CombineMeshes(combineInstances.ToArray(), false, true );
 		skinMergeRender.bones = bones.ToArray();
 		skinMergeRender.sharedMesh.boneWeights = weights.ToArray();
 		skinMergeRender.sharedMesh.bindposes = bindposes.ToArray();
