@@ -31,18 +31,20 @@ public class SkinnedMeshCombiner : MonoBehaviour {
 			}
 			if(smr.material.mainTexture != null) {
 				textures.Add(smr.renderer.material.mainTexture as Texture2D);
+			} else {
+				textures.Add(new Texture2D(1, 1));
 			}
 
 			CombineInstance ci = new CombineInstance();
 			ci.mesh = smr.sharedMesh;
 			aVertCountAy[i] = ci.mesh.vertexCount;
-			ci.transform = smr.transform.localToWorldMatrix;
+			ci.transform = transform.worldToLocalMatrix * smr.transform.localToWorldMatrix;
 			combineInstances.Add(ci);
 			Destroy(smr.gameObject);
 		}
 		List<Matrix4x4> bindposes = new List<Matrix4x4>();
 		for(int i = 0;i < bones.Count; i ++) {
-			bindposes.Add(bones[i].worldToLocalMatrix * transform.worldToLocalMatrix);
+			bindposes.Add(bones[i].worldToLocalMatrix * transform.localToWorldMatrix);
 		}
 		SkinnedMeshRenderer skinMergeRender = gameObject.AddComponent<SkinnedMeshRenderer>();
 		skinMergeRender.sharedMesh = new Mesh();
@@ -54,12 +56,12 @@ public class SkinnedMeshCombiner : MonoBehaviour {
 		Vector2[] updateUVs = new Vector2[oldUVs.Length];
 		int aOldIndex = 0, aAddIndex = 0;
 		for (int i = 0; i < updateUVs.Length; i++) {
-			updateUVs[i].x = Mathf.Lerp(rects[aOldIndex].xMin, rects[aOldIndex].xMax, oldUVs[i].x);
-			updateUVs[i].y = Mathf.Lerp(rects[aOldIndex].yMin, rects[aOldIndex].yMax, oldUVs[i].y);
 			if(i >= (aVertCountAy[aOldIndex] + aAddIndex)) {
 				aAddIndex += aVertCountAy[aOldIndex];
 				aOldIndex++;
 			}
+			updateUVs[i].x = Mathf.Lerp(rects[aOldIndex].xMin, rects[aOldIndex].xMax, oldUVs[i].x);
+			updateUVs[i].y = Mathf.Lerp(rects[aOldIndex].yMin, rects[aOldIndex].yMax, oldUVs[i].y);
 		}
 		Material newMat = new Material(Shader.Find("Diffuse"));
 		newMat.mainTexture = skinTexture;
