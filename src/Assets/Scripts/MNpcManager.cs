@@ -188,6 +188,7 @@ public class MNpcManager : MonoBehaviour
 		}
 		this.mNpcList.Clear();
 		this.mPlayerList.Clear();
+		this.mPlayerCount = 0;
 		this.mRandomList.Clear();
 		this.mWaitBuildList.Clear();
 		this.mNowTimeAy = new float[0];
@@ -569,6 +570,13 @@ public class MNpcManager : MonoBehaviour
 				UnityEngine.Object.Destroy(this.mPlayerList[i].RoleAvatar.gameObject);
 				this.mPlayerList.RemoveAt(i);
 				this.mPlayerCount--;
+			}
+		}
+		for (int i = this.mWaitBuildList.Count - 1; i >= (this.mBuildingFlag ? 1 : 0); i--)
+		{
+			if (this.mWaitBuildList[i].MainID == iMainID)
+			{
+				this.mWaitBuildList.RemoveAt(i);
 			}
 		}
 		if (this.mPlayerCount <= this.mLimitPlayerCount)
