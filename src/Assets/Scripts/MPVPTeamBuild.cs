@@ -1227,7 +1227,7 @@ public class MPVPTeamBuild : MBaseUI
     /// </summary>
     public void ChangePVPTeamData()
     {
-        mTempPVPTeam = GManData.mPlayer.PvPTeam;
+        mTempPVPTeam = (byte[])GManData.mPlayer.PvPTeam.Clone();
     }
 
     /// <summary>
@@ -1235,7 +1235,7 @@ public class MPVPTeamBuild : MBaseUI
     /// </summary>
     public void ChangeDBTeamData()
     {
-        mTempDBTeam = GManData.mPlayer.DBattleTeam;
+        mTempDBTeam = (byte[])GManData.mPlayer.DBattleTeam.Clone();
     }
 
     /// <summary>
