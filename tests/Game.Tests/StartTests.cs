@@ -48,14 +48,14 @@ public class StartTests
 		using (GameRun aRun = new GameRun())
 		{
 			aRun.Tap("InstallMode/Button_2");
-			aRun.Assert(aRun.WaitForLog("end update Pad_SangoGemRandomNameTW"), "no update for the full install size");
+			aRun.Assert(aRun.WaitForLog("end update Phone_SangoGemRandomNameTW"), "no update for the full install size");
 		}
 		string aUserPath;
 		using (GameRun aRun = new GameRun())
 		{
 			aUserPath = aRun.UserPath;
 			LoginTests.ToPlayerName(aRun);
-			Assert.True(File.Exists(Path.Combine(aUserPath, "cache/LorleTix/PuzzleData/Pad_SangoGemRandomNameTW.unity3d")), "the update was not unzipped");
+			Assert.True(File.Exists(Path.Combine(aUserPath, "cache/LorleTix/PuzzleData/Phone_SangoGemRandomNameTW.unity3d")), "the update was not unzipped");
 			Assert.Equal("Zhu", GameRun.Member(((Array)aRun.Get("TPlayerRandomName.Self.mDataAy")).GetValue(0), "FirstStr"));
 		}
 		using (GameRun aRun = new GameRun(aUserPath))

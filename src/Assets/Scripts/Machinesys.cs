@@ -11,6 +11,7 @@ public static class GMachineSys
     //初始化
     public static void Init()
     {
+        mNowMode = cFindMode;
         if (mNowMode == eMachineMode.Tablet)
         {
             GAssetDLoad.AssetBaseType = EAssetBaseType.Pad;

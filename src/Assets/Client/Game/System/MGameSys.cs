@@ -189,10 +189,10 @@ public class MGameSys : MonoBehaviour
 		
 		mTimeEvent = new TTimeEventMgr();
 		
-		GMachineSys.Init();
 		GBig5Fun.Init();
 
 		XmlSaveLoadSet.mPath = CSystem.SaveLoadPath;
+		GMachineSys.Init();
 		GResources.mLoadPathAy = CSystem.LoadResourcesPathAy;		
 		GWebMsg.WebServiceURL = CSystem.WebServiceURL;
 		GAssetDLoad.eCountry = CSystem.GAssetDLoadCountry;
