@@ -47,7 +47,7 @@ public class TTextMeshTouch : MonoBehaviour {
         Ray ray = aCamera.ScreenPointToRay(Input.mousePosition);
         if (Physics.Raycast(ray, out mHit, 10000.0f))
         {
-            if (mHit.collider.gameObject.name == gameObject.name)
+            if (mHit.collider.gameObject == gameObject)
             {
                 m3DText = gameObject.GetComponentInChildren<TextMesh>();
                 TouchScreenKeyboard.hideInput = true;
