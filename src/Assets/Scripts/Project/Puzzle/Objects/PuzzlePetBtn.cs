@@ -1068,7 +1068,7 @@ public class PuzzlePetBtn : PuzzleHum
 																aNewPos,
 																Mathf.FloorToInt(aAtkBefore + 0.5f),
 																Mathf.FloorToInt(aAtkAfter + 0.5f),
-																mAtkData.Relation[i],
+																mSubAtkData.Relation[i],
 																0.3f
 																)
 														);
