@@ -268,7 +268,11 @@ public class MTeamBuildUI : MBaseUI
         }
         aBox.center = new Vector3(-2, -10, 0);
         aBox.size = new Vector3(110, 110, 0);
-		UIButtonMessage aButtonMsg = iObj.AddComponent<UIButtonMessage>();
+		UIButtonMessage aButtonMsg = iObj.GetComponent<UIButtonMessage>();
+		if (aButtonMsg == null)
+		{
+			aButtonMsg = iObj.AddComponent<UIButtonMessage>();
+		}
 		aButtonMsg.trigger = UIButtonMessage.Trigger.OnClick;
 		aButtonMsg.target = gameObject;
 		aButtonMsg.functionName = "ChoiceMonster";
