@@ -33,7 +33,7 @@ public class MTouchableCollider : MonoBehaviour
             if (aTouch.phase.Equals(TouchPhase.Began))
             {
                 RaycastHit aHit;
-                Ray aRay = Camera.main.ScreenPointToRay(aTouch.position);
+                Ray aRay = mCamera.ScreenPointToRay(aTouch.position);
 
                 if (mCollider.Raycast(aRay, out aHit, 10000.0f))
                 {
