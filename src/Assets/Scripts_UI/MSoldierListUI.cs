@@ -1967,7 +1967,7 @@ public class MSoldierListUI : MBaseUI
 		}
 		
 		// pvp
-		for (int i=0; i<iPVPTeamAy.Length; ++i)
+		for (int i=0; iPVPTeamAy != null && i<iPVPTeamAy.Length; ++i)
 		{
 			if (iPVPTeamAy == null)
 			{
@@ -1991,7 +1991,7 @@ public class MSoldierListUI : MBaseUI
 	
 	private void CheckTeamMemberForChangePVPTeam(byte[] iTeamAy)
 	{
-		for (int i=0; i<iTeamAy.Length; ++i)
+		for (int i=0; iTeamAy != null && i<iTeamAy.Length; ++i)
 		{
 			if (iTeamAy[i] == 0)
 			{
