@@ -434,7 +434,7 @@ public class MSoldierPowerMixProUI : MBaseUI
             aData.UIDAy = new int[5];
         }
 
-        for (int i = 0; i < 4; ++i)
+        for (int i = 0; i < 5; ++i)
         {
             if (mSubIndexAy[i] < 0)
             {
