@@ -606,7 +606,10 @@ public class MFriendHelpUI : MBaseUI
                     mResetFlag = true;
                 }
                 if (s_mData[mRandenIdx].Friend.ManID == 0)
+                {
+                    mRandenIdx++;
                     continue;
+                }
                 sShowData.Add(s_mData[mRandenIdx]);
                 s_mData.RemoveAt(mRandenIdx);
                 mRandenIdx++;
