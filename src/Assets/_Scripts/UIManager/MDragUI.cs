@@ -172,9 +172,12 @@ public class MDragUI : MonoBehaviour
                     mDragContentAy[i].LocalPostion(new Vector3(iToX, mDragContentAy[i].transform.localPosition.y, mDragContentAy[i].transform.localPosition.z));
                 }
             }
-            TweenPosition aTweenPos = mDragContentAy[pHaveIdx].GetComponent<TweenPosition>();
-            aTweenPos.eventReceiver = iObj;
-            aTweenPos.callWhenFinished = iFunName;
+            if (pNum > 0)
+            {
+                TweenPosition aTweenPos = mDragContentAy[pHaveIdx].GetComponent<TweenPosition>();
+                aTweenPos.eventReceiver = iObj;
+                aTweenPos.callWhenFinished = iFunName;
+            }
 
             mDragPanel.enabled = true;
 
@@ -224,9 +227,12 @@ public class MDragUI : MonoBehaviour
             }
             mDragPanel.enabled = true;
 
-            TweenPosition aTweenPos = mDragContentAy[pHaveIdx].GetComponent<TweenPosition>();
-            aTweenPos.eventReceiver = iObj;
-            aTweenPos.callWhenFinished = iFunName;
+            if (pNum > 0)
+            {
+                TweenPosition aTweenPos = mDragContentAy[pHaveIdx].GetComponent<TweenPosition>();
+                aTweenPos.eventReceiver = iObj;
+                aTweenPos.callWhenFinished = iFunName;
+            }
 
         }
 
