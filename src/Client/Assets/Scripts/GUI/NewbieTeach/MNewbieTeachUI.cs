@@ -358,7 +358,7 @@ public class MNewbieTeachUI : MBaseUI
     //创建选中小框
     public System.Collections.IEnumerator CreateSmallTalkFrame()
     {
-        if(SmallTalkFrame == null)
+        if(SmallTalkFrame == null || SmallTalkFrame[0] == null)
         {
             SmallTalkFrame = new UISlicedSprite[5];
             SmallTalkFrameText = new TextMesh[5];
