@@ -61,6 +61,13 @@ public class TSoldierPowerMixManager
         GAltasManger.FreeAltasBundle(Self.mMixEndUI.gameObject);
         GAssetDLoad.FreeBundle(CBundle.MixEnd);
         Self.mMixEndUI.Free();
+        yield return true;
+
+        //=== 第四個ui
+        Extension.RemoveParent(Self.mMixProUI);
+        GAltasManger.FreeAltasBundle(Self.mMixProUI.gameObject);
+        GAssetDLoad.FreeBundle(CBundle.PowerMixPro);
+        Self.mMixProUI.Free();
         Self = null;
         yield break;
 
