@@ -50,6 +50,9 @@ public class MObjectShake : MonoBehaviour {
 	}
 
 	public void Stop() {
+		if (mState == 2) {
+			transform.localPosition = mOriginalPos;
+		}
 		mState = 0;
 	}
 
