@@ -86,10 +86,12 @@ public class Move : MonoBehaviour
                 {
                     Ray ray = Camera.main.ScreenPointToRay(aTouch.position);
 
-                    if (Physics.Raycast(ray, out hit, 10000))
+                    RaycastHit aHit;
+                    if (Physics.Raycast(ray, out aHit, 10000))
                     {
-                        if (hit.transform.tag == "Plane" || hit.transform.tag == "NPC")
+                        if (aHit.transform.tag == "Plane" || aHit.transform.tag == "NPC")
                         {
+                            hit = aHit;
                             mTag = hit.transform.tag;
                             MoveTo(hit.point);
                             break;
