@@ -1253,31 +1253,31 @@ public class MMainUI : MonoBehaviour
 	private IEnumerator OpenLimitActivity()
 	{
 		TConnectManager.Self.Open();
-		if (TFileWar.Self != null)
+		if (TFileWar.Self == null)
 		{
 			yield return StartCoroutine(TFileWar.Init());
 		}
-		if (TFileMBonusTime.Self != null)
+		if (TFileMBonusTime.Self == null)
 		{
 			yield return StartCoroutine(TFileMBonusTime.Init());
 		}
-		if (TMainWarUIManager.Self != null)
+		if (TMainWarUIManager.Self == null)
 		{
 			yield return StartCoroutine(TMainWarUIManager.Init());
 		}
-		if (TSecondWarManager.Self != null)
+		if (TSecondWarManager.Self == null)
 		{
 			yield return StartCoroutine(TSecondWarManager.Init());
 		}
-		if (TFriendHelpManager.Self != null)
+		if (TFriendHelpManager.Self == null)
 		{
 			yield return StartCoroutine(TFriendHelpManager.Init());
 		}
-		if (TSoldierInfoManager.Self != null)
+		if (TSoldierInfoManager.Self == null)
 		{
 			yield return StartCoroutine(TSoldierInfoManager.Init());
 		}
-		if (TWarConfirmManager.Self != null)
+		if (TWarConfirmManager.Self == null)
 		{
 			yield return StartCoroutine(TWarConfirmManager.Init());
 		}
