@@ -345,6 +345,8 @@ public class PuzzleStage : MonoBehaviour
 
     void LoadPvPStageWhenDisConnect()
     {
+        if (mRound >= PuzzleConst.PvPNpcAy.Length)
+            mRound = 0;
         Puzzle.Self.mEnemyNum = 5;
         Puzzle.Self.mEnemyNum = PuzzleConst.PvPNpcAy[mRound].Length;
 
