@@ -75,7 +75,7 @@ public class MSoldierBookUI : MBaseUI
 		mMaxSoldierCount = 0;
 		for (int i = 0; i < TFileMonster.Self.mMonster.Count; i++)
 		{
-			if (TFileMonster.Self.mMonster.FindData(i + 1).MCN > TFileMonster.Self.mMonster.FindData(i).MCN)
+			if (TFileMonster.Self.mMonster.FindData(i + 1).MCN > mMaxSoldierCount)
 			{
 				mMaxSoldierCount = TFileMonster.Self.mMonster.FindData(i + 1).MCN;
 			}
