@@ -200,7 +200,6 @@ public class MLoadUI : MonoBehaviour {
 		if(iCount <= 0) {
 			return;
 		}
-		iCount--;
 		if(mLoadKindCount != 0) {
 			mSleepCount++;
 		}
