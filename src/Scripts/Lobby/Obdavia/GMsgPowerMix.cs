@@ -78,6 +78,8 @@ public class GMsgPowerMix
 			TSoldierPowerMixManager.Self.mMixEndUI.ResetState();
 			
 			GManData.SetItem(TSoldierPowerMixManager.Self.mUI.mSoldierIndexMain, mPowerMixVerySuccess_Item);
+			//扣金錢
+			GManData.SetMoney(-TSoldierPowerMixManager.Self.mUI.mCost);
 			
 			TSoldierPowerMixManager.Self.mAnimationUI.SetSuccessLevelWord(2);
 			
@@ -97,6 +99,8 @@ public class GMsgPowerMix
 			TSoldierPowerMixManager.Self.mMixEndUI.ResetState();
 			
 			GManData.SetItem(TSoldierPowerMixManager.Self.mUI.mSoldierIndexMain, mPowerMixExtremeSuccess_Item);
+			//扣金錢
+			GManData.SetMoney(-TSoldierPowerMixManager.Self.mUI.mCost);
 			
 			TSoldierPowerMixManager.Self.mAnimationUI.SetSuccessLevelWord(3);
 			//播放強化動畫
