@@ -14,8 +14,8 @@ public static class GSundayPutTalk {
 		// 超過7天，才跑下面的 code，算回去該放哪一個週
 		System.DateTime aNowDateTime = System.DateTime.Now;
 		aNowDateTime = new System.DateTime(aNowDateTime.Year, aNowDateTime.Month, aNowDateTime.Day, 10, 0, 0);
-		// 目前的時間 - 紀錄時間 +（這次就是要給的那週)，除7得到要補幾週的資訊
-		double aWeekCount = (aNowDateTime.Subtract(aData.LastSunday).TotalDays + 1) / 7;
+		// 目前的時間 - 紀錄時間，除7取整數後 +（這次就是要給的那週)，得到要補幾週的資訊
+		double aWeekCount = System.Math.Floor(aNowDateTime.Subtract(aData.LastSunday).TotalDays / 7) + 1;
 		// 超過最大存檔次數時要重新計算
 		for(int i = 0, aCalCount = (int)System.Math.Min(aWeekCount, cMaxPutTalkCount); i < aCalCount; i++) {
 			// 判斷錨點在哪個週 SaveData
