@@ -40,11 +40,15 @@ public class TSettingManager
         if (Self == null)
             yield break;
 
-        Self.mUI.RemoveParent();
-        GAltasManger.FreeAltasBundle(Self.mUI.gameObject);
+        if (Self.mUI != null)
+        {
+            Self.mUI.RemoveParent();
+            GAltasManger.FreeAltasBundle(Self.mUI.gameObject);
+        }
         GAssetDLoad.FreeBundle(CBundle.Setting);
             
-        Self.mUI.Free();
+        if (Self.mUI != null)
+            Self.mUI.Free();
         Self = null;
     }
 
