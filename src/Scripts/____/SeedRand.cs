@@ -75,7 +75,7 @@ public static class GRandSeed
         }
         else
         {
-            int Ret = iMin + Mathf.FloorToInt(Get_RandSeedValue(mPage, mRange, ref mValueIdx) % (iMax - iMin));
+            int Ret = (iMax == iMin) ? iMin : iMin + Mathf.FloorToInt(Get_RandSeedValue(mPage, mRange, ref mValueIdx) % (iMax - iMin));
             if (Puzzle.IsFileLog)
             {
                 mStrList.Add(Ret.ToString());
