@@ -195,10 +195,10 @@ public class MChatUI : MonoBehaviour
             BoxCollider.center = new Vector3(0f, -50, 0);
             BoxCollider.size = new Vector3(632, 140, 1f);
             mSystemMsgAy[i].Speaker = mSystemMsgAy[i].ChatObj.GetComponent<TextMesh>("Word_Name");
-            TDynamicTextManager.Self.AddFont(mWorldMsgAy[i].Speaker);
+            TDynamicTextManager.Self.AddFont(mSystemMsgAy[i].Speaker);
             mSystemMsgAy[i].Speaker.text = string.Empty;
             mSystemMsgAy[i].ChatStr = mSystemMsgAy[i].ChatObj.GetComponent<TextMesh>("Word_Talk");
-            TDynamicTextManager.Self.AddFont(mWorldMsgAy[i].ChatStr);
+            TDynamicTextManager.Self.AddFont(mSystemMsgAy[i].ChatStr);
             mSystemMsgAy[i].ChatStr.text = string.Empty;
             mSystemMsgAy[i].Background = mSystemMsgAy[i].ChatObj.GetComponent<UISlicedSprite>("TalkFrame");
             mSystemMsgAy[i].bNull = true;
@@ -223,10 +223,10 @@ public class MChatUI : MonoBehaviour
             BoxCollider.center = new Vector3(0f, -50, 0);
             BoxCollider.size = new Vector3(632, 140, 1f);
             mPrivateMsgAy[i].Speaker = mPrivateMsgAy[i].ChatObj.GetComponent<TextMesh>("Word_Name");
-            TDynamicTextManager.Self.AddFont(mWorldMsgAy[i].Speaker);
+            TDynamicTextManager.Self.AddFont(mPrivateMsgAy[i].Speaker);
             mPrivateMsgAy[i].Speaker.text = string.Empty;
             mPrivateMsgAy[i].ChatStr = mPrivateMsgAy[i].ChatObj.GetComponent<TextMesh>("Word_Talk");
-            TDynamicTextManager.Self.AddFont(mWorldMsgAy[i].ChatStr);
+            TDynamicTextManager.Self.AddFont(mPrivateMsgAy[i].ChatStr);
             mPrivateMsgAy[i].ChatStr.text = string.Empty;
             mPrivateMsgAy[i].Background = mPrivateMsgAy[i].ChatObj.GetComponent<UISlicedSprite>("TalkFrame");
             mPrivateMsgAy[i].bNull = true;
