@@ -102,7 +102,7 @@ public class MServerSelectUI : MBaseUI
 						if(TFileSever.Self.mDataAy[i].HK == 1)
 						{
 							mSeverNameAy[runtime] = TUITextManager.Self.GetUIText(TFileSever.Self.mDataAy[i].NameID);
-							mSeverIPAy[runtime] = "203.0.113.10";
+							mSeverIPAy[runtime] = TFileSever.Self.mDataAy[i].IP;
 							runtime++;
 						}
 					}
