@@ -346,6 +346,7 @@ public class MSecondWarUI : MBaseUI
                     int aHour = GManData.mSeverTime.DotNETDateTime.Hour;
                     if (aBonusTime.WStartH > aHour || aBonusTime.WEndH < aHour)
                     {
+                        mWarItemAy[aCount].SetActiveRecursively(false);
                         continue;
                     }
                 }
@@ -354,6 +355,7 @@ public class MSecondWarUI : MBaseUI
                     if (!(GManData.mSeverTime.DotNETDateTime >= aBonusTime.StartT.DotNETDateTime &&
                         GManData.mSeverTime.DotNETDateTime <= aBonusTime.EndT.DotNETDateTime))
                     {
+                        mWarItemAy[aCount].SetActiveRecursively(false);
                         continue;
                     }
                 }
