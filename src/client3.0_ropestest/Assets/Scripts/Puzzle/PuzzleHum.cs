@@ -87,6 +87,7 @@ public class PuzzleHum : MonoBehaviour
 
     public int mAtk;   //攻擊力
     public int mSubAtk;   //副屬性攻擊力
+    private bool mSubAtkReCounted;
     public int mHeal;  //回復力
     public int mDef;   //防禦力
 
@@ -421,6 +422,7 @@ public class PuzzleHum : MonoBehaviour
         mWeapon = new TSaveEItem();
         mSubElement = ePuzzleElement.None;
         mSubAtk = 0;
+        mSubAtkReCounted = false;
         mLeaderSkill = 0;
         mStrengLv = 0;
         mFlashCard = false;
@@ -654,9 +656,9 @@ public class PuzzleHum : MonoBehaviour
             //以副屬性攻擊力連續攻擊敵人
             case 29:
                 //若本身有裝備武器
-                if (iIsUse == false && mWeapon.ID != 0)
+                if (iIsUse == false)
                 {
-                    return true;
+                    return mWeapon.ID != 0;
                 }
 
                 //找尋目標 若無則取當前對像
@@ -782,6 +784,7 @@ public class PuzzleHum : MonoBehaviour
                     return false;
                 }
 
+                mAtkData.AtkIdx = Puzzle.Self.mTargetIdx;
                 aAtk = Mathf.FloorToInt(GManData.mPlayer.NowFNum * mFile.Modulus * mAtk + 0.5f);
                 mAtkData.AllAtk = false;
                 aIsUse = SkillAtk(aAtk);
@@ -1829,7 +1832,7 @@ public class PuzzleHum : MonoBehaviour
     //Hp1HIGH, 0EQU, -1LOW
     private sbyte CompareByAtk(PuzzleHum aHum1, PuzzleHum aHum2)
     {
-        if (aHum1.mAtk < aHum2.mAtk)
+        if (aHum1.mAtk > aHum2.mAtk)
         {
             return 1;
         }
@@ -2462,9 +2465,10 @@ public class PuzzleHum : MonoBehaviour
         //星數影響初始數據換算
         mMaxHp += Mathf.FloorToInt(iEqAddHp * aHpRate + 0.5f);
 
-        if (mSubAtk == iSubAtk)
+        if (mSubAtk == iSubAtk && !mSubAtkReCounted)
         {
             mSubAtk = Mathf.FloorToInt(iSubAtk * aAtkRate + 0.5f);
+            mSubAtkReCounted = true;
         }
         mHeal += Mathf.FloorToInt(iEqAddHeal * aHealRate + 0.5f);
     }
