@@ -202,8 +202,6 @@ public class GMsgGiftBouns
 
         byte result = iMsg.GetMsgToByte();
 
-        //test
-        result = 1;
         switch (result)
         {
             case 1:
