@@ -29,7 +29,10 @@ public class LoginTests
 			aRun.Assert(aRun.WaitFor("6規格不符"), "an empty ID was taken");
 			aRun.Do("click InfoBox/SystemFrame/Button_2", "type IDSet/InputWordID " + aName, "click IDSet/SetBtn");
 			aRun.Assert(aRun.WaitFor("6規格不符"), "an empty password was taken");
-			aRun.Do("click InfoBox/SystemFrame/Button_2", "type IDSet/InputWordPW secret1", "type IDSet/InputWordPW2 secret1", "click IDSet/SetBtn");
+			aRun.Do("click InfoBox/SystemFrame/Button_2", "type IDSet/InputWordPW secret1", "type IDSet/InputWordPW2 secret2", "click IDSet/SetBtn", "wait 2");
+			aRun.Assert(!GameRun.Server.mAccountAy.Exists(a => a.mSignUpName == aName + "@SN"), "an ID was registered with a confirmation that differs");
+			aRun.Assert(aRun.WaitFor("Word_PW: <color=#000000ff>*******<") && aRun.WaitFor("Word_PW2: <color=#000000ff>*******"), "the password shows on screen");
+			aRun.Do("type IDSet/InputWordPW2 \b1", "click IDSet/SetBtn");
 			aRun.Tap("ServerSelect/Frame_2");
 			aRun.Assert(aRun.WaitFor("tell me your"), "the new account was not asked for a player");
 			aAccount = (string)aRun.Get("GMsgLogin.sAccount");
@@ -44,6 +47,7 @@ public class LoginTests
 			aRun.Assert(aRun.WaitForObject("IDInput/InputWordID"), "no ID log-in screen");
 			aRun.Do("type IDInput/InputWordID " + aName, "type IDInput/InputWordPW wrong12", "click IDInput/LogginBtn");
 			aRun.Assert(aRun.WaitFor("5密碼或帳號有誤"), "a wrong password was let in");
+			aRun.Assert(aRun.WaitFor("IDInput/InputWordPW/Word_PW: <color=#000000ff>*******<"), "the password shows on screen");
 			aRun.Do("click InfoBox/SystemFrame/Button_2", "type IDInput/InputWordPW \b\b\b\b\b\b\bsecret1", "click IDInput/LogginBtn");
 			aRun.Assert(aRun.WaitFor("ServerSelect/Frame_2/Word_2"), "no server select after the ID log-in");
 			Assert.Equal(aAccount, aRun.Get("GMsgLogin.sAccount"));

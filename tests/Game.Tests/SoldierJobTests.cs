@@ -61,6 +61,7 @@ public class SoldierJobTests
 			aRun.Assert(aRun.WaitFor("RightBtn/Word: Series"), "the sort did not change");
 			aRun.Tap(Icon(aRun, aAcc, 2));
 			aRun.Assert(aRun.WaitFor("Word_SoldierName: Lu Meng") && aRun.WaitFor("Page_1/Word_HP_Num: 400") && aRun.WaitFor("Page_1/Word_ATK_Num: 120"), "no soldier popup");
+			aRun.Assert(aRun.WaitFor("Page_1/Word_ATK: ATK") && aRun.WaitFor("Page_1/Word_ANA: RCV"), "the attack and recovery captions are swapped");
 			aRun.Tap("SoldierInfo/Page_1/DetailBtn");
 			aRun.Assert(aRun.WaitFor("MainUi_Title/Word_Title: Lu Meng") && aRun.WaitFor("AttackSkill/Word_Skill_1: Charge"), "no soldier detail");
 		}
