@@ -189,10 +189,10 @@ public class MGameSys : MonoBehaviour
 		
 		mTimeEvent = new TTimeEventMgr();
 		
-		GMachineSys.Init();
 		GBig5Fun.Init();
 
 		XmlSaveLoadSet.mPath = CSystem.SaveLoadPath;
+		GMachineSys.Init();
 		GResources.mLoadPathAy = CSystem.LoadResourcesPathAy;		
 		GWebMsg.WebServiceURL = CSystem.WebServiceURL;
 		GAssetDLoad.eCountry = CSystem.GAssetDLoadCountry;
@@ -364,7 +364,7 @@ public class MGameSys : MonoBehaviour
 	{
 		if(DefineCenter.sIsFallDownload)
 		{
-			GAssetDLoad.sSetData.SizeKind = "full";
+			GAssetDLoad.sSetData.SizeKind = "f";
 			yield break;
 		}
 		IsDownloadCheck = false;
