@@ -3,7 +3,7 @@ using System.Linq;
 using GameServer;
 using Xunit;
 
-// J17-J19 PvE stages, J20-J22 castle war and arena, J33 gifts, J38 tutorial, J39 story playback.
+// PvE stages, castle war and arena, gifts, tutorial, story playback.
 public class BattleJobTests
 {
 	// A player past the tutorial at level 23 (no level-up on the first stages), at the lobby with its buttons up
@@ -41,7 +41,7 @@ public class BattleJobTests
 		iRun.Do("wait 1");
 	}
 
-	// J17, J39, J18 (auto), J19: a stranger helps on the first stage; its story plays, the battle is won by auto-play,
+	// A stranger helps on the first stage; its story plays, the battle is won by auto-play,
 	// the reward is the server's, and the helper is asked to be a friend.
 	[Fact]
 	public void StageWithAStrangerHelperGivesItsRewardAndAsksTheHelperAsFriend()
@@ -83,7 +83,7 @@ public class BattleJobTests
 		}
 	}
 
-	// J17, J19: a friend helps on the first stage (the server finds it by its friend list index) and the win gives the
+	// A friend helps on the first stage (the server finds it by its friend list index) and the win gives the
 	// friend points of a friend not helped today; its level-up (Lv 24 -> 25) adds that level's row (leadership +2, friend slots +1)
 	[Fact]
 	public void StageWithAFriendHelperGivesItsFriendPoints()
@@ -105,7 +105,7 @@ public class BattleJobTests
 		}
 	}
 
-	// J17: the helper list shows its first five rows; a drag scrolls it up a row, and the third friend, the last row,
+	// The helper list shows its first five rows; a drag scrolls it up a row, and the third friend, the last row,
 	// helps on the stage (the server takes its index)
 	[Fact]
 	public void StageWithTheLastFriendOfAScrolledHelperListStarts()
@@ -146,7 +146,7 @@ public class BattleJobTests
 		return iRun.Get("Puzzle.Self") == null ? null : iRun.Get("Puzzle.Self.mState").ToString();
 	}
 
-	// J17, J18, J39: a battle whose story is skipped and that is given up from the pause menu grants nothing; a stage
+	// A battle whose story is skipped and that is given up from the pause menu grants nothing; a stage
 	// the server finds the stamina short for is refused with the client's message, and the player stays in the lobby.
 	[Fact]
 	public void GivingUpGrantsNothingAndTheServerRefusesAStageWithoutStamina()
@@ -182,7 +182,7 @@ public class BattleJobTests
 		}
 	}
 
-	// J22: the arena lists the players ranked above; a challenge replays the fight, a win takes the rival's rank and
+	// The arena lists the players ranked above; a challenge replays the fight, a win takes the rival's rank and
 	// gives reputation, uses a challenge and starts a cooldown, which blocks the next challenge until it is bought off
 	// with jewels; the fight can be watched again from the history.
 	[Fact]
@@ -220,7 +220,7 @@ public class BattleJobTests
 		}
 	}
 
-	// J22: a player out of challenges buys five more and can challenge at once (the purchase ends the cooldown)
+	// A player out of challenges buys five more and can challenge at once (the purchase ends the cooldown)
 	[Fact]
 	public void ArenaChallengesBoughtCanBeFought()
 	{
@@ -253,7 +253,7 @@ public class BattleJobTests
 		}
 	}
 
-	// J20, J21: a friend helps in the castle: the server takes the friend's index and the floor's battle starts
+	// A friend helps in the castle: the server takes the friend's index and the floor's battle starts
 	[Fact]
 	public void CastleFloorWithAFriendHelperStarts()
 	{
@@ -279,7 +279,7 @@ public class BattleJobTests
 		}
 	}
 
-	// J22: the arena settles at midnight; a player ranked with an award finds it on the arena button and takes it once
+	// The arena settles at midnight; a player ranked with an award finds it on the arena button and takes it once
 	[Fact]
 	public void ArenaAwardOfTheMidnightRankIsTakenFromTheLobby()
 	{
@@ -312,7 +312,7 @@ public class BattleJobTests
 		SetClock(10);
 	}
 
-	// J20, J21: in the castle the main team takes a floor's stages; the win gives its reputation and silver, opens the
+	// In the castle the main team takes a floor's stages; the win gives its reputation and silver, opens the
 	// next floor and makes the floor's prize box ready, which gives its prize once and is then refused.
 	[Fact]
 	public void CastleFloorWinOpensTheNextFloorAndItsPrizeBoxOnce()
@@ -367,7 +367,7 @@ public class BattleJobTests
 		}
 	}
 
-	// J33: a new player's day starts a login gift series: the teacher of the activity button hands out its first gift;
+	// A new player's day starts a login gift series: the teacher of the activity button hands out its first gift;
 	// the next one needs its minutes of play on the server's clock, and asked for earlier it is refused with the time left.
 	[Fact]
 	public void LoginGiftIsGivenOnceAndTheNextWaitsForItsTime()
@@ -393,7 +393,7 @@ public class BattleJobTests
 		}
 	}
 
-	// J17: stamina comes back a point each 5 minutes of the server's clock: a player who spent it logs in 7.5 minutes
+	// Stamina comes back a point each 5 minutes of the server's clock: a player who spent it logs in 7.5 minutes
 	// later with a point back and the time left to the next, and enters the first stage with it
 	[Fact]
 	public void StaminaComesBackEachFiveMinutesAndEntersAStage()
@@ -409,7 +409,7 @@ public class BattleJobTests
 		SetClock(10);
 	}
 
-	// J21, J22, J31, J33: the day's counts turn on the server's clock: a player who used them before midnight finds
+	// The day's counts turn on the server's clock: a player who used them before midnight finds
 	// them reset (as the client resets them at 4:00 and 0:00) and a fresh login gift series at its log-in after 4:00
 	[Fact]
 	public void DayCountsAreResetAtTheNextLogInAfterFour()
@@ -436,7 +436,7 @@ public class BattleJobTests
 		SetClock(10);
 	}
 
-	// J33: from noon the activity button gives its gift once a day; then it opens the limited-time stages
+	// From noon the activity button gives its gift once a day; then it opens the limited-time stages
 	[Fact]
 	public void NoonActivityGiftIsGivenOnceAndThenOpensTheLimitedStages()
 	{
@@ -478,7 +478,7 @@ public class BattleJobTests
 		iRun.Do("wait 1");
 	}
 
-	// J17: a VIP sweeps a limited-time stage played once today: the reward comes without a battle; the next sweep waits
+	// A VIP sweeps a limited-time stage played once today: the reward comes without a battle; the next sweep waits
 	// for its cooldown or pays it in jewels; the stage's plays a day run out.
 	[Fact]
 	public void LimitedStageSweepPaysItsCooldownAndEndsWithThePlays()
@@ -522,7 +522,7 @@ public class BattleJobTests
 		}
 	}
 
-	// J17: the battle list's kind button goes from the normal to the limited-time and the hero stages and back; a hero
+	// The battle list's kind button goes from the normal to the limited-time and the hero stages and back; a hero
 	// stage needs its reputation; one fought with a stage helper pays the helper's gold and gives the server's reward.
 	[Fact]
 	public void HeroStageIsFoughtWithAStageHelperFromTheThirdKindOfList()
@@ -552,7 +552,7 @@ public class BattleJobTests
 			aRun.Assert(aRun.WaitFor("WarConfirm/Word_SecondWar: <color=#000000>Guan Yu's Trial"), "no team confirmation");
 			aRun.Do("wait 1");
 			aRun.Tap("WarConfirm/OkBtn");
-			aRun.Tap("Speed(Clone)/Speed");        // the hero stage plays itself; its speed button (J18) runs it faster
+			aRun.Tap("Speed(Clone)/Speed");        // the hero stage plays itself; its speed button runs it faster
 			Assert.Equal(1, (int)(byte)aRun.Get("Puzzle.Self.mAllFightSpeed.PvEFightSpeedIdx"));
 			aRun.Assert(aRun.WaitFor("ClearReward/Word_SecondWar: <color=#000000>Guan Yu's Trial~", 300), "no clear reward");
 			TMissonResultSave aBonus = FromGame<TMissonResultSave>(aRun.Get("GMsgWar.mBonusData"));
@@ -562,7 +562,7 @@ public class BattleJobTests
 		}
 	}
 
-	// J38, J18: a new player's tutorial (lord Liu Bei, whose wood team gets no orb of its element from the guided drags)
+	// A new player's tutorial (lord Liu Bei, whose wood team gets no orb of its element from the guided drags)
 	// leads to its first battle; its guided drags clear lines on the fixed board of
 	// the teaching table (the line search, the fall and the refill of UpdatePvEState's Determine and Down states), the
 	// battle is won and the tutorial's reward shows. The tutorial goes on on the client's own data: the first award

@@ -2,10 +2,10 @@ using System.Linq;
 using GameServer;
 using Xunit;
 
-// J03 account IDs, J04/J07 log in and back to login, J05 player creation, J40 staying connected.
+// Account IDs, logging in and back to login, player creation, staying connected.
 public class LoginTests
 {
-	// J03: on a later run the title offers "Log In": register an ID over the web face and log in with its game
+	// On a later run the title offers "Log In": register an ID over the web face and log in with its game
 	// account (an empty ID or password gets the web face's format refusal); on the next run log in with that ID and
 	// password (a wrong password gets the web face's refusal).
 	[Fact]
@@ -54,7 +54,7 @@ public class LoginTests
 		}
 	}
 
-	// J03: "Other account" -> Facebook signs in through the plug-in; the first sign-in makes the account.
+	// "Other account" -> Facebook signs in through the plug-in; the first sign-in makes the account.
 	[Fact]
 	public void LogInWithFacebook()
 	{
@@ -77,7 +77,7 @@ public class LoginTests
 		}
 	}
 
-	// J05: a new account names its player (the random name deleted, a name typed, a friend's invite code), touches Liu
+	// A new account names its player (the random name deleted, a name typed, a friend's invite code), touches Liu
 	// Bei, confirms, and enters the lobby as that player; the server made the player with Liu Bei's soldier and counted
 	// the invitation.
 	[Fact]
@@ -103,7 +103,7 @@ public class LoginTests
 		}
 	}
 
-	// J05: the client refuses a name too short; the server refuses an invite code nobody has and a name that is taken;
+	// The client refuses a name too short; the server refuses an invite code nobody has and a name that is taken;
 	// the name screen stays.
 	[Fact]
 	public void CreateAPlayerRefusesABadCodeAndATakenName()
@@ -136,7 +136,7 @@ public class LoginTests
 		iRun.Assert(iRun.WaitFor("TitleWord: Name"), "no name screen");
 	}
 
-	// J04: a wrong password (result 7) shows no box: the link is closed and the server select stays; a version the
+	// A wrong password (result 7) shows no box: the link is closed and the server select stays; a version the
 	// server does not take gets the box.
 	[Fact]
 	public void LogInRefusesAWrongPasswordAndAnUnknownVersion()
@@ -168,7 +168,7 @@ public class LoginTests
 		finally { GameRun.Server.mVer = aVer; }
 	}
 
-	// J07: the same account logging in on another device closes this one's link: the box, and back to login.
+	// The same account logging in on another device closes this one's link: the box, and back to login.
 	[Fact]
 	public void ALogInElsewhereSendsThisOneBackToLogin()
 	{
@@ -190,7 +190,7 @@ public class LoginTests
 		}
 	}
 
-	// J40: the heartbeat brings the server time; a link the server drops is made again by the next request, which
+	// The heartbeat brings the server time; a link the server drops is made again by the next request, which
 	// gets its answer; while the server cannot be reached the connecting overlay retries, then the box offers to
 	// reconnect.
 	[Fact]

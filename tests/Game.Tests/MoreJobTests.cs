@@ -6,8 +6,8 @@ using System.Reflection;
 using GameServer;
 using Xunit;
 
-// J25 spar with a friend, J26 chat (group channel, linked soldier), J27 gacha draws, J29 jewels by in-app purchase
-// (Google Play, MyCard East), J30 prepaid card pages.
+// Spar with a friend, chat (group channel, linked soldier), gacha draws, jewels by in-app purchase
+// (Google Play, MyCard East), prepaid card pages.
 public class MoreJobTests
 {
 	// Logged in past the new-player teaching, the lobby loaded
@@ -30,7 +30,7 @@ public class MoreJobTests
 		iRun.Tap("KachaLobby/KachaBtn");
 	}
 
-	// J27, J26: a rare draw for 150 jewels shows the soldier the server gave and counts a merit; back in the lobby
+	// A rare draw for 150 jewels shows the soldier the server gave and counts a merit; back in the lobby
 	// the soldier is in the player's box. Another player's chat announces it in the system channel (the group
 	// channel lists no one), and the message opens the soldier's detail.
 	[Fact]
@@ -63,7 +63,7 @@ public class MoreJobTests
 		}
 	}
 
-	// J27: three friend-point ten-draws (1,000 points each) and three rare ten-draws (1,500 jewels, VIP 3, 11 soldiers)
+	// Three friend-point ten-draws (1,000 points each) and three rare ten-draws (1,500 jewels, VIP 3, 11 soldiers)
 	// give only the book's soldiers, each shown with its level and picture, into the player's box (the soldier table
 	// also holds stages' formations and the level-up screen's portraits, never drawn).
 	[Fact]
@@ -91,7 +91,7 @@ public class MoreJobTests
 		}
 	}
 
-	// J27: the machine refuses a draw without the jewels, ten draws below VIP 3, and a draw into a full soldier box
+	// The machine refuses a draw without the jewels, ten draws below VIP 3, and a draw into a full soldier box
 	// (offering slots); the server takes nothing.
 	[Fact]
 	public void DrawRefusals()
@@ -113,7 +113,7 @@ public class MoreJobTests
 		}
 	}
 
-	// J29: the jewel store lists the Play products; an unpaid purchase is refused; a paid one (PayEachPurchase) is
+	// The jewel store lists the Play products; an unpaid purchase is refused; a paid one (PayEachPurchase) is
 	// verified by the server, which grants its jewels once: the same order again and a hand-made receipt are refused.
 	[Fact]
 	public void BuyJewelsOnlyWithAPaidReceipt()
@@ -178,7 +178,7 @@ public class MoreJobTests
 		finally { Environment.SetEnvironmentVariable("GAME_CHANNEL", null); }
 	}
 
-	// J30: a card channel's store lists its card entries (TWMyCard: MyCard; Debug: MyCard, Dragon card, 98X); each
+	// A card channel's store lists its card entries (TWMyCard: MyCard; Debug: MyCard, Dragon card, 98X); each
 	// opens its card page with the card values of its table; Confirm sends nothing while a field is empty, and with
 	// both the card company refuses the card: nothing is granted.
 	[Fact]
@@ -207,7 +207,7 @@ public class MoreJobTests
 			});
 	}
 
-	// J29 on MyCard East: the jewel entry calls the Java billing, whose page closes unpaid; back in focus the store
+	// On MyCard East: the jewel entry calls the Java billing, whose page closes unpaid; back in focus the store
 	// asks the server for its jewels, which are unchanged.
 	[Fact]
 	public void MyCardEastJewelsEndUnpaid()
@@ -225,7 +225,7 @@ public class MoreJobTests
 		});
 	}
 
-	// J25: "Spar" in the friend list replays a practice fight with the friend's defence team and comes back to the
+	// "Spar" in the friend list replays a practice fight with the friend's defence team and comes back to the
 	// friend list; nothing changes on the server. Both teams are led by Sun Quan, whose formation deals his element.
 	[Fact]
 	public void SparWithAFriend()

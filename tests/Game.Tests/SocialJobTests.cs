@@ -4,7 +4,7 @@ using System.Reflection;
 using GameServer;
 using Xunit;
 
-// J06 lobby, J23-J25 friends, J26 chat, J27 gacha, J28-J30 store, J32 awards and gifts, J34 other menu.
+// Lobby, friends, chat, gacha, store, awards and gifts, other menu.
 public class SocialJobTests
 {
 	// A player past the new-player teaching (no guide in the lobby)
@@ -35,7 +35,7 @@ public class SocialJobTests
 
 	static uint ManID(GameRun iRun) { return (uint)iRun.Get("GManData.mPlayer.ManID"); }
 
-	// J06: the welcome bulletin holds the lobby until OK; the HUD shows the player; a second player (another
+	// The welcome bulletin holds the lobby until OK; the HUD shows the player; a second player (another
 	// device) appears in the lobby and is seen walking where that player tapped.
 	[Fact]
 	public void EnterTheLobbyAndSeeAnotherPlayerWalk()
@@ -79,7 +79,7 @@ public class SocialJobTests
 		return null;
 	}
 
-	// J23-J25: search a player by ID and ask; the other accepts from the requests; both see each other in the
+	// Search a player by ID and ask; the other accepts from the requests; both see each other in the
 	// friend list; "Chat" opens a private chat with the friend; delete takes the friend off both lists.
 	[Fact]
 	public void MakeAFriendChatAndDelete()
@@ -116,7 +116,7 @@ public class SocialJobTests
 		}
 	}
 
-	// J23: a search for nobody and a request to a player whose friend list is full are refused with their boxes.
+	// A search for nobody and a request to a player whose friend list is full are refused with their boxes.
 	[Fact]
 	public void FriendSearchAndRequestRefusals()
 	{
@@ -135,7 +135,7 @@ public class SocialJobTests
 		}
 	}
 
-	// J26: world chat reaches the others' chat and marquee; a player asks another to be friends and another blocks
+	// World chat reaches the others' chat and marquee; a player asks another to be friends and another blocks
 	// from a world message; a private
 	// message to a player who is away is kept and comes at the next log-in, where the block list read back drops
 	// it; the saved private chats are read back too (MChatUI.LoadDataFromXml, through
@@ -180,7 +180,7 @@ public class SocialJobTests
 		}
 	}
 
-	// J28/J30: the secret store sells tool slots for jewels (the price shown is what the server takes); without the
+	// The secret store sells tool slots for jewels (the price shown is what the server takes); without the
 	// jewels the store refuses before asking; the VIP screen lists the levels; "Point Cards" opens the card web page.
 	[Fact]
 	public void StoreSecretGoodsVIPAndCardPage()
@@ -208,7 +208,7 @@ public class SocialJobTests
 		}
 	}
 
-	// J32: the awards list the bonuses whose condition is reached and the gifts waiting (titled by the web gift
+	// The awards list the bonuses whose condition is reached and the gifts waiting (titled by the web gift
 	// list); taking each gives its reward on the client and on the server, and takes it off the list.
 	[Fact]
 	public void TakeAwardsAndGifts()
@@ -234,7 +234,7 @@ public class SocialJobTests
 		}
 	}
 
-	// J34: the other menu's customer service, e-mail and details open their web pages.
+	// The other menu's customer service, e-mail and details open their web pages.
 	[Fact]
 	public void OtherMenuLinks()
 	{

@@ -3,7 +3,7 @@ using System.Linq;
 using GameServer;
 using Xunit;
 
-// J08-J16 soldiers and tools, J31 stamina, J35 soldier book, J36 settings, J37 account reset.
+// Soldiers and tools, stamina, soldier book, settings, account reset.
 public class SoldierJobTests
 {
 	// A player past the tutorial, at the lobby with its buttons up: soldiers Sun Quan (slot 0, leader), Zhou Tai (2),
@@ -48,7 +48,7 @@ public class SoldierJobTests
 		iRun.Tap("Soldier/Frame/" + iRow);
 	}
 
-	// J08: the list (power-mix row), its sort button, a soldier's popup and its detail page
+	// The list (power-mix row), its sort button, a soldier's popup and its detail page
 	[Fact]
 	public void ListSortAndInspectASoldier()
 	{
@@ -67,7 +67,7 @@ public class SoldierJobTests
 		}
 	}
 
-	// J09: buy 5 soldier slots (30 jewels) and 5 tool slots (20); with too few jewels left the client refuses
+	// Buy 5 soldier slots (30 jewels) and 5 tool slots (20); with too few jewels left the client refuses
 	[Fact]
 	public void ExpandTheBoxesWithJewels()
 	{
@@ -90,7 +90,7 @@ public class SoldierJobTests
 		}
 	}
 
-	// J10: sell Zhou Tai and Lu Meng (SEC x Lv each: 200 + 200)
+	// Sell Zhou Tai and Lu Meng (SEC x Lv each: 200 + 200)
 	[Fact]
 	public void SellSoldiers()
 	{
@@ -123,7 +123,7 @@ public class SoldierJobTests
 		iRun.Assert(iRun.WaitFor("PowerMix/Word_MixEXP_Num: 400") && iRun.WaitFor("PowerMix/Word_Coin_Num: 200"), "no mix forecast");
 	}
 
-	// J11: what the power-mix screen predicts (Lv 2 and its HP) is what the server grants
+	// What the power-mix screen predicts (Lv 2 and its HP) is what the server grants
 	[Fact]
 	public void PowerMixGrantsWhatTheScreenPredicts()
 	{
@@ -142,7 +142,7 @@ public class SoldierJobTests
 		}
 	}
 
-	// J11: the server refuses a mix the player cannot pay for; the client shows why and keeps the materials
+	// The server refuses a mix the player cannot pay for; the client shows why and keeps the materials
 	[Fact]
 	public void PowerMixWithoutTheMoneyIsRefused()
 	{
@@ -156,7 +156,7 @@ public class SoldierJobTests
 		}
 	}
 
-	// J12: Shu Recruit (232) evolves into 233 with its two materials (41, 42) for STAR x 100 x MLLV = 2000; the
+	// Shu Recruit (232) evolves into 233 with its two materials (41, 42) for STAR x 100 x MLLV = 2000; the
 	// animation shows the soldier before (233's EID) and after
 	[Fact]
 	public void EvolveASoldier()
@@ -179,7 +179,7 @@ public class SoldierJobTests
 		}
 	}
 
-	// J13: put Lu Meng in team 1, pick team 2 to fight with, leave: the server keeps both
+	// Put Lu Meng in team 1, pick team 2 to fight with, leave: the server keeps both
 	[Fact]
 	public void BuildTeams()
 	{
@@ -202,7 +202,7 @@ public class SoldierJobTests
 		}
 	}
 
-	// J14: Lu Meng takes up the Iron Sword (ATK 120 + 20), then takes every tool off
+	// Lu Meng takes up the Iron Sword (ATK 120 + 20), then takes every tool off
 	[Fact]
 	public void EquipAndUnequipATool()
 	{
@@ -223,7 +223,7 @@ public class SoldierJobTests
 		}
 	}
 
-	// J15: the tool list's sort, a tool's popup and its power-up by one level (500 money, 1 crystal, ATK 20 -> 30);
+	// The tool list's sort, a tool's popup and its power-up by one level (500 money, 1 crystal, ATK 20 -> 30);
 	// the next level is over the player's level: the server refuses and the client says so
 	[Fact]
 	public void SortAndPowerUpATool()
@@ -251,7 +251,7 @@ public class SoldierJobTests
 		}
 	}
 
-	// J16: decompose the armor alone, then the sword and the item together; the crystals come as the screens show
+	// Decompose the armor alone, then the sword and the item together; the crystals come as the screens show
 	[Fact]
 	public void DecomposeTools()
 	{
@@ -283,7 +283,7 @@ public class SoldierJobTests
 		}
 	}
 
-	// J31: a Feast (100 stamina) from the stamina popup; with none left the server refuses
+	// A Feast (100 stamina) from the stamina popup; with none left the server refuses
 	[Fact]
 	public void RefillStamina()
 	{
@@ -300,7 +300,7 @@ public class SoldierJobTests
 		}
 	}
 
-	// J35: the book numbers soldiers by MCN and shows the lord chosen at creation (NO.1) as had; a soldier the player
+	// The book numbers soldiers by MCN and shows the lord chosen at creation (NO.1) as had; a soldier the player
 	// has opens its detail page, whose fight power is labelled so
 	[Fact]
 	public void SoldierBook()
@@ -316,7 +316,7 @@ public class SoldierJobTests
 		}
 	}
 
-	// J36: music off (settings) and other players hidden (game settings) hold in the next run on the same folder
+	// Music off (settings) and other players hidden (game settings) hold in the next run on the same folder
 	[Fact]
 	public void SettingsHoldInTheNextRun()
 	{
@@ -344,7 +344,7 @@ public class SoldierJobTests
 		}
 	}
 
-	// J37: typing RESET deletes the player on the server and goes back to the title
+	// Typing RESET deletes the player on the server and goes back to the title
 	[Fact]
 	public void ResetTheAccount()
 	{

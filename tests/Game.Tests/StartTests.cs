@@ -6,7 +6,7 @@ using System.Net.Sockets;
 using System.Threading;
 using Xunit;
 
-// J01/J02: the start-up from Program.cs's scene - settings, base data, the install-size choice, the asset update,
+// The start-up from Program.cs's scene - settings, base data, the install-size choice, the asset update,
 // the server list - to the title screen and its Start button.
 public class StartTests
 {
@@ -40,7 +40,7 @@ public class StartTests
 		}
 	}
 
-	// J01: a first start, of either install size, downloads the server's update (one bundle, a table in it changed)
+	// A first start, of either install size, downloads the server's update (one bundle, a table in it changed)
 	// and unzips it into the user's cache; the game then loads that bundle from there; a later start is up to date.
 	[Fact]
 	public void AFirstStartDownloadsTheUpdateAndALaterStartFindsItUpToDate()
