@@ -96,7 +96,7 @@ public class GMsgStore
                         MInfoBox.Self.ShowMessage(TUITextManager.Self.GetUIText(200043),
                             TUITextManager.Self.GetUIText(100008), null);
                         GManData.AddBuyEnergerCount(1);
-                        GManData.mPlayer.Energy = GManData.mPlayer.MaxEnergy;//購買恢復體力 112.5.29 #1639
+                        GManData.mPlayer.Energy = GManData.mPlayer.MaxEnergy;//購買恢復體力
                         if (TSecretStoreManager.Self != null && TSecretStoreManager.Self.mUI != null)
                         {
                             TSecretStoreManager.Self.mUI.SetEnergyPrice();
@@ -215,7 +215,7 @@ public class GMsgStore
                             TUITextManager.Self.GetUIText(100009), null);
                         break;
                     case (byte)eBuyType.btClearStageCD:
-                        //購買重置CD時間 112.5.18 #1607
+                        //購買重置CD時間
                         MInfoBox.Self.ShowMessage(TUITextManager.Self.GetUIText(200106),
                             TUITextManager.Self.GetUIText(100009), null);
                         break;
