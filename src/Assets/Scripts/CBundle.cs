@@ -74,7 +74,7 @@ internal static class CBundle
 	public static readonly BundleInfoType SystemFrame = new BundleInfoType("SystemFrame", 1);
 	public static readonly BundleInfoType SoldierFrame = new BundleInfoType("SoldierFrame", 1);
 	public static readonly BundleInfoType Welcome = new BundleInfoType("Welcome", 1);
-	public static readonly BundleInfoType Msihbd_SharingAllPic_32_7 = new BundleInfoType("Msjhbd_SharingAllPic_32_7", 1);
+	public static readonly BundleInfoType Msjhbd_SharingAllPic_32_7 = new BundleInfoType("Msjhbd_SharingAllPic_32_7", 1);
 	
 	public static readonly BundleInfoType Data = new BundleInfoType("BundleData", 3);
 	public static readonly BundleInfoType WeapPos = new BundleInfoType("WeapPos", 1);

@@ -120,7 +120,7 @@ public class TSoldierPicManager
 			yield break;
 		Self=new TSoldierPicManager();
 		yield return MGameSys.Self.StartCoroutine(GAssetDLoad.LoadAsset(CBundle.SoldierFrame, Self.LoadSoldierFinishData));
-		yield return MGameSys.Self.StartCoroutine(GAssetDLoad.LoadAsset(CBundle.Msihbd_SharingAllPic_32_7, Self.LoadTextFinishData));			
+		yield return MGameSys.Self.StartCoroutine(GAssetDLoad.LoadAsset(CBundle.Msjhbd_SharingAllPic_32_7, Self.LoadTextFinishData));			
 	}
 	//釋放
 	public static IEnumerator Free()
