@@ -32,11 +32,10 @@ public class TActFaceData
 	private IEnumerator Finish(Object[] iBundle)
 	{
 		yield return true;
-		TActFace[] array = Extension.XmlToData<TActFace[]>(iBundle, "SangoGemActFace");
+		TActFace[] aDataAy = Extension.XmlToData<TActFace[]>(iBundle, "SangoGemActFace");
 		GAssetDLoad.FreeBundle(CBundle.ActFace);
 		mData = new TSortMgr<TActFace>();
-		TActFace[] array2 = array;
-		foreach (TActFace aM in array2)
+		foreach (TActFace aM in aDataAy)
 		{
 			if (mData.Add(aM.ID, aM) == -1)
 			{

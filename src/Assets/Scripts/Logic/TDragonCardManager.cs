@@ -30,11 +30,10 @@ public class TDragonCardManager
 	private IEnumerator Finish(Object[] iBundle)
 	{
 		yield return true;
-		TDragonCardData[] array = Extension.XmlToData<TDragonCardData[]>(iBundle, "SangoGemDragonCard");
+		TDragonCardData[] aDataAy = Extension.XmlToData<TDragonCardData[]>(iBundle, "SangoGemDragonCard");
 		GAssetDLoad.FreeBundle(CBundle.SangoGemDragonCard);
 		mData = new TSortMgr<TDragonCardData>();
-		TDragonCardData[] array2 = array;
-		foreach (TDragonCardData anAY in array2)
+		foreach (TDragonCardData anAY in aDataAy)
 		{
 			if (mData.Add(anAY.Index, anAY) == -1)
 			{

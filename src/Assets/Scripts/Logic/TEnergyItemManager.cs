@@ -30,11 +30,10 @@ public class TEnergyItemManager
 	private IEnumerator Finish(Object[] iBundle)
 	{
 		yield return true;
-		TEnergyItemData[] array = Extension.XmlToData<TEnergyItemData[]>(iBundle, "SangoGemEnergyItem");
+		TEnergyItemData[] aDataAy = Extension.XmlToData<TEnergyItemData[]>(iBundle, "SangoGemEnergyItem");
 		GAssetDLoad.FreeBundle(CBundle.SangoGemEnergyItem);
 		mData = new TSortMgr<TEnergyItemData>();
-		TEnergyItemData[] array2 = array;
-		foreach (TEnergyItemData anAY in array2)
+		foreach (TEnergyItemData anAY in aDataAy)
 		{
 			if (mData.Add(anAY.Index, anAY) == -1)
 			{

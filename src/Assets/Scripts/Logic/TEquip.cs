@@ -32,11 +32,10 @@ public class TEquip
 	private IEnumerator Finish(Object[] iBundle)
 	{
 		yield return true;
-		TFileEquipDataC[] array = Extension.XmlToData<TFileEquipDataC[]>(iBundle, "SangoGemEquipItemC");
+		TFileEquipDataC[] aDataAy = Extension.XmlToData<TFileEquipDataC[]>(iBundle, "SangoGemEquipItemC");
 		GAssetDLoad.FreeBundle(CBundle.Equip);
 		mData = new TSortMgr<TFileEquipDataC>();
-		TFileEquipDataC[] array2 = array;
-		foreach (TFileEquipDataC aM in array2)
+		foreach (TFileEquipDataC aM in aDataAy)
 		{
 			if (mData.Add(aM.ID, aM) == -1)
 			{

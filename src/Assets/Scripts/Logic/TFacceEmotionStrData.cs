@@ -33,11 +33,10 @@ public class TFacceEmotionStrData
 	private IEnumerator Finish(Object[] iBundle)
 	{
 		yield return true;
-		TFaceEmotionStr[] array = Extension.XmlToData<TFaceEmotionStr[]>(iBundle, "SangoGemFaceEmotionStr");
+		TFaceEmotionStr[] aDataAy = Extension.XmlToData<TFaceEmotionStr[]>(iBundle, "SangoGemFaceEmotionStr");
 		GAssetDLoad.FreeBundle(CBundle.FaceEmotionStr);
 		mData = new TSortMgr<TFaceEmotionStr>();
-		TFaceEmotionStr[] array2 = array;
-		foreach (TFaceEmotionStr aM in array2)
+		foreach (TFaceEmotionStr aM in aDataAy)
 		{
 			if (mData.Add(aM.ID, aM) == -1)
 			{

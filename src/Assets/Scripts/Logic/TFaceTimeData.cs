@@ -32,11 +32,10 @@ public class TFaceTimeData
 	private IEnumerator Finish(Object[] iBundle)
 	{
 		yield return true;
-		TFaceTime[] array = Extension.XmlToData<TFaceTime[]>(iBundle, "SangoGemFaceTime");
+		TFaceTime[] aDataAy = Extension.XmlToData<TFaceTime[]>(iBundle, "SangoGemFaceTime");
 		GAssetDLoad.FreeBundle(CBundle.FaceTime);
 		mData = new TSortMgr<TFaceTime>();
-		TFaceTime[] array2 = array;
-		foreach (TFaceTime aM in array2)
+		foreach (TFaceTime aM in aDataAy)
 		{
 			if (mData.Add(aM.ID, aM) == -1)
 			{

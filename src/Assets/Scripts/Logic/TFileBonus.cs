@@ -32,11 +32,10 @@ public class TFileBonus
 	private IEnumerator Finish(Object[] iBundle)
 	{
 		yield return true;
-		TFileBonusPrizeDataC[] array = Extension.XmlToData<TFileBonusPrizeDataC[]>(iBundle, "SangoGemBonusPrizeC");
+		TFileBonusPrizeDataC[] aDataAy = Extension.XmlToData<TFileBonusPrizeDataC[]>(iBundle, "SangoGemBonusPrizeC");
 		GAssetDLoad.FreeBundle(CBundle.SangoGemBonusPrizeC);
 		mData = new TSortMgr<TFileBonusPrizeDataC>();
-		TFileBonusPrizeDataC[] array2 = array;
-		foreach (TFileBonusPrizeDataC aM in array2)
+		foreach (TFileBonusPrizeDataC aM in aDataAy)
 		{
 			if (mData.Add(aM.ID, aM) == -1)
 			{

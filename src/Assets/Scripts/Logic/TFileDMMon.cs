@@ -32,11 +32,10 @@ public class TFileDMMon
 	private IEnumerator Finish(Object[] iBundle)
 	{
 		yield return true;
-		TFileDMMonsterDataC[] array = Extension.XmlToData<TFileDMMonsterDataC[]>(iBundle, "SangoGemDMMonsterC");
+		TFileDMMonsterDataC[] aDataAy = Extension.XmlToData<TFileDMMonsterDataC[]>(iBundle, "SangoGemDMMonsterC");
 		GAssetDLoad.FreeBundle(CBundle.DMMon);
 		mDMMon = new TSortMgr<TFileDMMonsterDataC>();
-		TFileDMMonsterDataC[] array2 = array;
-		foreach (TFileDMMonsterDataC aM in array2)
+		foreach (TFileDMMonsterDataC aM in aDataAy)
 		{
 			if (mDMMon.Add(aM.ID, aM) == -1)
 			{

@@ -32,11 +32,10 @@ public class TFileFormation
 	private IEnumerator Finish(Object[] iBundle)
 	{
 		yield return true;
-		TFileFormationDataC[] array = Extension.XmlToData<TFileFormationDataC[]>(iBundle, "SangoGemFormationC");
+		TFileFormationDataC[] aDataAy = Extension.XmlToData<TFileFormationDataC[]>(iBundle, "SangoGemFormationC");
 		GAssetDLoad.FreeBundle(CBundle.Formation);
 		mFormation = new TSortMgr<TFileFormationDataC>();
-		TFileFormationDataC[] array2 = array;
-		foreach (TFileFormationDataC aF in array2)
+		foreach (TFileFormationDataC aF in aDataAy)
 		{
 			if (mFormation.Add(aF.ID, aF) == -1)
 			{

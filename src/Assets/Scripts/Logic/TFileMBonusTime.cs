@@ -21,17 +21,16 @@ public class TFileMBonusTime
 	private IEnumerator Finish(Object[] iBundle)
 	{
 		yield return true;
-		TFileMissonBonusTimeC[] array = Extension.XmlToData<TFileMissonBonusTimeC[]>(iBundle, "SangoGemMBonusTimeC");
+		TFileMissonBonusTimeC[] aDataAy = Extension.XmlToData<TFileMissonBonusTimeC[]>(iBundle, "SangoGemMBonusTimeC");
 		GAssetDLoad.FreeBundle(CBundle.SangoGemMBonusTimeC);
 		mData = new TSortMgr<TFileMissonBonusTimeC>();
-		TFileMissonBonusTimeC[] array2 = array;
-		foreach (TFileMissonBonusTimeC aData in array2)
+		foreach (TFileMissonBonusTimeC aData in aDataAy)
 		{
 			if (mData.Add(aData.MID, aData) == -1)
 			{
 				Debug.Log("TFileSkill ID " + aData.MID + " repeat");
 			}
 		}
-		array = null;
+		aDataAy = null;
 	}
 }

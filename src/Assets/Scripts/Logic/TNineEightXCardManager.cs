@@ -30,11 +30,10 @@ public class TNineEightXCardManager
 	private IEnumerator Finish(Object[] iBundle)
 	{
 		yield return true;
-		TNineEightXCardData[] array = Extension.XmlToData<TNineEightXCardData[]>(iBundle, "SangoGemNineEightXCard");
+		TNineEightXCardData[] aDataAy = Extension.XmlToData<TNineEightXCardData[]>(iBundle, "SangoGemNineEightXCard");
 		GAssetDLoad.FreeBundle(CBundle.SangoGemNineEightXCard);
 		mData = new TSortMgr<TNineEightXCardData>();
-		TNineEightXCardData[] array2 = array;
-		foreach (TNineEightXCardData anAY in array2)
+		foreach (TNineEightXCardData anAY in aDataAy)
 		{
 			if (mData.Add(anAY.Index, anAY) == -1)
 			{
