@@ -700,8 +700,8 @@ public partial class Puzzle : MonoBehaviour
 			
 			GameObject aAutoFightingPlane = (GameObject)Resources.Load("Puzzle/AutoFight/AutoFightIng");
 			mAutoFightingPlane = Instantiate(aAutoFightingPlane) as GameObject;
-			UISprite aFptu = Extension.FindChild(mAutoFightingPlane, "FightWord").gameObject.GetComponent<UISprite>();
-			aFptu.atlas = mFontAtlas;
+			UISprite aFightWord = Extension.FindChild(mAutoFightingPlane, "FightWord").gameObject.GetComponent<UISprite>();
+			aFightWord.atlas = mFontAtlas;
 			mAutoFightingPlane.transform.parent = mUI.transform;
 			mAutoFightingPlane.transform.localPosition = new Vector3(1f, -3f, -1f);
 			mAutoFightingPlane.transform.localScale = Vector3.one;

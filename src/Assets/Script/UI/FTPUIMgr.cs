@@ -24,8 +24,8 @@ public class TFTPUIMgr
 		Self = new TFTPUIMgr();
 		
 		yield return MGameSys.Self.StartCoroutine( GAssetDLoad.LoadAsset( CBundle.GameLoad, Self.FinishData ) );
-		yield return MGameSys.Self.StartCoroutine( GAssetDLoad.LoadAsset( CBundle.InstallMode, Self.FinishData1 ) );			
-		yield return MGameSys.Self.StartCoroutine( GAssetDLoad.LoadAsset( CBundle.LoadInfo, Self.FinishData2 ) );						
+		yield return MGameSys.Self.StartCoroutine( GAssetDLoad.LoadAsset( CBundle.InstallMode, Self.InstallModeFinishData ) );			
+		yield return MGameSys.Self.StartCoroutine( GAssetDLoad.LoadAsset( CBundle.LoadInfo, Self.LoadInfoFinishData ) );						
 	}
 	
 	public static IEnumerator Free()
@@ -72,7 +72,7 @@ public class TFTPUIMgr
 		mGameLoadUI.Init();
 	}
 	
-	IEnumerator FinishData1( UnityEngine.Object[] iBundle )
+	IEnumerator InstallModeFinishData( UnityEngine.Object[] iBundle )
 	{
 		yield return true;
 		
@@ -90,7 +90,7 @@ public class TFTPUIMgr
 		mInstallModeUI.Init();
 	}
 	
-	IEnumerator FinishData2( UnityEngine.Object[] iBundle )
+	IEnumerator LoadInfoFinishData( UnityEngine.Object[] iBundle )
 	{
 		yield return true;
 		

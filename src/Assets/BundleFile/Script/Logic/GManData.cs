@@ -437,8 +437,8 @@ public static class GManData
         GManData.mPlayer.EItemAy[8].ID = 3402;
         for (int i = 0; i < 5; i++)
         {
-            int num = GManData.mPlayer.ItemAy[i].EquipAy[0] - 1;
-            TFileEquipDataC tFileEquipDataC = TEquip.Self.mData.FindData(GManData.mPlayer.EItemAy[num].ID);
+            int aEquipIdx = GManData.mPlayer.ItemAy[i].EquipAy[0] - 1;
+            TFileEquipDataC tFileEquipDataC = TEquip.Self.mData.FindData(GManData.mPlayer.EItemAy[aEquipIdx].ID);
             GMark.Is(ref GManData.mPlayer.ItemAy[i].EMK, tFileEquipDataC.AKind - 1, true);
             GMark.Is(ref GManData.mPlayer.ItemAy[i].FWP, tFileEquipDataC.AKind - 1, true);
         }
@@ -465,8 +465,8 @@ public static class GManData
     public static void SetNowItemCount()
     {
         GManData.mNowItemNum = 0;
-        int num = GManData.mPlayer.ItemAy.Length;
-        for (int i = 0; i < num; i++)
+        int aCount = GManData.mPlayer.ItemAy.Length;
+        for (int i = 0; i < aCount; i++)
         {
             if (GManData.mPlayer.ItemAy[i].ID > 0)
             {
@@ -483,8 +483,8 @@ public static class GManData
     public static void SetNowEItemCount()
     {
         GManData.mNowEItemNum = 0;
-        int num = GManData.mPlayer.EItemAy.Length;
-        for (int i = 0; i < num; i++)
+        int aCount = GManData.mPlayer.EItemAy.Length;
+        for (int i = 0; i < aCount; i++)
         {
             if (GManData.mPlayer.EItemAy[i].ID > 0)
             {
@@ -524,15 +524,15 @@ public static class GManData
         }
 
         int count = TPlayerStateAddData.Self.mData.Count;
-        int num = TPlayerStateAddData.Self.mData.SerchListIndex((int)GManData.mPlayer.LV);
-        int num2 = 0;
-        int num3 = (int)GManData.mPlayer.EXP + iAddExp;
-        for (int i = num; i < count; i++)
+        int aStartIdx = TPlayerStateAddData.Self.mData.SerchListIndex((int)GManData.mPlayer.LV);
+        int aNeedExp = 0;
+        int aExp = (int)GManData.mPlayer.EXP + iAddExp;
+        for (int i = aStartIdx; i < count; i++)
         {
-            num2 = (int)TPlayerStateAddData.Self.mData.Items(i).EXP;
-            if (num2 > num3)
+            aNeedExp = (int)TPlayerStateAddData.Self.mData.Items(i).EXP;
+            if (aNeedExp > aExp)
             {
-                GManData.mPlayer.EXP = (uint)num3;
+                GManData.mPlayer.EXP = (uint)aExp;
                 if (TMainUIManger.Self != null)
                 {
                     TMainUIManger.Self.mUI.PlayerDataInit();
@@ -541,7 +541,7 @@ public static class GManData
                 break;
             }
 
-            num3 -= num2;
+            aExp -= aNeedExp;
             GManData.SetLv((int)(GManData.mPlayer.LV + 1));
         }
     }
@@ -879,13 +879,13 @@ public static class GManData
 
     public static void AddGBrand(int aCount)
     {
-        int num = 0;
+        int aEdicts = 0;
         GManData.mPlayer.GBrand += (byte)aCount;
         if (GManData.mPlayer.GBrand >= 10)
         {
-            num = GManData.mPlayer.GBrand / 10;
+            aEdicts = GManData.mPlayer.GBrand / 10;
             GManData.mPlayer.GBrand = (byte)(GManData.mPlayer.GBrand % 10);
-            GManData.AddEdicts(num);
+            GManData.AddEdicts(aEdicts);
         }
     }
 
@@ -930,24 +930,24 @@ public static class GManData
     public static ushort GetLeaderWeaponID()
     {
         byte[] dataAy = GManData.mPlayer.TeamDataAy[(int)GManData.mPlayer.FightTeamIDX].DataAy;
-        ushort num = GManData.mPlayer.ItemAy[(int)(dataAy[0] - 1)].EquipAy[0];
-        if (num == 0)
+        ushort aWeaponIdx = GManData.mPlayer.ItemAy[(int)(dataAy[0] - 1)].EquipAy[0];
+        if (aWeaponIdx == 0)
         {
             return 0;
         }
 
-        return GManData.mPlayer.EItemAy[(int)(num - 1)].ID;
+        return GManData.mPlayer.EItemAy[(int)(aWeaponIdx - 1)].ID;
     }
 
     public static ushort GetWeaponID(int iItemIdx)
     {
-        ushort num = GManData.mPlayer.ItemAy[iItemIdx].EquipAy[0];
-        if (num == 0)
+        ushort aWeaponIdx = GManData.mPlayer.ItemAy[iItemIdx].EquipAy[0];
+        if (aWeaponIdx == 0)
         {
             return 0;
         }
 
-        return GManData.mPlayer.EItemAy[(int)(num - 1)].ID;
+        return GManData.mPlayer.EItemAy[(int)(aWeaponIdx - 1)].ID;
     }
 
     public static TSaveEItem GetItem(int iItemIdx)
@@ -962,19 +962,19 @@ public static class GManData
 
     public static TSaveEItem GetWeapon(TSaveItem iItem)
     {
-        ushort num = iItem.EquipAy[0];
-        if (num == 0)
+        ushort aWeaponIdx = iItem.EquipAy[0];
+        if (aWeaponIdx == 0)
         {
             return default(TSaveEItem);
         }
 
-        return GManData.mPlayer.EItemAy[(int)(num - 1)];
+        return GManData.mPlayer.EItemAy[(int)(aWeaponIdx - 1)];
     }
 
     public static void AddMtarial(byte[] iMtarialAy)
     {
-        int num = iMtarialAy.Length;
-        for (int i = 0; i < num; i++)
+        int aCount = iMtarialAy.Length;
+        for (int i = 0; i < aCount; i++)
         {
             GManData.AddMtarial((byte)i, (int)iMtarialAy[i]);
         }
@@ -999,8 +999,8 @@ public static class GManData
 
     public static void DelMtarial(byte[] iMtarialAy)
     {
-        int num = Mathf.Min(iMtarialAy.Length, GManData.mPlayer.MtarialAy.Length);
-        for (int i = 0; i < num; i++)
+        int aCount = Mathf.Min(iMtarialAy.Length, GManData.mPlayer.MtarialAy.Length);
+        for (int i = 0; i < aCount; i++)
         {
             if (GManData.mPlayer.MtarialAy[i] < iMtarialAy[i])
             {
@@ -1103,16 +1103,16 @@ public static class GManData
 
     public static int GetStrengthLv(byte iMark)
     {
-        int num = 0;
+        int aLv = 0;
         for (int i = 0; i < 8; i++)
         {
             if (GMark.Is(iMark, i))
             {
-                num++;
+                aLv++;
             }
         }
 
-        return num;
+        return aLv;
     }
 
     public static int GetFightPower(int iAtk, int iHeal, int iHP)
@@ -1122,49 +1122,49 @@ public static class GManData
 
     public static int GetTeamFightPower(TFMonsterData[] iDataAy)
     {
-        int num = 0;
-        int num2 = 0;
-        int num3 = 0;
+        int aHP = 0;
+        int aHeal = 0;
+        int aAtk = 0;
         for (int i = 0; i < iDataAy.Length; i++)
         {
             if (iDataAy[i].ID != 0)
             {
                 TFileMonsterDataC tFileMonsterDataC = TFileMonster.Self.mMonster.FindData(iDataAy[i].ID);
-                num += Puzzle.CalcStats((int)tFileMonsterDataC.HP, (int)tFileMonsterDataC.MHP, tFileMonsterDataC.HPM, (int)iDataAy[i].LV, (int)tFileMonsterDataC.MLV, iDataAy[i].Mark);
+                aHP += Puzzle.CalcStats((int)tFileMonsterDataC.HP, (int)tFileMonsterDataC.MHP, tFileMonsterDataC.HPM, (int)iDataAy[i].LV, (int)tFileMonsterDataC.MLV, iDataAy[i].Mark);
                 if (iDataAy[i].EDataAy[1].ID != 0)
                 {
                     TFileEquipDataC tFileEquipDataC = TEquip.Self.mData.FindData(iDataAy[i].EDataAy[1].ID);
-                    num += tFileEquipDataC.AValue;
+                    aHP += tFileEquipDataC.AValue;
                 }
 
-                num2 += Puzzle.CalcStats((int)tFileMonsterDataC.REB, (int)tFileMonsterDataC.MRE, tFileMonsterDataC.REM, (int)iDataAy[i].LV, (int)tFileMonsterDataC.MLV, iDataAy[i].Mark);
+                aHeal += Puzzle.CalcStats((int)tFileMonsterDataC.REB, (int)tFileMonsterDataC.MRE, tFileMonsterDataC.REM, (int)iDataAy[i].LV, (int)tFileMonsterDataC.MLV, iDataAy[i].Mark);
                 if (iDataAy[i].EDataAy[2].ID != 0)
                 {
                     TFileEquipDataC tFileEquipDataC2 = TEquip.Self.mData.FindData(iDataAy[i].EDataAy[2].ID);
-                    num2 += tFileEquipDataC2.AValue;
+                    aHeal += tFileEquipDataC2.AValue;
                 }
 
-                int num4 = Puzzle.CalcStats((int)tFileMonsterDataC.ATB, (int)tFileMonsterDataC.MAT, tFileMonsterDataC.ATM, (int)iDataAy[i].LV, (int)tFileMonsterDataC.MLV, iDataAy[i].Mark);
-                num3 += num4;
+                int aSoldierAtk = Puzzle.CalcStats((int)tFileMonsterDataC.ATB, (int)tFileMonsterDataC.MAT, tFileMonsterDataC.ATM, (int)iDataAy[i].LV, (int)tFileMonsterDataC.MLV, iDataAy[i].Mark);
+                aAtk += aSoldierAtk;
                 if (iDataAy[i].EDataAy[0].ID != 0)
                 {
                     TFileEquipDataC tFileEquipDataC3 = TEquip.Self.mData.FindData(iDataAy[i].EDataAy[0].ID);
-                    num3 += tFileEquipDataC3.AValue;
+                    aAtk += tFileEquipDataC3.AValue;
                 }
             }
         }
 
-        return GManData.GetFightPower(num3, num2, num);
+        return GManData.GetFightPower(aAtk, aHeal, aHP);
     }
 
     public static string GetEvaluate(int iFightPower)
     {
-        int num = 0;
+        int aEvaluateIdx = 0;
         for (int i = 0; i < CSystem.sFightRangeAy.Length; i++)
         {
             if (iFightPower >= CSystem.sFightRangeAy[i])
             {
-                num++;
+                aEvaluateIdx++;
             }
             else
             {
@@ -1172,7 +1172,7 @@ public static class GManData
             }
         }
 
-        return CSystem.sEvaluateAy[num];
+        return CSystem.sEvaluateAy[aEvaluateIdx];
     }
 
     public static void AddSeeSCollect(int iID)
@@ -1220,16 +1220,16 @@ public static class GManData
 
     public static int SCollectNum()
     {
-        int num = 0;
+        int aCount = 0;
         for (int i = 0; i < 305; i++)
         {
             if (GMark.Is(GManData.mHaveSCollectAy, i))
             {
-                num++;
+                aCount++;
             }
         }
 
-        return num;
+        return aCount;
     }
 
     public static bool IsHaveSCollect(int iID)
@@ -1483,30 +1483,30 @@ public static class GManData
     public static uint EntertainCodetoID(string iCode)
     {
         iCode = iCode.ToLower();
-        int num;
+        int aID;
         try
         {
-            num = Convert.ToInt32(iCode, 16);
+            aID = Convert.ToInt32(iCode, 16);
         }
         catch
         {
             return 0u;
         }
 
-        num += (int)CSystem.sConstCode;
-        return (uint)num;
+        aID += (int)CSystem.sConstCode;
+        return (uint)aID;
     }
 
     public static int GetPVPCDNeedDiamond()
     {
-        int num = (int)(TPVPTime.mCDSecond / 60f);
-        int num2 = (int)(TPVPTime.mCDSecond % 60f);
-        if (num2 > 0)
+        int aMinutes = (int)(TPVPTime.mCDSecond / 60f);
+        int aSeconds = (int)(TPVPTime.mCDSecond % 60f);
+        if (aSeconds > 0)
         {
-            num++;
+            aMinutes++;
         }
 
-        return num;
+        return aMinutes;
     }
 
     public static int GetBuyPVPChallengeNumDia()
