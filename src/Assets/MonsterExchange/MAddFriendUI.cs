@@ -34,14 +34,14 @@ public class MAddFriendUI : MBaseUI
         TDynamicTextManager.Self.AddFont(mRankNum);
         mTitle = this.GetComponent<TextMesh>("Word_Title");
         TDynamicTextManager.Self.AddFont(mTitle);
-        mTitle.text = TUITextManager.Self.GetUIText (200024).ToHtmlColor ("#000000");
+        mTitle.text = TUITextManager.Self.GetUIText (TUITextManager.Text.friend_search2).ToHtmlColor ("#000000");
         TextMesh aTextMesh = this.GetComponent<TextMesh>("Word_1");
         TDynamicTextManager.Self.AddFont(aTextMesh);
         aTextMesh.text = TUITextManager.Self.GetUIText (200025);
 
         aTextMesh = this.GetComponent<TextMesh>("Word_2");
         TDynamicTextManager.Self.AddFont(aTextMesh);
-        aTextMesh.text = TUITextManager.Self.GetUIText (200026).ToHtmlColor ("#990000");
+        aTextMesh.text = TUITextManager.Self.GetUIText (TUITextManager.Text.friend_search3).ToHtmlColor ("#990000");
 
         aTextMesh = this.GetComponent<TextMesh>("Word_Login");
         TDynamicTextManager.Self.AddFont(aTextMesh);
@@ -61,15 +61,15 @@ public class MAddFriendUI : MBaseUI
 
         aTextMesh = this.GetComponent<TextMesh>("OkBtn/Word");
         TDynamicTextManager.Self.AddFont(aTextMesh);
-        aTextMesh.text = TUITextManager.Self.GetUIText (200014);
+        aTextMesh.text = TUITextManager.Self.GetUIText (TUITextManager.Text.credit_badge32);
 
         aTextMesh = this.GetComponent<TextMesh>("CancelBtn/Word");
         TDynamicTextManager.Self.AddFont(aTextMesh);
-        aTextMesh.text = TUITextManager.Self.GetUIText (200173);
+        aTextMesh.text = TUITextManager.Self.GetUIText (TUITextManager.Text.common_cancel);
 
         aTextMesh = this.GetComponent<TextMesh>("Word_Rank");
         TDynamicTextManager.Self.AddFont(aTextMesh);
-        aTextMesh.text = (TUITextManager.Self.GetUIText (200162) + ":").ToHtmlColor ("#66ffff");
+        aTextMesh.text = (TUITextManager.Self.GetUIText (TUITextManager.Text.friend_search10) + ":").ToHtmlColor ("#66ffff");
 
         mOkBtnEvent = this.AddComponent<UIButtonMessage>("OkBtn");
         mOkBtnEvent.trigger = UIButtonMessage.Trigger.OnClick;

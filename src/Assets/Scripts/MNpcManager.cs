@@ -145,7 +145,7 @@ public class MNpcManager : MonoBehaviour
 					if (MMapChanSys.Self.mScene == EScene.Lobby && TMainUIManger.sLobbyState == eLobby.None && !this.mBuildingFlag)
 					{
 						this.mBuildTime += Time.deltaTime;
-						if (this.mBuildTime > 1f)
+						if (this.mBuildTime > cLimitBuildTime)
 						{
 							this.mBuildTime = 0f;
 							bool bViewOtherPlayer = TGameSettingManager.Self.GetSettings().bViewOtherPlayer;

@@ -303,9 +303,9 @@ public class MGameSys : MonoBehaviour
 	{
 		yield return true;
 		mMusic = mCamera.AddComponent<MMusic>();
-		mMusic.mAudioBaseName = "Audio_";
+		mMusic.mAudioBaseName = CSystem.MusicBaseFileName;
 		AudioClip[] aTmpClipAy = null;
-		GLoad.LoadSound(ref aTmpClipAy, "Audio");
+		GLoad.LoadSound(ref aTmpClipAy, CSystem.AudioPath);
 		yield return true;
  		int aCount = aTmpClipAy.Length;
 		TAudioDataType[] aTmpDataAy = new TAudioDataType[aCount];
