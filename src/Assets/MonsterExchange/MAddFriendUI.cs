@@ -28,8 +28,7 @@ public class MAddFriendUI : MBaseUI
         Extension.LocalPostion( gameObject,new Vector3(23.75682f,-25.7188f,-24));
         mTime = this.GetComponent<TextMesh>("Word_Time");
         TDynamicTextManager.Self.AddFont(mTime);
-        string str1 = "5";
-        mTime.text = str1 + TUITextManager.Self.GetUIText (200030);
+        mTime.text = "5" + TUITextManager.Self.GetUIText (200030);
         mRankNum = this.GetComponent<TextMesh>("Word_Rank_Num");
         TDynamicTextManager.Self.AddFont(mRankNum);
         mTitle = this.GetComponent<TextMesh>("Word_Title");
