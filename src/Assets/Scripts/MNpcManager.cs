@@ -398,11 +398,11 @@ public class MNpcManager : MonoBehaviour
 				}
 			}
 		}
-		this.mCastleNpc[0] = new TNpcData((int)this.mNPCID[0], new Vector3(-1.464133f, -87.02429f, 35.60059f), eSangoAnim.Bust, new Vector3(0f, 0f, 0f), 0, false);
-		this.mCastleNpc[1] = new TNpcData((int)this.mNPCID[1], new Vector3(-1.5f, -96.4642f, 49.84705f), eSangoAnim.Bust, new Vector3(0f, 180f, 0f), aWeaponAy[0], aFCardAy[0]);
+		this.mCastleNpc[0] = new TNpcData(this.mNPCID[0], new Vector3(-1.464133f, -87.02429f, 35.60059f), eSangoAnim.Bust, new Vector3(0f, 0f, 0f), 0, false);
+		this.mCastleNpc[1] = new TNpcData(this.mNPCID[1], new Vector3(-1.5f, -96.4642f, 49.84705f), eSangoAnim.Bust, new Vector3(0f, 180f, 0f), aWeaponAy[0], aFCardAy[0]);
 		for (int j = 2; j < 6; j++)
 		{
-			this.mCastleNpc[j] = new TNpcData((int)this.mNPCID[j], new Vector3(-3.75f + (float)(j - 2) * 1.5f, -96.4642f, 51.34705f), eSangoAnim.Ready, new Vector3(0f, 180f, 0f), aWeaponAy[j - 1], aFCardAy[j - 1]);
+			this.mCastleNpc[j] = new TNpcData(this.mNPCID[j], new Vector3(-3.75f + (j - 2) * 1.5f, -96.4642f, 51.34705f), eSangoAnim.Ready, new Vector3(0f, 180f, 0f), aWeaponAy[j - 1], aFCardAy[j - 1]);
 		}
 	}
 

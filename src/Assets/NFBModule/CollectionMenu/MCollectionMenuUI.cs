@@ -117,7 +117,7 @@ public class MCollectionMenuUI : MBaseUI
         }
 
         //Email
-        if( TFileWeb.Self.mDataAy.Length >= (int)6 && TFileWeb.Self.IsOpen(eWeb.Email) )
+        if( TFileWeb.Self.mDataAy.Length >= 6 && TFileWeb.Self.IsOpen(eWeb.Email) )
         {
             UIButtonMessage aGmailMsg = GBuild.BuildGameObject(aResetMsg.gameObject).GetComponent<UIButtonMessage>();
             aGmailMsg.gameObject.name = "Frame_7";
