@@ -50,7 +50,7 @@ public class BattleJobTests
 		TAccount aAlly = GameRun.Server.AddPlayer(aAllyDevice, aAllyDevice, "Ally", 9);
 		aAlly.mPlayer.LV = 27;
 		TAccount aAcc = null;
-		using (GameRun aRun = Lobby(a => { aAcc = a; a.mPlayer.LV = 27; a.mPlayer.ItemAy[0].Lv = 40; }))
+		using (GameRun aRun = Lobby(a => { aAcc = a; a.mPlayer.LV = 27; a.mPlayer.ItemAy[0].Lv = 40; a.mPlayer.TeamDataAy[1] = new TTeamDataType2(new byte[5]); }))
 		{
 			ToFriendHelp(aRun);
 			aRun.Tap("MainUi_Title/RightBtn");      // refresh: strangers near the player's level
@@ -61,6 +61,9 @@ public class BattleJobTests
 			aRun.Tap("SoldierInfo/Page_2/OkBtn");
 			aRun.Assert(aRun.WaitFor("WarConfirm/Word_SecondWar: <color=#000000>Village Gate"), "no team confirmation");
 			aRun.Do("wait 1");
+			aRun.Tap("WarConfirm/PageBtn_2");       // a team with no leader: no leader skill
+			aRun.Assert(aRun.WaitFor("WarConfirm/Word_LSKName_1: <color=#FFFF66ff>None"), "the team without a leader does not show");
+			aRun.Tap("WarConfirm/PageBtn_1");
 			aRun.Tap("WarConfirm/OkBtn");
 
 			foreach (string aLine in new[] { "Rebels are", "Leave it to", "Charge!" })

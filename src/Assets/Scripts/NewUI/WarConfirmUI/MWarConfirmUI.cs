@@ -393,7 +393,7 @@ public class MWarConfirmUI : MBaseUI
                 mBtnGroundAy[i].spriteName = "PageBtn";
             }
         }
-        TSaveItem aData = GManData.mPlayer.ItemAy[GManData.mPlayer.TeamDataAy[iIndex].DataAy[0] - 1];
+        TSaveItem aData = GManData.mPlayer.TeamDataAy[iIndex].DataAy[0] > 0 ? GManData.mPlayer.ItemAy[GManData.mPlayer.TeamDataAy[iIndex].DataAy[0] - 1] : default(TSaveItem);
         TFileMonsterDataC aMonsterData = TFileMonster.Self.mMonster.FindData(aData.ID);
         TFileSkillDataC aSkillData = TFileSkill.Self.mSkill.FindData(aMonsterData.LK);
         if (aMonsterData.LK != 0)
