@@ -216,7 +216,7 @@ namespace GameServer
 		}
 
 		// A gift of the kind the award screen gives (MAwardUI.GetGiftResult): 1 money, 2 silver, 3 merit (ten make an
-		// edict), 4 edicts, 5 soldier, 6 tool, 7-11 materials, 13 jewels, 14-17 energy items
+		// edict), 4 edicts, 5 soldier, 6 tool, 7-11 materials, 13 jewels, 14-16 energy items, 17 reputation
 		void Give(TAccount iAccount, byte iKind, int iValue)
 		{
 			ref TBaseType aPlayer = ref iAccount.mPlayer;
@@ -240,8 +240,10 @@ namespace GameServer
 				aPlayer.MtarialAy[iKind - 7] = (byte)Math.Min(aPlayer.MtarialAy[iKind - 7] + iValue, 255);
 			else if (iKind == 13)
 				aPlayer.KeepData.Diamond += (uint)iValue;
-			else if (iKind >= 14 && iKind <= 17)
-				aPlayer.UGEAy[Math.Min(iKind - 14, 2)] = (byte)Math.Min(aPlayer.UGEAy[Math.Min(iKind - 14, 2)] + iValue, 255);
+			else if (iKind >= 14 && iKind <= 16)
+				aPlayer.UGEAy[iKind - 14] = (byte)Math.Min(aPlayer.UGEAy[iKind - 14] + iValue, 255);
+			else if (iKind == 17)
+				aPlayer.Reputation += (uint)iValue;
 		}
 	}
 }

@@ -219,16 +219,16 @@ public class SocialJobTests
 			aRun.Tap("MainUi_Down/StoreBtn");
 			aRun.Tap("Store/Frame/Frame_1");
 			aRun.Assert(aRun.WaitFor("Word_PlayerName: <color=#ffff99>Launch gift</color>"), "no gift");
-			aRun.Assert(aRun.WaitFor("Word_Info:  FeastsX2"), "gift kind 17 does not name the Feasts it grants");
+			aRun.Assert(aRun.WaitFor("Word_Info:  ReputationX2"), "gift kind 17 does not name the reputation it grants");
 			foreach (string aReward in new[] { "KachaBtn/Word_1: 1", "Word_Jewel_Num: 50", "Word_Coin_Num: 5000", "Word_Coin_Num: 5000", "Word_Coin_Num: 6000" })
 			{
-				aRun.Do("click Award/Frame/Frame");     // the newest row: log in 3 days, Lv 5, Lv 10, then the gifts (Feasts, gold)
+				aRun.Do("click Award/Frame/Frame");     // the newest row: log in 3 days, Lv 5, Lv 10, then the gifts (reputation, gold)
 				aRun.Assert(aRun.WaitFor("Reward received!"), "no reward for " + aReward);
 				aRun.Assert(aRun.WaitFor(aReward), "the reward did not show: " + aReward);
 				aRun.Do("click InfoBox/SystemFrame/Button_2");
 			}
 			TBaseType aPlayer = GameRun.Server.mAccountAy.Find(a => a.mAccount == aRun.DeviceID).mPlayer;
-			Assert.Equal((1u, 50u, 6000, (byte)2), ((uint)aPlayer.Edicts, aPlayer.KeepData.Diamond, aPlayer.Money, aPlayer.UGEAy[2]));
+			Assert.Equal((1u, 50u, 6000, 2u, 2u), ((uint)aPlayer.Edicts, aPlayer.KeepData.Diamond, aPlayer.Money, aPlayer.Reputation, (uint)aRun.Get("GManData.mPlayer.Reputation")));
 			Assert.Empty(GameRun.Server.mAccountAy.Find(a => a.mAccount == aRun.DeviceID).mGiftAy);
 			Assert.DoesNotContain("Launch gift", aRun.Screen());
 		}

@@ -837,7 +837,7 @@ public class MAwardUI : MBaseUI
 			GManData.AddEngeryItem(2,GManData.mGiftList[mSelectItem.mIdx].Value1);
 			break;
 		case 17:
-			GManData.AddEngeryItem(2,GManData.mGiftList[mSelectItem.mIdx].Value1);
+			GManData.AddReputation(GManData.mGiftList[mSelectItem.mIdx].Value1);
 			break;
 		}
 		GManData.mGiftList.RemoveAt(mSelectItem.mIdx);
