@@ -299,6 +299,8 @@ public static class GAssetDLoad
         ulong aFileSize2 = iData.FileSize2;
         string aSavePath = Application.temporaryCachePath + "/" + sSavePath + "/";
         string aFilePath = aSavePath + aUpdateFileName + aSecondFileName;
+        if (!Path.GetFullPath(aFilePath).StartsWith(Path.GetFullPath(aSavePath)))
+            yield break; //檔名不可離開下載資料夾
         Directory.CreateDirectory(aSavePath);
         if (File.Exists(aFilePath))
         {
