@@ -120,6 +120,7 @@ public partial class Puzzle : MonoBehaviour
         //FOV 改动时同步更新怪物的 2D 位置 PuzzleEnemy.Update2DPos()
         foreach (float aF in FunMono.Line(aSour, iFov, iTime))
         {
+            m3DCamera.fov = aF;
             foreach (PuzzleEnemy aE in mEnemy)
             {
                 if (aE.mNpcID != 0)
@@ -127,7 +128,6 @@ public partial class Puzzle : MonoBehaviour
                     aE.Update2DPos();
                 }
             }
-            m3DCamera.fov = aF;
             yield return null;
         }
     }
